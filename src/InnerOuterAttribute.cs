@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; it only marks a field.
+/// </summary>
+public class InnerOuterAttribute : PropertyAttribute
+{
+
+}

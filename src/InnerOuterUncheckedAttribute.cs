@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Parameterless marker that carries no data.
+/// </summary>
+public class InnerOuterUncheckedAttribute : PropertyAttribute
+{
+    public InnerOuterUncheckedAttribute()
+    {
+    }
+}
