@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gamelogic;
 
 /// <summary>
 /// Same behaviour as Grunt; only the log prefix and enemy type differ.

@@ -42,4 +42,9 @@ public class CursorLocker : MonoBehaviour
     }
 
     public static CursorLocker Instance { get; private set; }
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Archery;
-using Archery.Room;
 using Archery.Volume;
 
 public class Cyclops : Enemy {

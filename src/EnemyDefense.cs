@@ -317,21 +317,21 @@ public class EnemyDefense : MonoBehaviour
         switch (m_GameMode)
         {
             case GameMode.Demo:
-				LevelLoader.NextRequestedLevel = (int)LevelLoader.Level.HubOutside;
+				LevelLoader.NextRequestedLevel = (int)Level.World;
 				LevelCutsceneController.Instance.StartDemoCutscene ();
                 yield return ShowWaveCompleteSigns(true);
                 SaveController.ResetCurrentSave();
                 break;
             case GameMode.Haxxis:
                 Debug.LogError(logPrefix + "Haxxis GameMode but in Main Routine");
-				LevelLoader.NextRequestedLevel = (int)LevelLoader.Level.HubOutside;
+				LevelLoader.NextRequestedLevel = (int)Level.World;
                 break;
             case GameMode.Normal:
 				// The Batcave level returns to the hub; any other level advances the next level
 				// index by two, the same offset AdvanceSaveLevel stores.
-				if (currentSave.levelIndex == (int)LevelLoader.Level.Batcave)
+				if (currentSave.levelIndex == (int)Level.LevelFour)
 				{
-					LevelLoader.NextRequestedLevel = (int)LevelLoader.Level.HubOutside;
+					LevelLoader.NextRequestedLevel = (int)Level.World;
 				}
 				else
 				{
@@ -343,7 +343,7 @@ public class EnemyDefense : MonoBehaviour
                 break;
         }
 
-        SceneManager.LoadScene((int) LevelLoader.Level.MainMenu);
+        SceneManager.LoadScene((int) Level.Loading);
     }
 
     private IEnumerator LevelCutsceneRoutine()
@@ -998,9 +998,9 @@ public class EnemyDefense : MonoBehaviour
 
 		// The final level marks the game complete and keeps levelIndex, so it is not advanced past
 		// the last level.
-		if (save.levelIndex == (int)LevelLoader.Level.Batcave)
+		if (save.levelIndex == (int)Level.LevelFour)
 		{
-			save.maxLevelIndex = (int)LevelLoader.Level.Batcave;
+			save.maxLevelIndex = (int)Level.LevelFour;
 			save.maxWave = 0;
 
 			save.gameCompleted = true;
@@ -1040,8 +1040,8 @@ public class EnemyDefense : MonoBehaviour
     private IEnumerator GoBackToMainMenu()
     {
         yield return EyesOverlay.Instance.CloseEyesRoutine();
-		LevelLoader.NextRequestedLevel = (int)LevelLoader.Level.HubOutside;
-        SceneManager.LoadScene((int) LevelLoader.Level.MainMenu);
+		LevelLoader.NextRequestedLevel = (int)Level.World;
+        SceneManager.LoadScene((int) Level.Loading);
     }
 
     public void ContinueSignShot()

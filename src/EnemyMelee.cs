@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gamelogic;
 
 /// <summary>
 /// Calls Attack on the weapon every frame; any timing or cooldown has to live in the weapon itself.

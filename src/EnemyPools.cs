@@ -53,6 +53,9 @@ public class EnemyPools : FastPoolManager
             case Enemy.Type.Charger:
                 if (Instance.Pools.ContainsKey(6)) return Instance.Pools[6];
                 break;
+            case Enemy.Type.GhostMage:
+                if (Instance.Pools.ContainsKey(7)) return Instance.Pools[7];
+                break;
             default:
                 break;
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQExampleClient.Protocol;
 
 /// <summary>
 /// Collects fall and scream requests made during a frame and plays them once, in UpdatePlaying, so

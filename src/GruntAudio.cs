@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQExampleClient.Protocol;
 
 /// <summary>
 /// Per-enemy front end to the shared grunt catalogue. Cues are played at this enemy's current

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQExampleClient.Protocol;
 
 /// <summary>
 /// Scene-wide catalogue of grunt cues, reached through AudioEffectsPlayer. Every field must be

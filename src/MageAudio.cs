@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQExampleClient.Protocol;
 
 /// <summary>
 /// Per-enemy front end to the shared mage catalogue. Most cues play without a position. Fireball

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Gamelogic;
 
 /// <summary>
 /// A pooled projectile that damages the player on contact and can be shot down for score.

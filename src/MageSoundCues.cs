@@ -1,5 +1,4 @@
 using UnityEngine;
-using PQExampleClient.Protocol;
 
 /// <summary>
 /// Scene-wide catalogue of mage cues, reached through AudioEffectsPlayer. Every field that Awake

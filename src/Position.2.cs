@@ -4,7 +4,7 @@ using UnityEngine;
 /// Serializable so its fields can be edited as array entries in the Inspector.
 /// </summary>
 [System.Serializable]
-public class Position
+public class PositionData
 {
 	public Transform m_Transform;
 	public Bounds m_Bounds = new Bounds();

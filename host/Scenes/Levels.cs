@@ -1,0 +1,11 @@
+// The level scenes (build indices 3 to 6).
+using UnityEngine;
+using static Kit;
+
+public static partial class Scenes
+{
+    private static void LevelScene(int index)
+    {
+        Head("Main Camera");
+    }
+}

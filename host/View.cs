@@ -1,0 +1,64 @@
+// The `show` command: what a player would see and hear now.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Hosting;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class View
+{
+    /// <summary>Kinds of object a player picks out in the world: signs, targets, enemies.</summary>
+    private static readonly Type[] s_Visible = { typeof(ArrowCollisionTriggerEvents), typeof(SimpleTarget), typeof(SimpleRing), typeof(Enemy), typeof(CastleChatPopUp) };
+
+    public static string Describe()
+    {
+        StringBuilder sb = new StringBuilder();
+        Camera head = Camera.main;
+        Vector3 eye = head != null ? head.transform.position : Vector3.zero;
+        sb.AppendLine(F("scene {0} ({1}), time {2:0.00} s", SceneManager.GetActiveScene().name, SceneManager.GetActiveScene().buildIndex, Time.time));
+        foreach (GameObject go in Engine.Objects())
+        {
+            if (!go.activeInHierarchy) continue;
+            foreach (Type t in s_Visible)
+            {
+                Component c = go.GetComponent(t);
+                if (c == null || (c is Behaviour && !((Behaviour)c).enabled)) continue;
+                Vector3 d = go.transform.position - eye;
+                float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+                float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
+                sb.AppendLine(F("  {0} '{1}' at yaw {2:0} pitch {3:0} distance {4:0.0}", t.Name, go.name, yaw, pitch, d.magnitude));
+                break;
+            }
+        }
+        foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())
+            if (Alpha(group.transform) >= 0.01f) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
+        foreach (Graphic g in UnityEngine.Object.FindObjectsOfType<Graphic>())
+        {
+            float alpha = g.enabled ? g.shownAlpha * Alpha(g.transform) : 0f;
+            if (alpha < 0.01f) continue;
+            Text text = g as Text;
+            Image image = g as Image;
+            if (text != null && text.text.Length > 0) sb.AppendLine(F("  text {0}: \"{1}\"", g.name, text.text.Replace("\n", " / ")));
+            else if (image != null && image.fillAmount < 1f) sb.AppendLine(F("  image {0}: fill {1:0.00}", g.name, image.fillAmount));
+        }
+        foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
+        return sb.ToString();
+    }
+
+    // What the canvas groups above t leave of its alpha.
+    private static float Alpha(Transform t)
+    {
+        float alpha = 1f;
+        for (; t != null; t = t.parent)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            if (group != null) alpha *= group.alpha;
+        }
+        return alpha;
+    }
+
+    private static string F(string format, params object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
+}
