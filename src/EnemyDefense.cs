@@ -327,19 +327,19 @@ public class EnemyDefense : MonoBehaviour
 				LevelLoader.NextRequestedLevel = (int)Level.World;
                 break;
             case GameMode.Normal:
-				// The Batcave level returns to the hub; any other level advances the next level
-				// index by two, the same offset AdvanceSaveLevel stores.
+				// The last level returns to the hub; any other level goes on to the next one (levels
+				// are consecutive), the same index AdvanceSaveLevel stores.
 				if (currentSave.levelIndex == (int)Level.LevelFour)
 				{
 					LevelLoader.NextRequestedLevel = (int)Level.World;
 				}
 				else
 				{
-					LevelLoader.NextRequestedLevel = currentSave.levelIndex + 2;
+					LevelLoader.NextRequestedLevel = currentSave.levelIndex + 1;
 				}
 
 				yield return LevelCutsceneRoutine ();
-			    AdvanceSaveLevel(currentSave.levelIndex + 2);
+			    AdvanceSaveLevel(currentSave.levelIndex + 1);
                 break;
         }
 

@@ -39,6 +39,7 @@ public class StatsData
         armoredGruntKills = 0;
         dynamiteGruntKills = 0;
         ghostMageKills = 0;
+        mageFireballKills = 0;
         mageKills = 0;
         cyclopsKills = 0;
         chargerKills = 0;
@@ -46,6 +47,7 @@ public class StatsData
         criticalHits = 0;
         normalHits = 0;
         ricochetHits = 0;
+        longshotHits = 0;
         arrowsDribbled = 0;
         totalArrowsShot = 0;
         timeDefending = 0;
@@ -171,12 +173,14 @@ public class StatsData
             dynamiteGruntKills = CheckedAddition(s1.dynamiteGruntKills, s2.dynamiteGruntKills),
             mageKills = CheckedAddition(s1.mageKills, s2.mageKills),
             ghostMageKills = CheckedAddition(s1.ghostMageKills, s2.ghostMageKills),
+            mageFireballKills = CheckedAddition(s1.mageFireballKills, s2.mageFireballKills),
             cyclopsKills = CheckedAddition(s1.cyclopsKills, s2.cyclopsKills),
             chargerKills = CheckedAddition(s1.chargerKills, s2.chargerKills),
             airKills = CheckedAddition(s1.airKills, s2.airKills),
             criticalHits = CheckedAddition(s1.criticalHits, s2.criticalHits),
             normalHits = CheckedAddition(s1.normalHits, s2.normalHits),
             ricochetHits = CheckedAddition(s1.ricochetHits, s2.ricochetHits),
+            longshotHits = CheckedAddition(s1.longshotHits, s2.longshotHits),
             arrowsDribbled = CheckedAddition(s1.arrowsDribbled, s2.arrowsDribbled),
             totalArrowsShot = CheckedAddition(s1.totalArrowsShot, s2.totalArrowsShot),
             playerDeaths = CheckedAddition(s1.playerDeaths, s2.playerDeaths),
