@@ -1,11 +1,171 @@
-// The level scenes (build indices 3 to 6).
+// The level scenes (build indices 3 to 6): the player on the castle wall (z = 0, facing +z), the
+// field the enemies cross from their spawn volumes along SWS paths to the wall points, the level's
+// wave system, EnemyDefense with its signs, banner and score texts, the score rules, the music and
+// the level's closing cutscene (the credits roll on LevelFour).
+using System.Collections.Generic;
+using Archery.Volume;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
 using static Kit;
 
 public static partial class Scenes
 {
     private static void LevelScene(int index)
     {
-        Head("Main Camera");
+        int level = index - Level.LevelOne;
+        PlayerRig(Vector3.zero);
+        // Dying clears the fungi mines, so their pool must be there (the mine is the special arrows'; blank until then).
+        Object.FindObjectOfType<EffectPools>().pools.Add(new FastPool((int)EffectType.FungiMine, Prefab("Fungi Mine"), 0));
+        GameObject ground = Obj("Ground", null, new Vector3(0f, -0.5f, 0f));
+        ground.tag = Arrow.terrainTag;
+        Add<BoxCollider>(ground, "size", new Vector3(400f, 1f, 400f));
+
+        // The field: spawn volumes far out, each with a path that leads in toward the wall, and
+        // the points along the top of the wall where the enemies gather.
+        Transform field = Obj("Field").transform;
+        SpawnVolume[] volumes = new SpawnVolume[3];
+        SWS.PathManager[] paths = new SWS.PathManager[3];
+        for (int i = 0; i < 3; i++)
+        {
+            float x = (i - 1) * 18f;
+            volumes[i] = Add<SpawnVolume>(Obj("Spawn Volume " + (i + 1), field, new Vector3(x, 0f, 34f)));
+            Transform path = Obj("Path " + (i + 1), field).transform;
+            Transform[] points = { Obj("Waypoint 1", path, new Vector3(x, 0f, 30f)).transform,
+                Obj("Waypoint 2", path, new Vector3(x * 0.6f, 0f, 20f)).transform, Obj("Waypoint 3", path, new Vector3(x * 0.3f, 0f, 11f)).transform };
+            paths[i] = Add<SWS.PathManager>(path.gameObject, "waypoints", points);
+        }
+        Transform[] wallPoints = new Transform[5];
+        for (int i = 0; i < wallPoints.Length; i++) wallPoints[i] = Obj("Wall Point " + (i + 1), field, new Vector3((i - 2) * 2.5f, 0f, 4f)).transform;
+        Waves.WaveSystemFor(level, field, volumes, paths);
+        EnemyPoolsRig();
+
+        Add<ScoreController>(Obj("Score Controller"), "m_grunt", 100u, "m_armoredGrunt", 150u, "m_dynamiteGrunt", 150u, "m_cyclops", 300u,
+            "m_chargingCyclops", 400u, "m_mage", 250u, "m_ghostMage", 300u, "m_fireball", 50u,
+            "m_criticalShotMultiplier", 2f, "m_longShotMultiplier", 1.5f, "m_ricochetShotMultiplier", 1.5f,
+            "multishotMultipliers", new[] { Streak(3, 1.5f, EffectType.MultishotX3), Streak(5, 2f, EffectType.MultishotX5), Streak(10, 3f, EffectType.MultishotX10) });
+        Music(level);
+
+        // EnemyDefense and what it shows: the signs in front of the wall, the banner above them.
+        GameObject defenseObject = Obj("Enemy Defense");
+        EnemyDefense defense = defenseObject.AddComponent<EnemyDefense>();
+        Transform banner = WorldCanvas("Banner", new Vector3(0f, 7f, 16f));
+        Label("Banner Title", banner, "Enemies left / Wave / Score");
+
+        Animator readyGo = Sign("Ready Go Sign", new Vector3(0f, 3f, 10f), "Ready... Go!", out Transform readyFace);
+        InventoryUpdate.Slot[] slots = new InventoryUpdate.Slot[4];
+        for (int i = 0; i < slots.Length; i++)
+        {
+            GameObject slot = Obj("Award " + (i + 1), readyFace);
+            slots[i] = new InventoryUpdate.Slot { root = slot, icon = Picture("Icon", slot.transform), count = Label("Award Count " + (i + 1), slot.transform, "") };
+        }
+        InventoryUpdate inventory = Add<InventoryUpdate>(readyGo.gameObject, "m_Slots", slots, "m_explosiveIcon", Sprite.Create("explosive icon"),
+            "m_lightningIcon", Sprite.Create("lightning icon"), "m_fungiIcon", Sprite.Create("fungi icon"), "m_frostIcon", Sprite.Create("frost icon"));
+
+        Animator stats = Sign("Stats Sign", new Vector3(0f, 3f, 10f), null, out Transform statsFace);
+        GameObject waveComplete = Obj("Wave Complete", statsFace);
+        Label("Wave Complete Title", waveComplete.transform, "Well done!");
+        GameObject youDied = Obj("You Died", statsFace);
+        Label("You Died Title", youDied.transform, "You died!");
+        SignStats signStats = Add<SignStats>(stats.gameObject, "waveComplete", waveComplete.transform, "youDied", youDied.transform,
+            "Wave", Label("Wave", statsFace, ""), "EnemiesKilled", Label("Enemies Killed", statsFace, ""), "Accuracy", Label("Accuracy", statsFace, ""),
+            "ArrowsFired", Label("Arrows Fired", statsFace, ""), "Headshots", Label("Headshots", statsFace, ""));
+
+        Animator shootContinue = Sign("Continue Sign", new Vector3(4.5f, 1.6f, 9f), "Continue", out _);
+        Add<ArrowCollisionTriggerEvents>(shootContinue.gameObject, "resetOnEnable", true, "onArrowCollisionEnter", Call(defense.ContinueSignShot));
+        Animator quit = Sign("Quit Sign", new Vector3(-4.5f, 1.6f, 9f), "Main Menu", out _);
+        Add<ArrowCollisionTriggerEvents>(quit.gameObject, "resetOnEnable", true, "onArrowCollisionEnter", Call(defense.QuitToMainMenu));
+
+        Animator newArrow = Sign("New Arrow Sign", new Vector3(0f, 3f, 10f), "New arrow!", out Transform newArrowFace);
+        NewArrowSign newArrowSign = Add<NewArrowSign>(newArrow.gameObject, "m_newArrowType", Label("New Arrow", newArrowFace, ""),
+            "m_newArrowIcon", Picture("New Arrow Icon", newArrowFace), "m_newArrowCount", Label("New Arrow Count", newArrowFace, ""),
+            "m_explosiveIcon", Sprite.Create("explosive icon"), "m_lightningIcon", Sprite.Create("lightning icon"),
+            "m_fungiIcon", Sprite.Create("fungi icon"), "m_frostIcon", Sprite.Create("frost icon"));
+        Animator moveTutorial = Sign("Move Tutorial Sign", new Vector3(0f, 3f, 10f), "Lean left and right to move along the wall", out _);
+
+        GameObject trumpet = Obj("Trumpet");
+        TrumpetAudio trumpetAudio = Add<TrumpetAudio>(trumpet, "m_play", Cue("trumpet", trumpet.transform, 2f));
+        Set(defense, "m_TrumpetAudio", trumpetAudio, "m_ReadyGoAnimator", readyGo, "m_StatsAnimator", stats, "m_ContinueAnimator", shootContinue,
+            "m_QuitAnimator", quit, "m_NewArrowAnimator", newArrow, "m_MoveTutorialAnimator", moveTutorial,
+            "m_RemainingText", Label("Enemies Left", banner, ""), "m_WaveText", Label("Wave Number", banner, ""), "m_ScoreText", Label("Score", banner, ""),
+            "m_StatsSign", signStats, "m_GameMode", EnemyDefense.GameMode.Normal, "m_newArrowController", newArrowSign, "m_inventory", inventory,
+            "m_TopOfWallPoints", wallPoints);
+
+        Cutscene(level);
     }
+
+    private static ScoreController.Multishot Streak(int streak, float multiplier, EffectType effect)
+    {
+        return new ScoreController.Multishot { streak = streak, multiplier = multiplier, effect = effect };
+    }
+
+    /// <summary>A world-space canvas at position (its texts are what the player reads there).</summary>
+    private static Transform WorldCanvas(string name, Vector3 position, Transform parent = null)
+    {
+        Canvas canvas = Canvas(name);
+        canvas.transform.SetParent(parent, false);
+        canvas.transform.localPosition = position;
+        return canvas.transform;
+    }
+
+    /// <summary>
+    /// A sign as EnemyDefense shows it: inactive until shown, an animator whose "Show" bool plays the
+    /// show and hide clips, a board that arrows hit, and a face (canvas) with its title.
+    /// </summary>
+    private static Animator Sign(string name, Vector3 position, string title, out Transform face)
+    {
+        GameObject go = Obj(name, null, position);
+        Animator a = go.AddComponent<Animator>();
+        a.AddState("Hidden", 1f, loop: true);
+        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown");
+        a.AddState("Shown", 1f, loop: true);
+        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden");
+        a.AddTransition("Hidden", "Showing", "Show", true);
+        a.AddTransition("Showing", "Hiding", "Show", false);
+        a.AddTransition("Shown", "Hiding", "Show", false);
+        a.AddTransition("Hiding", "Showing", "Show", true);
+        Add<BoxCollider>(go, "size", new Vector3(3f, 1.6f, 0.2f));
+        face = WorldCanvas(name + " Face", Vector3.zero, go.transform);
+        if (title != null) Label(name + " Title", face, title);
+        go.SetActive(false);
+        return a;
+    }
+
+    /// <summary>SwarmBackgroundMusic: wave (one clip per scene), dead and cutscene music, the stings, the ambient loop and the mixer snapshots.</summary>
+    private static void Music(int level)
+    {
+        GameObject go = Obj("Background Music");
+        AudioSource Source(string name, bool loop) { return Add<AudioSource>(Obj(name, go.transform), "playOnAwake", false, "loop", loop); }
+        AudioMixer mixer = new AudioMixer { name = "Music Mixer" };
+        AudioClip[] waveClips = new AudioClip[Names.Length];
+        for (int i = Level.LevelOne; i < waveClips.Length; i++) waveClips[i] = AudioClip.Create("wave-music-" + Names[i], 60f);
+        AudioSource ambient = Source("Ambient", true);
+        ambient.clip = AudioClip.Create("ambient-battlefield", 30f);
+        Add<SwarmBackgroundMusic>(go, "waveClip", waveClips, "cutsceneClip", AudioClip.Create("cutscene-music", 60f),
+            "waveSource", Source("Wave Music", true), "deadSource", Source("Dead Music", true), "stingSource", Source("Sting", false), "ambientSource", ambient,
+            "deadClip", AudioClip.Create("dead-music", 30f), "victoryClip", AudioClip.Create("victory-sting", 3f), "defeatClip", AudioClip.Create("defeat-sting", 3f),
+            "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
+            "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"));
+    }
+
+    /// <summary>
+    /// The level's closing cutscene, waiting inactive: on the first three levels a short flyover of
+    /// the field; on LevelFour the credits roll, which reports CutsceneDone when its last name has gone.
+    /// </summary>
+    private static void Cutscene(int level)
+    {
+        GameObject cutscene = Obj("Cutscene");
+        cutscene.SetActive(false);
+        bool last = level == Level.LevelFour - Level.LevelOne;
+        Add<LevelCutsceneController>(Obj("Level Cutscene Controller"), "m_Cutscene", cutscene, "m_Duration", last ? 0f : 6f);
+        if (!last) return;
+        Animator sign = Sign("Credits Sign", new Vector3(0f, 3f, 10f), null, out Transform face);
+        sign.transform.SetParent(cutscene.transform, true);
+        Text[] names = { Label("Credit Name 1", face, ""), Label("Credit Name 2", face, ""), Label("Credit Name 3", face, "") };
+        Add<Credits>(cutscene, "m_TimeNamesShown", 3f, "m_TimeBetweenNames", 0.5f, "m_SignAnimator", sign, "m_Title", Label("Credit Title", face, ""),
+            "m_Names", names, "m_Credits", new[] { Credit("Design", "The Castle Crew"), Credit("Programming", "The Castle Crew", "Friends of the Castle"),
+                Credit("Thanks for playing", "You") });
+    }
+
+    private static Credits.Credit Credit(string title, params string[] names) { return new Credits.Credit { title = title, names = names }; }
 }

@@ -45,7 +45,7 @@ public static class Waves
             wave.fungiCount = levelIndex >= 3 && w >= 2 ? 3u : 0;
             system.waves.Add(wave);
         }
-        Set(system, "moveTutorialWave", levelIndex == 0 ? 1 : -1,
+        Set(system, "moveTutorialWave", -1,
             "explosiveAwardWave", levelIndex == 1 ? 1 : -1,
             "lightningAwardWave", levelIndex == 2 ? 1 : -1,
             "frostAwardWave", levelIndex == 2 ? 3 : -1,
