@@ -6,6 +6,7 @@ public static partial class Scenes
 {
     private static void World()
     {
-        Head("Main Camera");
+        PlayerRig(new Vector3(0f, 10f, 0f));
+        Range(new Vector3(0f, 10f, 0f));
     }
 }
