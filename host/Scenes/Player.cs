@@ -186,7 +186,7 @@ public static partial class Scenes
     private static void ArrowHudPanel(Arrow.Type type, Transform hud, int index)
     {
         string n = type.ToString();
-        GameObject panel = Obj(n + " Panel", hud, new Vector3(index * 40f, 0f, 0f));
+        GameObject panel = Obj(n + " Panel", hud, new Vector3(index * 8f, 0f, 0f));
         Image arrowImage = Picture("Arrow", panel.transform);
         arrowImage.sprite = Sprite.Create(n + " arrow");
         Image textBackground = Picture("Text Background", panel.transform);
