@@ -19,7 +19,9 @@ public static partial class Scenes
     /// EyesOverlay.Instance are set once the scene wakes. The quiver holds the five types in
     /// Arrow.Type order (slot 0 Standard, unlocked and endless; the others locked, as a save fills
     /// them). Effect pools: ids as EffectPools.GetPool maps them; more can be added to
-    /// EffectPools.Instance's `pools` list before the scene wakes (Object.FindObjectOfType).
+    /// EffectPools.Instance's `pools` list before the scene wakes (Object.FindObjectOfType), and the
+    /// enemies' sound cues set on the AudioEffectsPlayer likewise. To face another way, turn the
+    /// returned Player's transform before the scene wakes.
     /// </summary>
     public static Player PlayerRig(Vector3 position)
     {
