@@ -1088,6 +1088,8 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 		{
 			m_NavPather.StopAllNavigation();
 			m_NavPather.DisableNavAgent();
+			// A pooled unit gets no trigger exit, so it would come back still close to the player.
+			m_NavPather.isCloseToPlayer = false;
 		}
 		
 		if (_rigidbody != null)

@@ -43,13 +43,13 @@ public class LevelTests
 
     private static void ShootSign(string sign) { ShootAt(Object.FindObjectsOfType<Animator>().First(a => a.name == sign).transform.position, Vector3.zero); }
 
-    /// <summary>Headshots every grunt of the wave as it comes, nearest first, until none is left.</summary>
-    private static void ClearWave()
+    /// <summary>Headshots every grunt of the wave once it is within reach, nearest first, until none is left.</summary>
+    private static void ClearWave(float reach)
     {
         for (int i = 0; i < 200 && EnemyDefense.Instance.currentWaveStatus[EnemyDefense.remaining] > 0; i++)
         {
             Grunt next = Alive().OrderBy(g => g.transform.position.magnitude).FirstOrDefault();
-            if (next != null && next.transform.position.magnitude < 30f) Shoot(next, true);
+            if (next != null && next.transform.position.magnitude < reach) Shoot(next, true);
             else Game.Run(0.5f);
         }
     }
@@ -193,7 +193,7 @@ public class LevelTests
     {
         StartLevel(Level.LevelOne);
         Game.Run(10f);
-        ClearWave();
+        ClearWave(4f);      // at the player, where they stand and swing
         Game.Run(1f);
         Assert.True(Playing("victory-sting"));
         Save save = SaveController.GetCurrentSave();
@@ -215,6 +215,12 @@ public class LevelTests
         Assert.True(Shown("Ready Go Sign"));
         Game.Run(6f);
         Assert.Equal("2", Text("Wave Number"));
+        // The grunts come back from their pools and walk in again.
+        Game.Run(1.2f);
+        Grunt again = Alive().First();
+        Vector3 from = again.transform.position;
+        Game.Run(1f);
+        Assert.True(Vector3.Distance(from, again.transform.position) > 2f);
     }
 
     [Fact]
