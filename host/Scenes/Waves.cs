@@ -19,15 +19,15 @@ public static class Waves
         GameObject go = parent == null ? Prefab("Wave System " + (levelIndex + 1)) : Obj("Wave System", parent);
         WaveSystem system = Add<WaveSystem>(go);
         int spawned = 0;
-        int waveCount = 3 + levelIndex;
+        int waveCount = 3 + levelIndex / 2;
         for (int w = 0; w < waveCount; w++)
         {
             Wave wave = new Wave { name = "Wave " + (w + 1) };
-            int groups = 2 + (levelIndex + w) / 2;
+            int groups = 2 + (levelIndex + w) / 3;
             for (int g = 0; g < groups; g++)
             {
                 Group group = new Group { name = "Group " + (g + 1), spawnTime = g == 0 ? 1f : 12f, spawnEarly = true };
-                int enemies = 2 + levelIndex + w / 2;
+                int enemies = 2 + (levelIndex + w) / 3;
                 for (int e = 0; e < enemies; e++)
                 {
                     // Armored grunts come from the second level on, one in three, more later on.
