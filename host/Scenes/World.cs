@@ -1,11 +1,207 @@
-// The World scene (build index 2): the hub where the menus live.
+// The World scene (build index 2): the hub where the menus live. The player faces +z: the save-slot signs
+// ahead, the wave board to the right, the start target to the left, the panel main menu behind.
+// Every sign is "clicked" by an arrow: an ArrowCollisionTriggerEvents wired to its handler, as the
+// inspector wires its UnityEvent.
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using static Kit;
 
 public static partial class Scenes
 {
     private static void World()
     {
-        Head("Main Camera");
+        Camera head = Head("Main Camera");
+        head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
+        head.gameObject.AddComponent<OVRFade>();
+        WorldMusic();
+        WorldSigns();
+        WaveBoard();
+        StartTarget();
+        Eyelids(head.transform);
+        MainMenu();
+    }
+
+    /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
+    public static GameObject Sign(string name, Transform parent, Vector3 position, string text, UnityAction handler, Vector3? size = null)
+    {
+        GameObject go = Obj(name, parent, position);
+        go.AddComponent<BoxCollider>().size = size ?? new Vector3(2f, 1f, 0.2f);
+        UnityEvent hit = new UnityEvent();
+        hit.AddListener(handler);
+        Add<ArrowCollisionTriggerEvents>(go, "onArrowCollisionEnter", hit);
+        if (text != null) Label("Text", go.transform, text);
+        return go;
+    }
+
+    // An animator with a bool that raises (true) and lowers (false) its object.
+    private static Animator ShowAnimator(GameObject go, string parameter, string hidden, string shown)
+    {
+        Animator a = go.AddComponent<Animator>();
+        a.AddParameter(parameter, AnimatorControllerParameterType.Bool, false);
+        a.AddState(hidden, 0.5f);
+        a.AddState(shown, 0.5f);
+        a.AddTransition(hidden, shown, parameter, true);
+        a.AddTransition(shown, hidden, parameter, false);
+        return a;
+    }
+
+    private static void WorldMusic()
+    {
+        AudioMixer mixer = new AudioMixer { name = "Music" };
+        GameObject go = Obj("Background Music");
+        AudioSource wave = go.AddComponent<AudioSource>(), dead = go.AddComponent<AudioSource>();
+        AudioSource sting = go.AddComponent<AudioSource>(), ambient = go.AddComponent<AudioSource>();
+        wave.loop = dead.loop = ambient.loop = true;
+        ambient.clip = AudioClip.Create("World Ambience", 30f);
+        AudioClip menu = AudioClip.Create("Menu Music", 60f);
+        Add<SwarmBackgroundMusic>(go, "waveClip", new[] { menu, menu, menu, menu, menu, menu, menu },
+            "cutsceneClip", AudioClip.Create("Cutscene Music", 60f), "waveSource", wave, "deadSource", dead, "stingSource", sting, "ambientSource", ambient,
+            "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
+            "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"),
+            "deadClip", AudioClip.Create("Dead Music", 30f), "victoryClip", AudioClip.Create("Victory Sting", 3f), "defeatClip", AudioClip.Create("Defeat Sting", 3f));
+    }
+
+    // Four slot signs in a row ahead, each with its delete sign below; the "sure" sign above them.
+    private static void WorldSigns()
+    {
+        GameObject menu = Obj("World Menu");
+        WorldMenuController controller = menu.AddComponent<WorldMenuController>();
+        worldSign[] signs = new worldSign[SaveController.numberOfSaveSlots];
+        Animator[] animators = new Animator[signs.Length];
+        for (int i = 0; i < signs.Length; i++)
+        {
+            int slot = i;
+            GameObject sign = Sign("Slot Sign " + (i + 1), menu.transform, new Vector3(-4.5f + 3f * i, 2.5f, 14f), null, () => controller.OnSignTargetHit(slot));
+            GameObject delete = Sign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.3f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
+            signs[i] = Add<worldSign>(sign, "m_deleteSign", delete, "m_text", Label("Text", sign.transform, ""));
+            animators[i] = ShowAnimator(sign, "show", "Down", "Up");
+        }
+        GameObject sure = Obj("Sure Sign", menu.transform, new Vector3(0f, 4.5f, 14f));
+        Label("Text", sure.transform, "Are you sure?");
+        Set(controller, "m_worldSigns", signs, "m_sureSign", ShowAnimator(sure, "show", "Down", "Up"), "m_signAnimators", animators);
+    }
+
+    // The wave board to the right: ten wave slots (two rows of five), Previous/Back and Next, and the
+    // sign that opens it beside the slot signs. The four levels' wave systems are prefabs it counts.
+    private static void WaveBoard()
+    {
+        GameObject board = Obj("Wave Board", null, new Vector3(12f, 0f, 8f));
+        board.transform.localRotation = Quaternion.Euler(0f, 60f, 0f);
+        WaveSelectionController controller = board.AddComponent<WaveSelectionController>();
+        Sprite empty = Sprite.Create("Shield Empty"), full = Sprite.Create("Shield Full");
+        WaveSelectionOption[] options = new WaveSelectionOption[10];
+        for (int i = 0; i < options.Length; i++)
+        {
+            int index = i;
+            GameObject option = Sign("Wave Option " + (i + 1), board.transform, new Vector3(-4f + 2f * (i % 5), 3.5f - 1.5f * (i / 5), 0f), null,
+                () => controller.HitTarget(index), new Vector3(1.5f, 1.2f, 0.2f));
+            ShowAnimator(option, "isShowing", "Hidden", "Showing");
+            Image[] shields = { Picture("Shield 1", option.transform), Picture("Shield 2", option.transform), Picture("Shield 3", option.transform) };
+            options[i] = Add<WaveSelectionOption>(option, "m_OptionText", Label("Text", option.transform, ""), "m_LockImage", Picture("Lock", option.transform),
+                "m_ShieldImages", shields, "m_emptyShieldSprite", empty, "m_fillShieldSprite", full);
+        }
+        WaveSelectButton previous = WaveButton("Previous", board.transform, new Vector3(-3f, 0.5f, 0f), controller.HitPrevious);
+        WaveSelectButton next = WaveButton("Next", board.transform, new Vector3(3f, 0.5f, 0f), controller.HitNext);
+        Set(controller, "m_positions", options, "m_previousButton", previous, "m_nextButton", next,
+            "m_waveSystems", new[] { Waves.WaveSystemFor(0, null), Waves.WaveSystemFor(1, null), Waves.WaveSystemFor(2, null), Waves.WaveSystemFor(3, null) });
+        Sign("Wave Select Sign", null, new Vector3(8f, 2.5f, 12f), "Waves", controller.ShowWavesForSave);
+    }
+
+    private static WaveSelectButton WaveButton(string name, Transform parent, Vector3 position, UnityAction handler)
+    {
+        GameObject go = Sign(name + " Button", parent, position, null, handler, new Vector3(1.8f, 0.8f, 0.2f));
+        go.SetActive(false);
+        return Add<WaveSelectButton>(go, "m_buttonLabel", Label("Text", go.transform, name));
+    }
+
+    // The start target to the left, under a barrel hung on a hinge.
+    private static void StartTarget()
+    {
+        MainMenuStartGameTarget start = null;
+        GameObject target = Sign("Start Target", null, new Vector3(-10f, 2f, 10f), "Start", () => start.StartTheGame(), new Vector3(1.5f, 1.5f, 0.3f));
+        Set(target.GetComponent<ArrowCollisionTriggerEvents>(), "maxEmits", 1u);
+        GameObject barrel = Obj("Barrel", null, new Vector3(-10f, 6f, 10f));
+        barrel.AddComponent<CapsuleCollider>();
+        start = Add<MainMenuStartGameTarget>(target, "m_barrelBody", Add<Rigidbody>(barrel, "useGravity", false, "mass", 50f), "m_barrelJoint", barrel.AddComponent<HingeJoint>());
+    }
+
+    private static void Eyelids(Transform head)
+    {
+        GameObject go = Obj("Eyelids", head);
+        Animator blink = go.AddComponent<Animator>();
+        blink.AddParameter("EyesOpen", AnimatorControllerParameterType.Bool, false);
+        blink.AddState("EyesClosed", 0.3f);
+        blink.AddState("EyesOpen", 0.3f);
+        blink.AddTransition("EyesClosed", "EyesOpen", "EyesOpen", true);
+        blink.AddTransition("EyesOpen", "EyesClosed", "EyesOpen", false);
+        Add<MainMenuEyelids>(go, "blinkAnimator", blink);
+    }
+
+    // The panel main menu behind the player: game cards (or the chosen card's Resume/Delete and its
+    // confirm prompt), and the row of buttons that swaps controls, settings and credits in.
+    private static void MainMenu()
+    {
+        Canvas canvas = Canvas("Main Menu Canvas");
+        canvas.transform.localPosition = new Vector3(0f, 0f, -12f);
+        canvas.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+        MainMenuController controller = canvas.gameObject.AddComponent<MainMenuController>();
+        CanvasGroupFader cards = MenuPanel("Game Cards", canvas.transform), buttons = MenuPanel("Main Buttons", canvas.transform);
+        CanvasGroupFader data = MenuPanel("Game Data", canvas.transform), confirm = MenuPanel("Confirm Delete", canvas.transform);
+        CanvasGroupFader controls = MenuPanel("Controls", canvas.transform), settings = MenuPanel("Settings", canvas.transform), credits = MenuPanel("Credits", canvas.transform);
+        Label("Text", controls.transform, "Hold the trigger to draw, aim with your head, let go to shoot. Double-click to switch arrows.");
+        Label("Text", settings.transform, "Settings");
+        Label("Text", credits.transform, "Credits");
+
+        GameCard[] gameCards = new GameCard[SaveController.numberOfSaveSlots];
+        MainMenuGameButton[] gameButtons = new MainMenuGameButton[gameCards.Length];
+        for (int i = 0; i < gameCards.Length; i++)
+        {
+            int slot = i;
+            GameObject card = Sign("Game Card " + (i + 1), cards.transform, new Vector3(-4.5f + 3f * i, 3f, 0f), null, () => controller.SelectGameCard(slot), new Vector3(2.5f, 2f, 0.2f));
+            CanvasGroupFader fresh = Panel("New Game", card.transform, 1f), saved = Panel("Game Data", card.transform, 0f);
+            Label("Text", fresh.transform, "New Game");
+            Image[] bows = new Image[5];
+            for (int b = 0; b < bows.Length; b++) bows[b] = Picture("Bow " + (b + 1), saved.transform);
+            Text[] arrowTexts = new Text[4];
+            for (int a = 0; a < arrowTexts.Length; a++)
+            {
+                GameObject panel = Obj("Arrow Panel " + (a + 1), saved.transform);
+                panel.AddComponent<CanvasGroup>();
+                arrowTexts[a] = Label("Count", panel.transform, "");
+                Add<MainMenuArrowPanel>(panel, "arrowImageView", Picture("Arrow", panel.transform), "arrowCountTextLabel", arrowTexts[a]);
+            }
+            gameCards[i] = Add<GameCard>(card, "newGameFader", fresh, "gameDataFader", saved, "waveText", Label("Wave", saved.transform, ""),
+                "goldText", Label("Gold", saved.transform, ""));
+            gameCards[i].bowImages.AddRange(bows);
+            gameCards[i].arrowTexts.AddRange(arrowTexts);
+            GameObject start = Obj("Start", card.transform), resume = Obj("Continue", card.transform);
+            start.AddComponent<CanvasGroup>();
+            resume.AddComponent<CanvasGroup>();
+            Label("Text", start.transform, "Start");
+            gameButtons[i] = Add<MainMenuGameButton>(card, "gameSaveIndex", i, "newGameCanvasGroup", start.GetComponent<CanvasGroup>(),
+                "continueGameCanvasGroup", resume.GetComponent<CanvasGroup>(), "waveTextLabel", Label("Wave", resume.transform, ""));
+        }
+        Sign("Resume", data.transform, new Vector3(-2f, 3f, 0f), "Resume", controller.ResumeGame);
+        Sign("Delete", data.transform, new Vector3(2f, 3f, 0f), "Delete", controller.ShowDeleteConfirm);
+        Label("Text", confirm.transform, "Delete this game?");
+        GameObject yes = Sign("Yes", confirm.transform, new Vector3(-2f, 4.5f, 0f), "Yes", controller.DeleteGame);
+        foreach (MainMenuGameButton b in gameButtons) yes.GetComponent<ArrowCollisionTriggerEvents>().onArrowCollisionEnter.AddListener(b.UpdateGUI);
+        Sign("No", confirm.transform, new Vector3(2f, 4.5f, 0f), "No", controller.CancelDelete);
+        Sign("Play", buttons.transform, new Vector3(-4.5f, 0.8f, 0f), "Play", controller.ShowMainMenu);
+        Sign("Controls Button", buttons.transform, new Vector3(-1.5f, 0.8f, 0f), "Controls", controller.ShowControls);
+        Sign("Settings Button", buttons.transform, new Vector3(1.5f, 0.8f, 0f), "Settings", controller.ShowSettings);
+        Sign("Credits Button", buttons.transform, new Vector3(4.5f, 0.8f, 0f), "Credits", controller.ShowCredits);
+        Set(controller, "mainCardsFader", cards, "mainButtonsFader", buttons, "dataFader", data, "controlsFader", controls,
+            "settingsFader", settings, "creditsFader", credits, "confirmFader", confirm, "gameCards", gameCards);
+    }
+
+    // A panel of the main menu: hidden panels are switched off, so their signs can't be hit.
+    private static CanvasGroupFader MenuPanel(string name, Transform parent)
+    {
+        CanvasGroupFader fader = Panel(name, parent, 0f);
+        Set(fader, "setActive", true, "fadeInDuration", 0.5f, "fadeOutDuration", 0.5f);
+        return fader;
     }
 }
