@@ -12,15 +12,16 @@ public static partial class Scenes
 {
     private static void World()
     {
-        Camera head = Head("Main Camera");
-        head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
+        Vector3 feet = new Vector3(0f, 10f, 0f);
+        Camera head = PlayerRig(feet).GetComponentInChildren<Camera>();
+        Range(new Vector3(0f, 10f, 0f));
         head.gameObject.AddComponent<OVRFade>();
-        WorldMusic();
-        WorldSigns();
-        WaveBoard();
-        StartTarget();
         Eyelids(head.transform);
-        MainMenu();
+        WorldMusic();
+        WorldSigns(feet);
+        WaveBoard(feet);
+        StartTarget(feet);
+        MainMenu(feet);
     }
 
     /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
@@ -64,30 +65,30 @@ public static partial class Scenes
     }
 
     // Four slot signs in a row ahead, each with its delete sign below; the "sure" sign above them.
-    private static void WorldSigns()
+    private static void WorldSigns(Vector3 feet)
     {
-        GameObject menu = Obj("World Menu");
+        GameObject menu = Obj("World Menu", null, feet);
         WorldMenuController controller = menu.AddComponent<WorldMenuController>();
         worldSign[] signs = new worldSign[SaveController.numberOfSaveSlots];
         Animator[] animators = new Animator[signs.Length];
         for (int i = 0; i < signs.Length; i++)
         {
             int slot = i;
-            GameObject sign = Sign("Slot Sign " + (i + 1), menu.transform, new Vector3(-4.5f + 3f * i, 2.5f, 14f), null, () => controller.OnSignTargetHit(slot));
-            GameObject delete = Sign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.3f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
+            GameObject sign = Sign("Slot Sign " + (i + 1), menu.transform, new Vector3(-3.75f + 2.5f * i, 4f, 18f), null, () => controller.OnSignTargetHit(slot));
+            GameObject delete = Sign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.2f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
             signs[i] = Add<worldSign>(sign, "m_deleteSign", delete, "m_text", Label("Text", sign.transform, ""));
             animators[i] = ShowAnimator(sign, "show", "Down", "Up");
         }
-        GameObject sure = Obj("Sure Sign", menu.transform, new Vector3(0f, 4.5f, 14f));
+        GameObject sure = Obj("Sure Sign", menu.transform, new Vector3(0f, 5.5f, 18f));
         Label("Text", sure.transform, "Are you sure?");
         Set(controller, "m_worldSigns", signs, "m_sureSign", ShowAnimator(sure, "show", "Down", "Up"), "m_signAnimators", animators);
     }
 
     // The wave board to the right: ten wave slots (two rows of five), Previous/Back and Next, and the
     // sign that opens it beside the slot signs. The four levels' wave systems are prefabs it counts.
-    private static void WaveBoard()
+    private static void WaveBoard(Vector3 feet)
     {
-        GameObject board = Obj("Wave Board", null, new Vector3(12f, 0f, 8f));
+        GameObject board = Obj("Wave Board", null, feet + new Vector3(12f, 0f, 8f));
         board.transform.localRotation = Quaternion.Euler(0f, 60f, 0f);
         WaveSelectionController controller = board.AddComponent<WaveSelectionController>();
         Sprite empty = Sprite.Create("Shield Empty"), full = Sprite.Create("Shield Full");
@@ -106,7 +107,7 @@ public static partial class Scenes
         WaveSelectButton next = WaveButton("Next", board.transform, new Vector3(3f, 0.5f, 0f), controller.HitNext);
         Set(controller, "m_positions", options, "m_previousButton", previous, "m_nextButton", next,
             "m_waveSystems", new[] { Waves.WaveSystemFor(0, null), Waves.WaveSystemFor(1, null), Waves.WaveSystemFor(2, null), Waves.WaveSystemFor(3, null) });
-        Sign("Wave Select Sign", null, new Vector3(8f, 2.5f, 12f), "Waves", controller.ShowWavesForSave);
+        Sign("Wave Select Sign", null, feet + new Vector3(8f, 4f, 14f), "Waves", controller.ShowWavesForSave);
     }
 
     private static WaveSelectButton WaveButton(string name, Transform parent, Vector3 position, UnityAction handler)
@@ -117,12 +118,12 @@ public static partial class Scenes
     }
 
     // The start target to the left, under a barrel hung on a hinge.
-    private static void StartTarget()
+    private static void StartTarget(Vector3 feet)
     {
         MainMenuStartGameTarget start = null;
-        GameObject target = Sign("Start Target", null, new Vector3(-10f, 2f, 10f), "Start", () => start.StartTheGame(), new Vector3(1.5f, 1.5f, 0.3f));
+        GameObject target = Sign("Start Target", null, feet + new Vector3(-10f, 2f, 10f), "Start", () => start.StartTheGame(), new Vector3(1.5f, 1.5f, 0.3f));
         Set(target.GetComponent<ArrowCollisionTriggerEvents>(), "maxEmits", 1u);
-        GameObject barrel = Obj("Barrel", null, new Vector3(-10f, 6f, 10f));
+        GameObject barrel = Obj("Barrel", null, feet + new Vector3(-10f, 5f, 11.5f));
         barrel.AddComponent<CapsuleCollider>();
         start = Add<MainMenuStartGameTarget>(target, "m_barrelBody", Add<Rigidbody>(barrel, "useGravity", false, "mass", 50f), "m_barrelJoint", barrel.AddComponent<HingeJoint>());
     }
@@ -141,10 +142,10 @@ public static partial class Scenes
 
     // The panel main menu behind the player: game cards (or the chosen card's Resume/Delete and its
     // confirm prompt), and the row of buttons that swaps controls, settings and credits in.
-    private static void MainMenu()
+    private static void MainMenu(Vector3 feet)
     {
         Canvas canvas = Canvas("Main Menu Canvas");
-        canvas.transform.localPosition = new Vector3(0f, 0f, -12f);
+        canvas.transform.localPosition = feet + new Vector3(0f, 0f, -12f);
         canvas.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
         MainMenuController controller = canvas.gameObject.AddComponent<MainMenuController>();
         CanvasGroupFader cards = MenuPanel("Game Cards", canvas.transform), buttons = MenuPanel("Main Buttons", canvas.transform);
@@ -160,7 +161,7 @@ public static partial class Scenes
         {
             int slot = i;
             GameObject card = Sign("Game Card " + (i + 1), cards.transform, new Vector3(-4.5f + 3f * i, 3f, 0f), null, () => controller.SelectGameCard(slot), new Vector3(2.5f, 2f, 0.2f));
-            CanvasGroupFader fresh = Panel("New Game", card.transform, 1f), saved = Panel("Game Data", card.transform, 0f);
+            CanvasGroupFader fresh = Panel("New Game", card.transform, 1f), saved = Panel("Saved Game", card.transform, 0f);
             Label("Text", fresh.transform, "New Game");
             Image[] bows = new Image[5];
             for (int b = 0; b < bows.Length; b++) bows[b] = Picture("Bow " + (b + 1), saved.transform);
