@@ -25,7 +25,7 @@ public static partial class Scenes
     }
 
     /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
-    public static GameObject Sign(string name, Transform parent, Vector3 position, string text, UnityAction handler, Vector3? size = null)
+    private static GameObject MenuSign(string name, Transform parent, Vector3 position, string text, UnityAction handler, Vector3? size = null)
     {
         GameObject go = Obj(name, parent, position);
         go.AddComponent<BoxCollider>().size = size ?? new Vector3(2f, 1f, 0.2f);
@@ -37,7 +37,7 @@ public static partial class Scenes
     }
 
     // An animator with a bool that raises (true) and lowers (false) its object.
-    private static Animator ShowAnimator(GameObject go, string parameter, string hidden, string shown)
+    private static Animator RaiseAnimator(GameObject go, string parameter, string hidden, string shown)
     {
         Animator a = go.AddComponent<Animator>();
         a.AddParameter(parameter, AnimatorControllerParameterType.Bool, false);
@@ -52,12 +52,12 @@ public static partial class Scenes
     {
         AudioMixer mixer = new AudioMixer { name = "Music" };
         GameObject go = Obj("Background Music");
-        AudioSource wave = go.AddComponent<AudioSource>(), dead = go.AddComponent<AudioSource>();
-        AudioSource sting = go.AddComponent<AudioSource>(), ambient = go.AddComponent<AudioSource>();
-        wave.loop = dead.loop = ambient.loop = true;
+        AudioSource Source(string name, bool loop) { return Add<AudioSource>(Obj(name, go.transform), "playOnAwake", false, "loop", loop); }
+        AudioSource wave = Source("Wave Music", true), dead = Source("Dead Music", true), sting = Source("Sting", false), ambient = Source("Ambient", true);
         ambient.clip = AudioClip.Create("World Ambience", 30f);
-        AudioClip menu = AudioClip.Create("Menu Music", 60f);
-        Add<SwarmBackgroundMusic>(go, "waveClip", new[] { menu, menu, menu, menu, menu, menu, menu },
+        AudioClip[] waveClips = new AudioClip[Names.Length];
+        waveClips[Level.World] = AudioClip.Create("Menu Music", 60f);
+        Add<SwarmBackgroundMusic>(go, "waveClip", waveClips,
             "cutsceneClip", AudioClip.Create("Cutscene Music", 60f), "waveSource", wave, "deadSource", dead, "stingSource", sting, "ambientSource", ambient,
             "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
             "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"),
@@ -74,14 +74,14 @@ public static partial class Scenes
         for (int i = 0; i < signs.Length; i++)
         {
             int slot = i;
-            GameObject sign = Sign("Slot Sign " + (i + 1), menu.transform, new Vector3(-3.75f + 2.5f * i, 4f, 18f), null, () => controller.OnSignTargetHit(slot));
-            GameObject delete = Sign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.2f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
+            GameObject sign = MenuSign("Slot Sign " + (i + 1), menu.transform, new Vector3(-3.75f + 2.5f * i, 4f, 18f), null, () => controller.OnSignTargetHit(slot));
+            GameObject delete = MenuSign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.2f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
             signs[i] = Add<worldSign>(sign, "m_deleteSign", delete, "m_text", Label("Text", sign.transform, ""));
-            animators[i] = ShowAnimator(sign, "show", "Down", "Up");
+            animators[i] = RaiseAnimator(sign, "show", "Down", "Up");
         }
         GameObject sure = Obj("Sure Sign", menu.transform, new Vector3(0f, 5.5f, 18f));
         Label("Text", sure.transform, "Are you sure?");
-        Set(controller, "m_worldSigns", signs, "m_sureSign", ShowAnimator(sure, "show", "Down", "Up"), "m_signAnimators", animators);
+        Set(controller, "m_worldSigns", signs, "m_sureSign", RaiseAnimator(sure, "show", "Down", "Up"), "m_signAnimators", animators);
     }
 
     // The wave board to the right: ten wave slots (two rows of five), Previous/Back and Next, and the
@@ -96,9 +96,9 @@ public static partial class Scenes
         for (int i = 0; i < options.Length; i++)
         {
             int index = i;
-            GameObject option = Sign("Wave Option " + (i + 1), board.transform, new Vector3(-4f + 2f * (i % 5), 3.5f - 1.5f * (i / 5), 0f), null,
+            GameObject option = MenuSign("Wave Option " + (i + 1), board.transform, new Vector3(-4f + 2f * (i % 5), 3.5f - 1.5f * (i / 5), 0f), null,
                 () => controller.HitTarget(index), new Vector3(1.5f, 1.2f, 0.2f));
-            ShowAnimator(option, "isShowing", "Hidden", "Showing");
+            RaiseAnimator(option, "isShowing", "Hidden", "Showing");
             Image[] shields = { Picture("Shield 1", option.transform), Picture("Shield 2", option.transform), Picture("Shield 3", option.transform) };
             options[i] = Add<WaveSelectionOption>(option, "m_OptionText", Label("Text", option.transform, ""), "m_LockImage", Picture("Lock", option.transform),
                 "m_ShieldImages", shields, "m_emptyShieldSprite", empty, "m_fillShieldSprite", full);
@@ -107,12 +107,12 @@ public static partial class Scenes
         WaveSelectButton next = WaveButton("Next", board.transform, new Vector3(3f, 0.5f, 0f), controller.HitNext);
         Set(controller, "m_positions", options, "m_previousButton", previous, "m_nextButton", next,
             "m_waveSystems", new[] { Waves.WaveSystemFor(0, null), Waves.WaveSystemFor(1, null), Waves.WaveSystemFor(2, null), Waves.WaveSystemFor(3, null) });
-        Sign("Wave Select Sign", null, feet + new Vector3(8f, 4f, 14f), "Waves", controller.ShowWavesForSave);
+        MenuSign("Wave Select Sign", null, feet + new Vector3(8f, 4f, 14f), "Waves", controller.ShowWavesForSave);
     }
 
     private static WaveSelectButton WaveButton(string name, Transform parent, Vector3 position, UnityAction handler)
     {
-        GameObject go = Sign(name + " Button", parent, position, null, handler, new Vector3(1.8f, 0.8f, 0.2f));
+        GameObject go = MenuSign(name + " Button", parent, position, null, handler, new Vector3(1.8f, 0.8f, 0.2f));
         go.SetActive(false);
         return Add<WaveSelectButton>(go, "m_buttonLabel", Label("Text", go.transform, name));
     }
@@ -121,7 +121,7 @@ public static partial class Scenes
     private static void StartTarget(Vector3 feet)
     {
         MainMenuStartGameTarget start = null;
-        GameObject target = Sign("Start Target", null, feet + new Vector3(-10f, 2f, 10f), "Start", () => start.StartTheGame(), new Vector3(1.5f, 1.5f, 0.3f));
+        GameObject target = MenuSign("Start Target", null, feet + new Vector3(-10f, 2f, 10f), "Start", () => start.StartTheGame(), new Vector3(1.5f, 1.5f, 0.3f));
         Set(target.GetComponent<ArrowCollisionTriggerEvents>(), "maxEmits", 1u);
         GameObject barrel = Obj("Barrel", null, feet + new Vector3(-10f, 5f, 11.5f));
         barrel.AddComponent<CapsuleCollider>();
@@ -160,7 +160,7 @@ public static partial class Scenes
         for (int i = 0; i < gameCards.Length; i++)
         {
             int slot = i;
-            GameObject card = Sign("Game Card " + (i + 1), cards.transform, new Vector3(-4.5f + 3f * i, 3f, 0f), null, () => controller.SelectGameCard(slot), new Vector3(2.5f, 2f, 0.2f));
+            GameObject card = MenuSign("Game Card " + (i + 1), cards.transform, new Vector3(-4.5f + 3f * i, 3f, 0f), null, () => controller.SelectGameCard(slot), new Vector3(2.5f, 2f, 0.2f));
             CanvasGroupFader fresh = Panel("New Game", card.transform, 1f), saved = Panel("Saved Game", card.transform, 0f);
             Label("Text", fresh.transform, "New Game");
             Image[] bows = new Image[5];
@@ -184,16 +184,16 @@ public static partial class Scenes
             gameButtons[i] = Add<MainMenuGameButton>(card, "gameSaveIndex", i, "newGameCanvasGroup", start.GetComponent<CanvasGroup>(),
                 "continueGameCanvasGroup", resume.GetComponent<CanvasGroup>(), "waveTextLabel", Label("Wave", resume.transform, ""));
         }
-        Sign("Resume", data.transform, new Vector3(-2f, 3f, 0f), "Resume", controller.ResumeGame);
-        Sign("Delete", data.transform, new Vector3(2f, 3f, 0f), "Delete", controller.ShowDeleteConfirm);
+        MenuSign("Resume", data.transform, new Vector3(-2f, 3f, 0f), "Resume", controller.ResumeGame);
+        MenuSign("Delete", data.transform, new Vector3(2f, 3f, 0f), "Delete", controller.ShowDeleteConfirm);
         Label("Text", confirm.transform, "Delete this game?");
-        GameObject yes = Sign("Yes", confirm.transform, new Vector3(-2f, 4.5f, 0f), "Yes", controller.DeleteGame);
+        GameObject yes = MenuSign("Yes", confirm.transform, new Vector3(-2f, 4.5f, 0f), "Yes", controller.DeleteGame);
         foreach (MainMenuGameButton b in gameButtons) yes.GetComponent<ArrowCollisionTriggerEvents>().onArrowCollisionEnter.AddListener(b.UpdateGUI);
-        Sign("No", confirm.transform, new Vector3(2f, 4.5f, 0f), "No", controller.CancelDelete);
-        Sign("Play", buttons.transform, new Vector3(-4.5f, 0.8f, 0f), "Play", controller.ShowMainMenu);
-        Sign("Controls Button", buttons.transform, new Vector3(-1.5f, 0.8f, 0f), "Controls", controller.ShowControls);
-        Sign("Settings Button", buttons.transform, new Vector3(1.5f, 0.8f, 0f), "Settings", controller.ShowSettings);
-        Sign("Credits Button", buttons.transform, new Vector3(4.5f, 0.8f, 0f), "Credits", controller.ShowCredits);
+        MenuSign("No", confirm.transform, new Vector3(2f, 4.5f, 0f), "No", controller.CancelDelete);
+        MenuSign("Play", buttons.transform, new Vector3(-4.5f, 0.8f, 0f), "Play", controller.ShowMainMenu);
+        MenuSign("Controls Button", buttons.transform, new Vector3(-1.5f, 0.8f, 0f), "Controls", controller.ShowControls);
+        MenuSign("Settings Button", buttons.transform, new Vector3(1.5f, 0.8f, 0f), "Settings", controller.ShowSettings);
+        MenuSign("Credits Button", buttons.transform, new Vector3(4.5f, 0.8f, 0f), "Credits", controller.ShowCredits);
         Set(controller, "mainCardsFader", cards, "mainButtonsFader", buttons, "dataFader", data, "controlsFader", controls,
             "settingsFader", settings, "creditsFader", credits, "confirmFader", confirm, "gameCards", gameCards);
     }
