@@ -19,7 +19,7 @@ public static class Waves
         GameObject go = parent == null ? Prefab("Wave System " + (levelIndex + 1)) : Obj("Wave System", parent);
         WaveSystem system = Add<WaveSystem>(go);
         int spawned = 0;
-        int waveCount = 3 + levelIndex / 2;
+        int waveCount = 3 + levelIndex;
         for (int w = 0; w < waveCount; w++)
         {
             Wave wave = new Wave { name = "Wave " + (w + 1) };

@@ -284,7 +284,7 @@ public class LevelTests
     [Fact]
     public void TheLastLevelRollsTheCreditsMarksTheGameCompleteAndReturnsToWorld()
     {
-        StartLevel(Level.LevelFour, 4, s => s.maxLevelIndex = Level.LevelFour);
+        StartLevel(Level.LevelFour, 6, s => s.maxLevelIndex = Level.LevelFour);
         Game.Run(2f);
         Assert.Equal("Design", Text("Credit Title"));
         Assert.Equal("The Castle Crew", Text("Credit Name 1"));
