@@ -12,8 +12,7 @@ public class DynamiteGrunt : Grunt {
         m_Explosive.ResetCompletely();
     }
 
-    protected override void UpdateAttack() {
-        base.UpdateAttack ();
+    private void LateUpdate() {
         UpdateExplosiveMaterial();
     }
 

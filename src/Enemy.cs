@@ -1074,6 +1074,7 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 		else
 			Debug.LogWarning(transform.name + "'s animator is not initialized");
 		
+		deathFadeOutLerp = 0f;
 		if (m_UnitMaterialInstance != null)
 			m_UnitMaterialInstance.SetFloat(deathFadeOutHash, 0f);
 	}

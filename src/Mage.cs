@@ -146,6 +146,7 @@ public class Mage : Enemy
 
 		// The next cooldown is chosen here, at the start of each attack.
 		m_AttackCooldownElapsedTime = 0.0f;
+		m_ReadyToAttack = false;
 		m_AttackCooldownTime = Random.Range(attackMinCooldown, attackMaxCooldown);
 
 		// Setup the rotation direction.

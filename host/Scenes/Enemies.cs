@@ -21,6 +21,7 @@ public static partial class Scenes
             new FastPool(1, GruntPrefab<Grunt>("Grunt", 150u, false), 6),
             new FastPool(2, GruntPrefab<ArmoredGrunt>("Armored Grunt", 250u, true), 3)
         });
+        EnemyTypePools(pools.pools);
         go.SetActive(true);
         GruntCues();
         return pools;

@@ -9,6 +9,10 @@ using static Kit;
 
 public static class Waves
 {
+    // The other types in the order the levels bring them in: dynamite grunts from the first level,
+    // cyclopes and mages from the second, charging cyclopes from the third, ghost mages on the fourth.
+    private static readonly Enemy.Type[] s_Others = { Enemy.Type.DynamiteGrunt, Enemy.Type.Cyclops, Enemy.Type.Mage, Enemy.Type.Charger, Enemy.Type.GhostMage };
+
     /// <summary>
     /// The WaveSystem of level levelIndex (0 LevelOne .. 3 LevelFour) on a new object under parent;
     /// with parent null it is a prefab (for the World's wave board, which only counts the waves).
@@ -35,7 +39,11 @@ public static class Waves
                     SpawnVolume volume = volumes == null ? null : volumes[spawned % volumes.Length];
                     SWS.PathManager path = paths == null ? null : paths[spawned % paths.Length];
                     spawned++;
-                    group.spawnEvents.Add(new SpawnEvent(armored ? Enemy.Type.ArmoredGrunt : Enemy.Type.Grunt, e == 0 ? 0f : 1.5f, volume, path));
+                    Enemy.Type type = armored ? Enemy.Type.ArmoredGrunt : Enemy.Type.Grunt;
+                    // From the second wave on, the second enemy of each group after the first is one of the
+                    // other types the level has, in turn.
+                    if (w >= 1 && g >= 1 && e == 1) type = s_Others[(w + g) % (levelIndex == 0 ? 1 : levelIndex + 2)];
+                    group.spawnEvents.Add(new SpawnEvent(type, e == 0 ? 0f : 1.5f, volume, path));
                 }
                 wave.groups.Add(group);
             }
