@@ -52,6 +52,7 @@ public class GamePadDetector : MonoBehaviour
 
     private void Start()
     {
+        StartCoroutine( CheckForGamePadRoutine() );
     }
 
     private void OnDestroy()

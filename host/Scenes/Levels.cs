@@ -7,5 +7,6 @@ public static partial class Scenes
     private static void LevelScene(int index)
     {
         Head("Main Camera");
+        LevelHelpers();
     }
 }

@@ -40,6 +40,7 @@ public static partial class Scenes
         Picture("Logo", unity.transform); Picture("Logo", zalveTra.transform); Picture("Logo", coTR.transform);
         Add<SplashController>(Obj("Splash"), "unityFader", unity, "zalveTraFader", zalveTra, "coTRFader", coTR);
         Add<LoadSceneOnPress>(Obj("Skip"), "sceneName", Names[Level.Loading], "loadingText", Label("Loading Text", canvas.transform, ""));
+        SplashHelpers();
     }
 
     private static void Loading()

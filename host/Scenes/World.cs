@@ -7,5 +7,6 @@ public static partial class Scenes
     private static void World()
     {
         Head("Main Camera");
+        WorldHelpers();
     }
 }

@@ -54,7 +54,14 @@ namespace UnityEngine
             foreach (Object o in Engine.Find(typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.Find(type)).ToArray(); }
+        /// <summary>The array's element type is `type`, as Unity makes it, so `as T[]` works on it.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>(Engine.Find(type));
+            Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(result);
+            return result;
+        }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
@@ -594,7 +601,8 @@ namespace UnityEngine
         public static bool GetButton(string name) { return s_ButtonsHeld.Contains(name); }
         public static bool GetButtonDown(string name) { return s_ButtonsDown.Contains(name); }
         public static bool GetButtonUp(string name) { return s_ButtonsUp.Contains(name); }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        internal static string[] s_JoystickNames = new string[0];
+        public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 
         internal static void EndFrame()
         {

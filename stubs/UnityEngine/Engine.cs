@@ -41,7 +41,7 @@ namespace UnityEngine.Hosting
             s_SceneNames = sceneNames; s_BuildScene = buildScene;
             s_PendingScene = -1; s_PendingOp = null; s_FixedAccumulator = 0f;
             Time.s_Time = Time.s_UnscaledTime = Time.s_FixedTime = 0f; Time.s_FrameCount = 0; Time.timeScale = 1f;
-            Input.s_Held.Clear(); Input.s_ButtonsHeld.Clear(); Input.EndFrame();
+            Input.s_Held.Clear(); Input.s_ButtonsHeld.Clear(); Input.EndFrame(); Input.s_JoystickNames = new string[0];
             Application.ResetCallbacks();
             QuitRequested = false;
             Load(startScene);
@@ -74,6 +74,9 @@ namespace UnityEngine.Hosting
             if (down) { if (Input.s_ButtonsHeld.Add(name)) Input.s_ButtonsDown.Add(name); }
             else if (Input.s_ButtonsHeld.Remove(name)) Input.s_ButtonsUp.Add(name);
         }
+
+        /// <summary>Plugs a gamepad in (its name listed) or unplugs it (its entry left empty, as Unity leaves it).</summary>
+        public static void SetGamepad(bool connected) { Input.s_JoystickNames = new[] { connected ? "Gamepad" : "" }; }
 
         /// <summary>One frame of 1/60 s, in Unity's order.</summary>
         public static void Step()

@@ -1,0 +1,176 @@
+// The helpers' objects, each where the game has it: the frame rate at start-up; on the head, the eye
+// cameras with their fade, the aim zoom, a UI camera keeping the head's view and the gaze; in the hub,
+// the gamepad message, the version text, the tips sign and the menus' small UI and scene behaviours;
+// on the levels' wall, the walk along it, its door and trigger, the teleport positions and the death
+// canvas. Scenes.cs, World.cs and Levels.cs call these, one line each.
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using static Kit;
+
+public static partial class Scenes
+{
+    /// <summary>Splash: the frame rate is set once, at start-up.</summary>
+    private static void SplashHelpers()
+    {
+        Add<TargetFPS>(Obj("Target FPS"));
+    }
+
+    /// <summary>The head's helpers (the hub and the levels): each eye camera has its fade and CameraFOV
+    /// zooms them, AimFOV zooms the head camera, the UI camera matches the head's view, and the gaze
+    /// looks out from the head.</summary>
+    private static OVRFade[] HeadHelpers(Camera head)
+    {
+        GameObject go = head.gameObject;
+        Camera left = Obj("LeftEyeAnchor", head.transform, new Vector3(-0.032f, 0f, 0f)).AddComponent<Camera>();
+        Camera right = Obj("RightEyeAnchor", head.transform, new Vector3(0.032f, 0f, 0f)).AddComponent<Camera>();
+        OVRFade[] fades = { left.gameObject.AddComponent<OVRFade>(), right.gameObject.AddComponent<OVRFade>() };
+        Add<CameraFOV>(go, "m_LeftEye", left, "m_RightEye", right);
+        Add<AimFOV>(go);
+        Add<AimInput>(go);
+        Camera ui = Obj("UI Camera", head.transform).AddComponent<Camera>();
+        ui.cullingMask = 1 << LayerMask.NameToLayer("UI");
+        Add<MatchFOV>(ui.gameObject, "m_OtherCamera", head);
+        Add<PlayerGaze>(go);
+        return fades;
+    }
+
+    /// <summary>The hub (World).</summary>
+    private static void WorldHelpers()
+    {
+        Camera head = Camera.main;
+        Vector3 eye = head.transform.position;
+        HeadHelpers(head);
+
+        // The gamepad message, on a screen-space canvas of its own.
+        GameObject detector = Obj("GamePad Detector");
+        Canvas screen = Canvas("Screen Canvas");
+        screen.transform.SetParent(detector.transform, false);
+        CanvasGroupFader message = Panel("Gamepad Message", screen.transform, 0f);
+        Label("Text", message.transform, "Connect a gamepad to play");
+        Add<GamePadDetector>(detector, "screenSpaceCanvas", screen, "messageFader", message);
+
+        // Below the menus: the build version, the welcome banner, the hint to shoot with its flash
+        // and shine, the score counter, the save cards' grid and a card's colour, the options panel
+        // that slides down.
+        Canvas info = Canvas("Info Canvas");
+        info.transform.position = eye + new Vector3(0f, -1.5f, 6f);
+        Add<TextBundleVersion>(Label("Version", info.transform, "").gameObject);
+        Add<TimedDestroy>(Label("Welcome Banner", info.transform, "Welcome to the castle").gameObject, "m_DestroyTime", 5f);
+        Image hint = Picture("Shoot Hint", info.transform);
+        Add<FlashImageRenderer>(hint.gameObject);
+        Add<flashDown>(Picture("Shine", hint.transform).gameObject);
+        Add<TextNumberCounter>(Label("Score Counter", info.transform, "").gameObject);
+        GameObject grid = Obj("Cards Grid", info.transform);
+        grid.AddComponent<RectTransform>().sizeDelta = new Vector2(800f, 200f);
+        Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedColumnCount, "constraintCount", 4);
+        Add<GridLayoutSize>(grid);
+        Add<PolychromeImage>(Picture("Card Background", grid.transform).gameObject);
+        GameObject options = new GameObject("Options Panel", typeof(RectTransform));
+        options.transform.SetParent(info.transform, false);
+        Set(options.transform, "anchorMin", new Vector2(0f, 1f), "anchorMax", new Vector2(1f, 2f));
+        Add<CanvasGroupSlider>(options, "StartMin", new Vector2(0f, 1f), "StartMax", new Vector2(1f, 2f), "EndMin", Vector2.zero, "EndMax", Vector2.one);
+
+        // Behind the player: a tip that changes while nobody looks.
+        Canvas tips = Canvas("Tips Sign");
+        tips.transform.position = eye + new Vector3(0f, 0f, -6f);
+        tips.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Text tip = Label("Tip", tips.transform, "Aim with your head; hold the trigger to draw.");
+        Add<UnseenTextRandomizer>(tips.gameObject, "mainCamera", head, "visibleRectTransform", tip.rectTransform, "textLabel", tip, "goInOrder", true,
+            "randomTexts", new[] { tip.text, "Hold the left shoulder button to zoom.", "Headshots kill at once.", "Double-click to switch arrows." });
+
+        // The hub's scenery: a display arrow spinning, the menus turning with the head, a flag
+        // writhing, a marker flashing, and a practice ball on its pedestal.
+        Add<Spinner>(Obj("Arrow Display", null, eye + new Vector3(2f, -0.5f, 4f)));
+        Add<RotationAlign>(Obj("Menu Anchor", null, eye), "m_Target", head.transform, "m_AlignYaw", true);
+        Add<Writhe>(Obj("Banner Flag", null, eye + new Vector3(-4f, 2f, 8f)));
+        Add<FlashSpriteRenderer>(Obj("Target Marker", null, eye + new Vector3(0f, 0f, 10f)), "flashDuration", 0.5f).gameObject.AddComponent<SpriteRenderer>();
+        GameObject pedestal = Obj("Pedestal", null, eye + new Vector3(3f, -2f, 5f));
+        pedestal.AddComponent<BoxCollider>();
+        GameObject ball = Obj("Practice Ball", null, pedestal.transform.position + new Vector3(0f, 1.5f, 0f));
+        ball.AddComponent<SphereCollider>().radius = 0.25f;
+        ball.AddComponent<Rigidbody>();
+        ball.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Ball" };
+        Add<ChangeColorOnCollision>(ball);
+        Add<OutOfBoundsReset>(ball);
+    }
+
+    /// <summary>The levels: the scene fades in from black; the wall walk (its path, the tower door
+    /// that blocks it with the trigger before it, the player's movement), the teleport positions and
+    /// the death canvas.</summary>
+    private static void LevelHelpers()
+    {
+        Camera head = Camera.main;
+        OVRFade[] fades = HeadHelpers(head);
+        GenericStarter starter = Add<GenericStarter>(Obj("Fade In"), "onAwake", new UnityEvent(), "onStart", new UnityEvent());
+        foreach (OVRFade fade in fades)
+        {
+            starter.onAwake.AddListener(fade.BlackOut);
+            starter.onStart.AddListener(fade.FadeIn);
+        }
+
+        Vector3 feet = head.transform.position;
+        Player player = Object.FindObjectOfType<Player>();
+        if (player != null) feet = player.transform.position;
+
+        // The wall's path from its left end to its right, through the player's place.
+        GameObject wall = Obj("Wall Path");
+        Transform[] points = new Transform[5];
+        for (int i = 0; i < points.Length; i++) points[i] = Obj("Point " + i, wall.transform, feet + new Vector3(-10f + 5f * i, 0f, 0.3f * (i % 2))).transform;
+        var spline = Add<SplineWallTraversal>(wall);
+        Set(spline, "m_SplinePoints", SplinePoints(points));
+
+        // The tower door on the right blocks the way; walking up to it creaks it.
+        GameObject door = Obj("Tower Door", null, feet + new Vector3(7f, 0f, 0f));
+        door.layer = LayerMask.NameToLayer("PlayerBlocker");
+        door.AddComponent<BoxCollider>().size = new Vector3(0.5f, 3f, 3f);
+        door.AddComponent<Rigidbody>().isKinematic = true;
+        GameObject doorway = Obj("Doorway Trigger", null, feet + new Vector3(5.5f, 0f, 0f));
+        BoxCollider zone = doorway.AddComponent<BoxCollider>();
+        zone.size = new Vector3(1f, 3f, 3f);
+        zone.isTrigger = true;
+        AudioSource creak = doorway.AddComponent<AudioSource>();
+        creak.playOnAwake = false;
+        creak.clip = AudioClip.Create("Door Creak", 1.5f);
+        Add<PlayerCollisionTriggerEvents>(doorway, "onPlayerTriggerEnter", new UnityEvent()).onPlayerTriggerEnter.AddListener(creak.Play);
+
+        // Teleport positions along the wall, each a gaze target with its glow.
+        Position[] positions = new Position[3];
+        for (int i = 0; i < positions.Length; i++)
+        {
+            GameObject p = Obj("Position " + i, null, feet + new Vector3(-6f + 6f * i, 0f, 0f));
+            p.layer = LayerMask.NameToLayer("PlayerGaze");
+            p.AddComponent<Rigidbody>().isKinematic = true;
+            Set(p.AddComponent<SphereCollider>(), "center", Vector3.up, "radius", 1f, "isTrigger", true);
+            positions[i] = Add<Position>(p, "m_highlightGlow", Obj("Glow", p.transform));
+        }
+        Add<TeleportPositions>(Obj("Teleport Positions"), "m_Positions", positions);
+
+        if (player != null)
+        {
+            CharacterController controller = player.GetComponent<CharacterController>() ?? player.gameObject.AddComponent<CharacterController>();
+            AudioSource step = player.gameObject.AddComponent<AudioSource>();
+            step.playOnAwake = false;
+            LimitedAudio footsteps = new LimitedAudio { audioClips = new System.Collections.Generic.List<AudioClip> { AudioClip.Create("Footstep", 0.3f) } };
+            Set(footsteps, "m_audioSources", new System.Collections.Generic.List<AudioSource> { step });
+            Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
+        }
+
+        // The death canvas, hidden until the player dies.
+        Canvas dead = Canvas("Dead Canvas");
+        dead.transform.position = feet + new Vector3(0f, 0f, 3f);
+        dead.gameObject.AddComponent<CanvasGroup>();
+        dead.gameObject.AddComponent<CanvasGroupFader>();
+        dead.gameObject.AddComponent<DeadCanvas>();
+        Label("Text", dead.transform, "You died");
+    }
+
+    // SplineWallTraversal's list of its private SplineFocus entries, as the inspector fills it.
+    private static object SplinePoints(Transform[] points)
+    {
+        System.Type focus = typeof(SplineWallTraversal).GetNestedType("SplineFocus", System.Reflection.BindingFlags.NonPublic);
+        var list = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(focus));
+        foreach (Transform t in points) list.Add(System.Activator.CreateInstance(focus, t, 0f));
+        return list;
+    }
+}
