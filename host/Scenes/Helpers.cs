@@ -63,7 +63,7 @@ public static partial class Scenes
         Add<TextNumberCounter>(Label("Score Counter", info.transform, "").gameObject);
         GameObject grid = Obj("Cards Grid", info.transform);
         grid.AddComponent<RectTransform>().sizeDelta = new Vector2(800f, 200f);
-        Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedColumnCount, "constraintCount", 4);
+        Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedRowCount, "constraintCount", 4);
         Add<GridLayoutSize>(grid);
         Add<PolychromeImage>(Picture("Card Background", grid.transform).gameObject);
         GameObject options = new GameObject("Options Panel", typeof(RectTransform));

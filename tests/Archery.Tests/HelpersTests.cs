@@ -148,4 +148,95 @@ public class HelpersTests
         Game.Run(0.1f);
         Assert.Equal(75, Application.targetFrameRate);
     }
+
+    [Fact]
+    public void HubImagesFlashAndSweep()
+    {
+        Game.Start(Level.World);
+        Image hint = Named<Image>("Shoot Hint");
+        SpriteRenderer marker = Named<SpriteRenderer>("Target Marker");
+        RectTransform shine = Named<Image>("Shine").rectTransform;
+        Game.Run(0.25f);
+        Assert.Equal(0.5f, shine.anchorMax.y, 2);
+        Assert.Equal(-0.5f, shine.anchorMin.y, 2);
+        Assert.Equal(0.5f, marker.color.a, 1);
+        Game.Run(0.25f);
+        Assert.Equal(0.5f, hint.color.a, 1);
+        Assert.InRange(marker.color.a, 0f, 0.05f);
+        Game.Run(0.5f);
+        Assert.InRange(hint.color.a, 0f, 0.05f);
+        Assert.InRange(marker.color.a, 0.95f, 1f);
+        Game.Run(1f);
+        Assert.InRange(hint.color.a, 0.95f, 1f);
+    }
+
+    [Fact]
+    public void HubCounterGridCardColourAndOptionsSlider()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        Assert.Equal(new Vector2(200f, 200f), Game.Find<GridLayoutGroup>().cellSize);
+
+        TextNumberCounter counter = Game.Find<TextNumberCounter>();
+        counter.targetNumber = 1000;
+        Game.Run(1f / 60f);
+        Assert.Equal("821", counter.textField.text);
+        Game.Run(3f);
+        Assert.Equal("1000", counter.textField.text);
+
+        PolychromeImage card = Game.Find<PolychromeImage>();
+        card.SetColor(1);
+        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
+        card.SetColor(2);
+        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
+
+        CanvasGroupSlider options = Game.Find<CanvasGroupSlider>();
+        options.StartCoroutine(options.SlideInPanelRoutine());
+        Game.Run(0.5f);
+        Assert.Equal(0.5f, options.GetComponent<RectTransform>().anchorMin.y, 1);
+        Game.Run(0.6f);
+        Assert.True(options.IsShown);
+        options.StartCoroutine(options.SlideOutPanelRoutine());
+        Game.Run(1.1f);
+        Assert.True(options.IsHidden);
+    }
+
+    [Fact]
+    public void HubSceneryTurnsWrithesAndTheBallChangesColourAndComesBack()
+    {
+        Game.Start(Level.World);
+        Transform spinner = Game.Find<Spinner>().transform;
+        Transform anchor = Game.Find<RotationAlign>().transform;
+        Writhe flag = Game.Find<Writhe>();
+        GameObject ball = Game.Find<ChangeColorOnCollision>().gameObject;
+        Vector3 start = ball.transform.position;
+        Color before = ball.GetComponent<MeshRenderer>().sharedMaterial.color;
+        Game.Do("look 30 20", "wait 1");
+        Assert.Equal(45f, spinner.eulerAngles.y, 1);
+        Assert.Equal(30f, anchor.eulerAngles.y, 1);
+        Assert.Equal(0f, anchor.eulerAngles.x, 1);
+        Assert.NotEqual(Quaternion.identity, flag.transform.localRotation);
+        Assert.True(Quaternion.Angle(Quaternion.identity, flag.transform.localRotation) < 9f);
+        flag.enabled = false;
+        Assert.Equal(Quaternion.identity, flag.transform.localRotation);
+        Assert.NotEqual(before, ball.GetComponent<MeshRenderer>().material.color);
+        Assert.True(ball.transform.position.y < start.y);
+
+        ball.transform.position = new Vector3(0f, -60f, 0f);
+        Game.Run(1f / 60f);
+        Assert.Equal(start, ball.transform.position);
+    }
+
+    [Fact]
+    public void LoadingGruntsFadeOutOneAfterTheOtherWhileTimeStands()
+    {
+        Game.Start(Level.Loading);
+        SpriteFader left = Named<SpriteFader>("Left Grunt"), right = Named<SpriteFader>("Right Grunt");
+        Game.Run(1.1f);
+        Assert.InRange(left.Alpha, 0.3f, 0.7f);
+        Assert.True(right.IsShown);
+        Game.Run(1f);
+        Assert.True(left.IsHidden);
+        Assert.InRange(right.Alpha, 0.3f, 0.7f);
+    }
 }
