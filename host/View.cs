@@ -44,6 +44,7 @@ public static class View
             if (text != null && text.text.Length > 0) sb.AppendLine(F("  text {0}: \"{1}\"", g.name, text.text.Replace("\n", " / ")));
             else if (image != null && image.fillAmount < 1f) sb.AppendLine(F("  image {0}: fill {1:0.00}", g.name, image.fillAmount));
         }
+        sb.Append(Scenes.HelpersView());
         foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
         return sb.ToString();
     }

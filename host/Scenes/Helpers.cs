@@ -173,4 +173,37 @@ public static partial class Scenes
         foreach (Transform t in points) list.Add(System.Activator.CreateInstance(focus, t, 0f));
         return list;
     }
+
+    /// <summary>For `show`: the head's field of view, the eye cameras' fade, and the states of the eyes
+    /// overlay's layers and of the main menu's eyelids, as the player sees them.</summary>
+    public static string HelpersView()
+    {
+        Camera head = Camera.main;
+        if (head == null) return "";
+        string view = string.Format(System.Globalization.CultureInfo.InvariantCulture, "  view: field of view {0:0.#}", head.fieldOfView);
+        foreach (OVRFade fade in Object.FindObjectsOfType<OVRFade>())
+        {
+            if (Get<bool>(fade, "m_IsGUIMode")) { view += ", GUI only"; break; }
+            if (Get<bool>(fade, "m_IsFading")) { view += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", faded {0:0.00}", Get<Material>(fade, "m_FadeMaterial").color.a); break; }
+        }
+        view += "\n";
+        if (EyesOverlay.Instance != null)
+            view += "  eyes overlay: " + States(EyesOverlay.Instance.GetComponent<Animator>(), EyesOverlay.fadeTransparentStateName, EyesOverlay.fadeRedToBlackStateName, EyesOverlay.fadeBlackStateName,
+                EyesOverlay.eyesOpenedStateName, EyesOverlay.eyesClosedStateName, EyesOverlay.hiddenCursorStateName, EyesOverlay.shownCursorStateName,
+                EyesOverlay.hiddenGearVRCircleStateName, EyesOverlay.shownGearVRCircleStateName, EyesOverlay.hiddenGearVRVolumeBarStateName, EyesOverlay.shownGearVRVolumeBarStateName) + "\n";
+        MainMenuEyelids eyelids = Object.FindObjectOfType<MainMenuEyelids>();
+        if (eyelids != null && eyelids.blinkAnimator != null) view += "  eyelids: " + States(eyelids.blinkAnimator, "EyesOpen", "EyesClosed") + "\n";
+        return view;
+    }
+
+    // The current state of each of the animator's layers, found among these names.
+    private static string States(Animator animator, params string[] names)
+    {
+        var shown = new System.Collections.Generic.List<string>();
+        if (animator == null || !animator.isActiveAndEnabled) return "";
+        for (int l = 0; l < animator.layerCount; l++)
+            foreach (string name in names)
+                if (animator.GetCurrentAnimatorStateInfo(l).IsName(name)) { shown.Add(name); break; }
+        return string.Join(", ", shown);
+    }
 }
