@@ -1,8 +1,8 @@
 // The helpers' objects, each where the game has it: the frame rate at start-up; on the head, the eye
 // cameras with their fade, the aim zoom, a UI camera keeping the head's view and the gaze; in the hub,
 // the gamepad message, the version text, the tips sign and the menus' small UI and scene behaviours;
-// on the levels' wall, the walk along it, its door and trigger, the teleport positions and the death
-// canvas. Scenes.cs, World.cs and Levels.cs call these, one line each.
+// on the levels' wall, the walk along it (its path, with the designers' guide line hidden in play),
+// its door and trigger, the teleport positions and the death canvas. Scenes.cs, World.cs and Levels.cs call these, one line each.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -61,6 +61,7 @@ public static partial class Scenes
         Add<FlashImageRenderer>(hint.gameObject);
         Add<flashDown>(Picture("Shine", hint.transform).gameObject);
         Add<TextNumberCounter>(Label("Score Counter", info.transform, "").gameObject);
+        Add<WaveLabel>(Label("Wave Label", info.transform, "").gameObject);
         GameObject grid = Obj("Cards Grid", info.transform);
         grid.AddComponent<RectTransform>().sizeDelta = new Vector2(800f, 200f);
         Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedRowCount, "constraintCount", 4);
@@ -117,8 +118,11 @@ public static partial class Scenes
         GameObject wall = Obj("Wall Path");
         Transform[] points = new Transform[5];
         for (int i = 0; i < points.Length; i++) points[i] = Obj("Point " + i, wall.transform, feet + new Vector3(-10f + 5f * i, 0f, 0.3f * (i % 2))).transform;
-        var spline = Add<SplineWallTraversal>(wall);
-        Set(spline, "m_SplinePoints", SplinePoints(points));
+        Set(Add<SplineWallTraversal>(wall), "m_SplinePoints", SplinePoints(points));
+        LineRenderer guide = Add<LineRenderer>(Obj("Path Guide", wall.transform));
+        guide.SetVertexCount(points.Length);
+        for (int i = 0; i < points.Length; i++) guide.SetPosition(i, points[i].position);
+        Add<DisableOnAwake>(guide.gameObject);
 
         // The tower door on the right blocks the way; walking up to it creaks it.
         GameObject door = Obj("Tower Door", null, feet + new Vector3(7f, 0f, 0f));

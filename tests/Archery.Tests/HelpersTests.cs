@@ -239,4 +239,36 @@ public class HelpersTests
         Assert.True(left.IsHidden);
         Assert.InRange(right.Alpha, 0.3f, 0.7f);
     }
+
+    [Fact]
+    public void WaveLabelFadesOutTheOldLabelBeforeShowingTheNew()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        WaveLabel label = WaveLabel.Instance;
+        label.StartCoroutine(label.FadeInLabel("Wave 3"));
+        Game.Run(1.1f);
+        Assert.True(label.Fader.IsShown);
+        label.StartCoroutine(label.FadeInLabel("Wave 4"));
+        Game.Run(0.5f);
+        Assert.Equal("Wave 3", label.Text.text);
+        Game.Run(1.6f);
+        Assert.Equal("Wave 4", label.Text.text);
+        Assert.True(label.Fader.IsShown);
+        label.StartCoroutine(label.FadeOutLabel());
+        Game.Run(1.1f);
+        Assert.Equal("", label.Text.text);
+    }
+
+    [Fact]
+    public void TheWelcomeBannerGoesAfterFiveSecondsAndThePathGuideIsHiddenInPlay()
+    {
+        Game.Start(Level.World);
+        Game.Run(4.9f);
+        Assert.NotNull(Game.Find<TimedDestroy>());
+        Game.Run(0.2f);
+        Assert.Null(Game.Find<TimedDestroy>());
+        Game.Start(Level.LevelOne);
+        Assert.DoesNotContain(Object.FindObjectsOfType<LineRenderer>(), l => l.name == "Path Guide");
+    }
 }
