@@ -6,7 +6,8 @@ public static partial class Scenes
 {
     private static void World()
     {
-        Head("Main Camera");
+        PlayerRig(new Vector3(0f, 10f, 0f));
+        Range(new Vector3(0f, 10f, 0f));
         WorldHelpers();
     }
 }
