@@ -374,8 +374,8 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 1);
-            m_OverlayAnimator.Play(m_FadeTransparentStateHash, fadeDefaultLayer, 0f);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 2);
+            m_OverlayAnimator.Play(m_FadeBlackStateHash, fadeDefaultLayer, 0f);
         }
     }
 
@@ -383,7 +383,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 2);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 1);
             m_OverlayAnimator.Play(m_FadeRedToBlackStateHash, fadeDefaultLayer, 0f);
         }
     }

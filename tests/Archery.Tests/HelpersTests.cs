@@ -271,4 +271,96 @@ public class HelpersTests
         Game.Start(Level.LevelOne);
         Assert.DoesNotContain(Object.FindObjectsOfType<LineRenderer>(), l => l.name == "Path Guide");
     }
+
+    private static bool InState(int layer, string tag)
+    {
+        return EyesOverlay.Instance.GetComponent<Animator>().GetCurrentAnimatorStateInfo(layer).IsTag(tag);
+    }
+
+    [Fact]
+    public void EyesCloseAndOpenAndStayClosedWhileThePauseMenuHoldsThem()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        EyesOverlay eyes = EyesOverlay.Instance;
+        eyes.OpenEyesInstant();
+        Assert.True(InState(EyesOverlay.blinkDefaultLayer, EyesOverlay.eyesOpenedStateTagName));
+        eyes.CloseEyesInstant();
+        Assert.True(InState(EyesOverlay.blinkDefaultLayer, EyesOverlay.eyesClosedStateTagName));
+        eyes.StartCoroutine(eyes.OpenEyesRoutine());
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.blinkDefaultLayer, EyesOverlay.eyesOpenedStateTagName));
+
+        eyes.CloseEyesForPauseMenu();
+        Game.Run(0.1f);
+        eyes.OpenEyes();
+        eyes.OpenEyesInstant();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.blinkDefaultLayer, EyesOverlay.eyesClosedStateTagName));
+        eyes.OpenEyesForPauseMenu();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.blinkDefaultLayer, EyesOverlay.eyesOpenedStateTagName));
+    }
+
+    [Fact]
+    public void FadesGoToBlackToRedThenBlackAndBackAndTheInstantOnesSetTheSameIndex()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        EyesOverlay eyes = EyesOverlay.Instance;
+        Animator animator = eyes.GetComponent<Animator>();
+        eyes.FadeToBlack();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeBlackStateTagName));
+        eyes.StartCoroutine(eyes.FadeToTransparentRoutine());
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeTransparentStateTagName));
+        eyes.StartCoroutine(eyes.FadeToRedThenBlackRoutine());
+        Game.Run(0.5f);
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeRedToBlackStateTagName));
+        Game.Run(0.6f);
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeBlackStateTagName));
+
+        eyes.FadeToTransparentInstant();
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeTransparentStateTagName));
+        eyes.FadeToBlackInstant();
+        Assert.Equal(EyesOverlay.fadeBlackIndex, animator.GetInteger(EyesOverlay.fadeIndexParameterName));
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeBlackStateTagName));
+        eyes.FadeToTransparentInstant();
+        eyes.FadeToRedThenBlackInstant();
+        Assert.Equal(EyesOverlay.fadeRedToBlackIndex, animator.GetInteger(EyesOverlay.fadeIndexParameterName));
+        Assert.True(InState(EyesOverlay.fadeDefaultLayer, EyesOverlay.fadeRedToBlackStateTagName));
+    }
+
+    [Fact]
+    public void CursorRingAndVolumeBarShowAndHide()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        EyesOverlay eyes = EyesOverlay.Instance;
+        eyes.ShowCursorForPauseMenu();
+        Game.Run(0.1f);
+        eyes.HideCursor();
+        eyes.HideCursorInstant();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.cursorDefaultLayer, EyesOverlay.shownCursorStateTagName));
+        eyes.HideCursorForPauseMenu();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.cursorDefaultLayer, EyesOverlay.hiddenCursorStateTagName));
+
+        eyes.ShowGearVRCircle();
+        eyes.SetGearVRCircleFill(0.5f);
+        eyes.ShowGearVRVolumeBarInstant();
+        eyes.SetGearVRVolumeBarSetting(12);
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.gearVRCircleDefaultLayer, EyesOverlay.shownGearVRCircleStateTagName));
+        Assert.Equal(0.5f, eyes.gearVRCircleImageView.fillAmount);
+        Assert.True(InState(EyesOverlay.gearVRVolumeBarDefaultLayer, EyesOverlay.shownGearVRVolumeBarStateTagName));
+        Assert.Same(eyes.gearVRVolumeBarSprites[eyes.gearVRVolumeBarSprites.Count - 1], eyes.gearVRVolumeBarImageView.sprite);
+        eyes.HideGearVRCircleInstant();
+        eyes.HideGearVRVolumeBar();
+        Game.Run(0.1f);
+        Assert.True(InState(EyesOverlay.gearVRCircleDefaultLayer, EyesOverlay.hiddenGearVRCircleStateTagName));
+        Assert.True(InState(EyesOverlay.gearVRVolumeBarDefaultLayer, EyesOverlay.hiddenGearVRVolumeBarStateTagName));
+    }
 }
