@@ -125,11 +125,11 @@ public static partial class Scenes
         Add<DisableOnAwake>(guide.gameObject);
 
         // The tower door on the right blocks the way; walking up to it creaks it.
-        GameObject door = Obj("Tower Door", null, feet + new Vector3(7f, 0f, 0f));
+        GameObject door = Obj("Tower Door", null, feet + new Vector3(4.5f, 0f, 0f));
         door.layer = LayerMask.NameToLayer("PlayerBlocker");
         door.AddComponent<BoxCollider>().size = new Vector3(0.5f, 3f, 3f);
         door.AddComponent<Rigidbody>().isKinematic = true;
-        GameObject doorway = Obj("Doorway Trigger", null, feet + new Vector3(5.5f, 0f, 0f));
+        GameObject doorway = Obj("Doorway Trigger", null, feet + new Vector3(3.5f, 0f, 0f));
         BoxCollider zone = doorway.AddComponent<BoxCollider>();
         zone.size = new Vector3(1f, 3f, 3f);
         zone.isTrigger = true;
@@ -152,7 +152,7 @@ public static partial class Scenes
 
         if (player != null)
         {
-            CharacterController controller = player.GetComponent<CharacterController>() ?? player.gameObject.AddComponent<CharacterController>();
+            CharacterController controller = Add<CharacterController>(player.gameObject, "center", new Vector3(0f, 1f, 0f), "height", 1.8f, "radius", 0.3f);
             AudioSource step = player.gameObject.AddComponent<AudioSource>();
             step.playOnAwake = false;
             LimitedAudio footsteps = new LimitedAudio { audioClips = new System.Collections.Generic.List<AudioClip> { AudioClip.Create("Footstep", 0.3f) } };
@@ -178,13 +178,14 @@ public static partial class Scenes
         return list;
     }
 
-    /// <summary>For `show`: the head's field of view, the eye cameras' fade, and the states of the eyes
+    /// <summary>For `show`: where the head is and its field of view, the eye cameras' fade, and the states of the eyes
     /// overlay's layers and of the main menu's eyelids, as the player sees them.</summary>
     public static string HelpersView()
     {
         Camera head = Camera.main;
         if (head == null) return "";
-        string view = string.Format(System.Globalization.CultureInfo.InvariantCulture, "  view: field of view {0:0.#}", head.fieldOfView);
+        Vector3 eye = head.transform.position;
+        string view = string.Format(System.Globalization.CultureInfo.InvariantCulture, "  view: from ({0:0.0}, {1:0.0}, {2:0.0}), field of view {3:0.#}", eye.x, eye.y, eye.z, head.fieldOfView);
         foreach (OVRFade fade in Object.FindObjectsOfType<OVRFade>())
         {
             if (Get<bool>(fade, "m_IsGUIMode")) { view += ", GUI only"; break; }

@@ -27,6 +27,7 @@ public static partial class Scenes
     {
         GameObject root = Obj("Player", null, position);
         root.layer = Player.Layer;
+        root.tag = "Player";
         Add<CapsuleCollider>(root, "center", new Vector3(0f, 0.9f, 0f), "height", 1.8f, "radius", 0.3f);
         Camera head = Head("Head", root.transform);
         head.transform.localPosition = new Vector3(0f, 1.6f, 0f);
