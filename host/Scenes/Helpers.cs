@@ -160,6 +160,9 @@ public static partial class Scenes
             Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
         }
 
+        EnemyPools enemies = Object.FindObjectOfType<EnemyPools>();
+        if (enemies != null) foreach (FastPool pool in enemies.pools) EnemyAnimatorHelpers(pool.sourcePrefab.GetComponent<Animator>());
+
         // The death canvas, hidden until the player dies.
         Canvas dead = Canvas("Dead Canvas");
         dead.transform.position = feet + new Vector3(0f, 0f, 3f);
@@ -167,6 +170,39 @@ public static partial class Scenes
         dead.gameObject.AddComponent<CanvasGroupFader>();
         dead.gameObject.AddComponent<DeadCanvas>();
         Label("Text", dead.transform, "You died");
+    }
+
+    // The enemies' state machine behaviours: a random walk-cycle offset on entering locomotion, a
+    // random flinch pose on each hit, the attack swings in turn, a random taunt and the threaten
+    // roar's taunt pose, both facing the player.
+    private static void EnemyAnimatorHelpers(Animator a)
+    {
+        if (a == null || State(a, "Taunt") == null) return;
+        a.AddParameter("CycleOffset", AnimatorControllerParameterType.Float);
+        a.AddParameter("FlinchBlend", AnimatorControllerParameterType.Float);
+        a.AddParameter("AttackIndex", AnimatorControllerParameterType.Int);
+        a.AddParameter("TauntIndex", AnimatorControllerParameterType.Int);
+        State(a, "Locomotion").AddBehaviour(new FloatRandomizer { parameterName = "CycleOffset" });
+        State(a, "HitFlinch").AddBehaviour(new StateFloatRandomizer { parameterName = "FlinchBlend" });
+        State(a, "Attack").AddBehaviour(Behaviour<IntSequencer>("parameterName", "AttackIndex", "max", 2));
+        State(a, "Taunt").AddBehaviour(Behaviour<IntRandomizer>("parameterName", "TauntIndex", "min", 1, "max", 3)).AddBehaviour(new RotateTowardsPlayer());
+        State(a, "Threaten").AddBehaviour(Behaviour<SetIntParameterOnStateEnter>("parameterName", "TauntIndex", "value", 0)).AddBehaviour(new RotateTowardsPlayer());
+    }
+
+    private static T Behaviour<T>(params object[] fieldsAndValues) where T : StateMachineBehaviour, new()
+    {
+        T b = new T();
+        Set(b, fieldsAndValues);
+        return b;
+    }
+
+    // The animator's state of this name (on the first layer that has it), as the controller holds it.
+    private static AnimatorState State(Animator a, string name)
+    {
+        foreach (object layer in Get<System.Collections.IList>(a, "m_Layers"))
+            foreach (AnimatorState state in Get<System.Collections.Generic.List<AnimatorState>>(layer, "states"))
+                if (state.name == name) return state;
+        return null;
     }
 
     // SplineWallTraversal's list of its private SplineFocus entries, as the inspector fills it.

@@ -363,4 +363,21 @@ public class HelpersTests
         Assert.True(InState(EyesOverlay.gearVRCircleDefaultLayer, EyesOverlay.hiddenGearVRCircleStateTagName));
         Assert.True(InState(EyesOverlay.gearVRVolumeBarDefaultLayer, EyesOverlay.hiddenGearVRVolumeBarStateTagName));
     }
+
+    [Fact]
+    public void DeadCanvasStartsHiddenAndFadesInAndOut()
+    {
+        Game.Start(Level.LevelOne);
+        DeadCanvas dead = DeadCanvas.Instance;
+        Game.Run(0.1f);
+        Assert.True(dead.Fader.IsHidden);
+        dead.StartCoroutine(dead.FadeIn());
+        Game.Run(0.5f);
+        Assert.InRange(dead.Fader.Alpha, 0.4f, 0.6f);
+        Game.Run(0.6f);
+        Assert.True(dead.Fader.IsShown);
+        dead.StartCoroutine(dead.FadeOut());
+        Game.Run(1.1f);
+        Assert.True(dead.Fader.IsHidden);
+    }
 }
