@@ -56,7 +56,7 @@ public static partial class Scenes
         Canvas info = Canvas("Info Canvas");
         info.transform.position = eye + new Vector3(0f, -1.5f, 6f);
         Add<TextBundleVersion>(Label("Version", info.transform, "").gameObject);
-        Add<TimedDestroy>(Label("Welcome Banner", info.transform, "Welcome to the castle").gameObject, "m_DestroyTime", 5f);
+        Add<TimedDestroy>(Label("Welcome Banner", info.transform, "Welcome to the castle").gameObject, "m_DestroyTime", 3f);
         Image hint = Picture("Shoot Hint", info.transform);
         Add<FlashImageRenderer>(hint.gameObject);
         Add<flashDown>(Picture("Shine", hint.transform).gameObject);
