@@ -160,6 +160,11 @@ public static partial class Scenes
             Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
         }
 
+        // The move tutorial's sign goes back to its place each time it shows.
+        EnemyDefense defense = Object.FindObjectOfType<EnemyDefense>();
+        Animator tutorial = defense != null ? Get<Animator>(defense, "m_MoveTutorialAnimator") : null;
+        if (tutorial != null) Add<ResetPositionOnEnable>(tutorial.gameObject, "position", tutorial.transform.position);
+
         EnemyPools enemies = Object.FindObjectOfType<EnemyPools>();
         if (enemies != null) foreach (FastPool pool in enemies.pools) EnemyAnimatorHelpers(pool.sourcePrefab.GetComponent<Animator>());
 
