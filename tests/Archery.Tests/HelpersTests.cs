@@ -393,4 +393,126 @@ public class HelpersTests
         eyelids.InstantCloseEyes();
         Assert.True(blink.GetCurrentAnimatorStateInfo(0).IsName("EyesClosed"));
     }
+
+    [Fact]
+    public void ArrowKeysAndHeadRollWalkTheWallUntilTheTowerDoorBlocksIt()
+    {
+        Game.Start(Level.LevelOne);
+        Transform player = Player.Instance.transform;
+        bool left = false, right = false;
+        System.Action onLeft = () => left = true, onRight = () => right = true;
+        SimpleMovement.OnMovedLeft += onLeft;
+        SimpleMovement.OnMovedRight += onRight;
+        try
+        {
+            Game.Do("wait 0.2", "look 0 0 30", "wait 2");
+            Assert.True(left);
+            Assert.InRange(player.position.x, -3f, -1.5f);
+            Game.Do("look 0 0 0", "key RightArrow down", "wait 7");
+            Assert.True(right);
+            Assert.InRange(player.position.x, 3.5f, 4f);
+            Assert.Equal(0f, player.position.y);
+        }
+        finally
+        {
+            SimpleMovement.OnMovedLeft -= onLeft;
+            SimpleMovement.OnMovedRight -= onRight;
+        }
+    }
+
+    [Fact]
+    public void TheWallPathEndsAtItsFirstAndLastPoints()
+    {
+        Game.Start(Level.LevelOne);
+        SplineWallTraversal path = Game.Find<SplineWallTraversal>();
+        Transform first = path.transform.Find("Point 0"), last = path.transform.Find("Point 4");
+        Game.Do("wait 0.1", "key LeftArrow down", "wait 9");
+        Assert.Equal(0f, path.PlayerPosition);
+        Assert.Equal(first.position.x, Player.Instance.transform.position.x, 1);
+        Assert.Equal(first.position, path.SplineInterpolate(0.005f));
+        Assert.Equal(last.position, path.SplineInterpolate(0.995f));
+        Assert.Equal(last.position, SplineWallTraversal.NewPosition(100f));
+        Assert.Equal(1f, path.PlayerPosition);
+    }
+
+    [Fact]
+    public void WalkingIntoTheDoorwayRaisesItsEvent()
+    {
+        Game.Start(Level.LevelOne);
+        Game.Do("wait 0.2", "key RightArrow down", "wait 1.5");
+        Assert.DoesNotContain("Door Creak", AudioSource.nowPlaying);
+        Game.Do("wait 1.5");
+        Assert.Contains("Door Creak", AudioSource.nowPlaying);
+    }
+
+
+    [Fact]
+    public void TheMoveTutorialWaveShowsItsSignUntilThePlayerHasMovedBothWays()
+    {
+        Game.Start(Level.Splash);
+        Save save = SaveController.GetCurrentSave();
+        save.wave = 2;
+        SaveController.UpdateCurrentSave(save);
+        Game.Start(Level.LevelOne, false, true);
+        Animator sign = Kit.Get<Animator>(EnemyDefense.Instance, "m_MoveTutorialAnimator");
+        Vector3 place = sign.transform.position;
+        sign.transform.position = place + Vector3.up * 5f;
+        Game.Run(4f);
+        Assert.True(sign.gameObject.activeSelf);
+        Assert.True(sign.GetBool("Show"));
+        Assert.Equal(place, sign.transform.position);
+        Game.Do("wait 2", "key LeftArrow down", "wait 0.5", "key LeftArrow up", "wait 1");
+        Assert.True(sign.GetBool("Show"));
+        Game.Do("look 0 0 -30", "wait 0.5", "look 0 0 0", "wait 2");
+        Assert.False(sign.gameObject.activeSelf);
+        Assert.True(Kit.Get<bool>(EnemyDefense.Instance, "m_MovedTutorialCompleted"));
+    }
+
+    private static float AngleToPlayer(Transform t)
+    {
+        Vector3 d = Player.Instance.transform.position - t.position;
+        d.y = 0f;
+        return Vector3.Angle(t.forward, d);
+    }
+
+    [Fact]
+    public void GruntStatesSetTheirParametersOnEntryAndThreateningTurnsTowardThePlayer()
+    {
+        Game.Start(Level.LevelOne);
+        Game.Run(0.2f);
+        Grunt grunt = EnemyPools.GetPool(Enemy.Type.Grunt).FastInstantiate<Grunt>(new Vector3(0f, 0f, 8f), Quaternion.identity);
+        Animator a = grunt.GetComponent<Animator>();
+        Game.Run(0.05f);
+        Assert.InRange(a.GetFloat("CycleOffset"), 0.0001f, 1f);
+        a.SetTrigger("Threaten");
+        Game.Run(0.5f);
+        Assert.Equal(0, a.GetInteger("TauntIndex"));
+        Assert.InRange(AngleToPlayer(grunt.transform), 133f, 137f);
+        a.SetBool("IsTaunting", true);
+        Game.Run(1f);
+        Assert.InRange(a.GetInteger("TauntIndex"), 1, 2);
+        Assert.True(AngleToPlayer(grunt.transform) < 133f);
+
+        a.SetBool("IsTaunting", false);
+        a.SetTrigger("Attack");
+        Game.Run(0.05f);
+        Assert.Equal(0, a.GetInteger("AttackIndex"));
+        Game.Run(1.6f);
+        a.SetTrigger("Attack");
+        Game.Run(0.05f);
+        Assert.Equal(1, a.GetInteger("AttackIndex"));
+        a.SetTrigger("HitFlinch");
+        Game.Run(0.05f);
+        Assert.InRange(a.GetFloat("FlinchBlend"), 0.0001f, 1f);
+
+        a.SetAllBools(a.parameters, true);
+        a.SetAllInts(a.parameters, 3);
+        a.SetAllFloats(a.parameters, 0.5f);
+        Assert.True(a.GetBool("Frozen"));
+        Assert.Equal(3, a.GetInteger("AttackIndex"));
+        grunt.ResetAndSeekPlayer();
+        Assert.False(a.GetBool("Frozen"));
+        Assert.Equal(0, a.GetInteger("AttackIndex"));
+        Assert.Equal(0f, a.GetFloat("CycleOffset"));
+    }
 }
