@@ -1,8 +1,13 @@
 // The helpers' objects, each where the game has it: the frame rate at start-up; on the head, the eye
 // cameras with their fade, the aim zoom, a UI camera keeping the head's view and the gaze; in the hub,
 // the gamepad message, the version text, the tips sign and the menus' small UI and scene behaviours;
-// on the levels' wall, the walk along it (its path, with the designers' guide line hidden in play),
-// its door and trigger, the teleport positions and the death canvas. Scenes.cs, World.cs and Levels.cs call these, one line each.
+// in the levels, the fade in, the walk along the wall (its path, with the designers' guide line hidden
+// in play, its door and trigger), the teleport positions, the move tutorial sign's place, the enemies'
+// state machine behaviours and the death canvas. Scenes.cs, World.cs and Levels.cs call these, one
+// line each; View.cs calls HelpersView.
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -96,9 +101,7 @@ public static partial class Scenes
         Add<OutOfBoundsReset>(ball);
     }
 
-    /// <summary>The levels: the scene fades in from black; the wall walk (its path, the tower door
-    /// that blocks it with the trigger before it, the player's movement), the teleport positions and
-    /// the death canvas.</summary>
+    /// <summary>The levels (after the player's rig, EnemyDefense and the enemy pools).</summary>
     private static void LevelHelpers()
     {
         Camera head = Camera.main;
@@ -110,9 +113,8 @@ public static partial class Scenes
             starter.onStart.AddListener(fade.FadeIn);
         }
 
-        Vector3 feet = head.transform.position;
         Player player = Object.FindObjectOfType<Player>();
-        if (player != null) feet = player.transform.position;
+        Vector3 feet = player.transform.position;
 
         // The wall's path from its left end to its right, through the player's place.
         GameObject wall = Obj("Wall Path");
@@ -150,23 +152,18 @@ public static partial class Scenes
         }
         Add<TeleportPositions>(Obj("Teleport Positions"), "m_Positions", positions);
 
-        if (player != null)
-        {
-            CharacterController controller = Add<CharacterController>(player.gameObject, "center", new Vector3(0f, 1f, 0f), "height", 1.8f, "radius", 0.3f);
-            AudioSource step = player.gameObject.AddComponent<AudioSource>();
-            step.playOnAwake = false;
-            LimitedAudio footsteps = new LimitedAudio { audioClips = new System.Collections.Generic.List<AudioClip> { AudioClip.Create("Footstep", 0.3f) } };
-            Set(footsteps, "m_audioSources", new System.Collections.Generic.List<AudioSource> { step });
-            Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
-        }
+        // The player walks the wall with a controller; the footsteps cue.
+        CharacterController controller = Add<CharacterController>(player.gameObject, "center", new Vector3(0f, 1f, 0f), "height", 1.8f, "radius", 0.3f);
+        AudioSource step = Add<AudioSource>(player.gameObject, "playOnAwake", false);
+        LimitedAudio footsteps = new LimitedAudio { audioClips = new List<AudioClip> { AudioClip.Create("Footstep", 0.3f) } };
+        Set(footsteps, "m_audioSources", new List<AudioSource> { step });
+        Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
 
         // The move tutorial's sign goes back to its place each time it shows.
-        EnemyDefense defense = Object.FindObjectOfType<EnemyDefense>();
-        Animator tutorial = defense != null ? Get<Animator>(defense, "m_MoveTutorialAnimator") : null;
-        if (tutorial != null) Add<ResetPositionOnEnable>(tutorial.gameObject, "position", tutorial.transform.position);
+        Animator tutorial = Get<Animator>(Object.FindObjectOfType<EnemyDefense>(), "m_MoveTutorialAnimator");
+        Add<ResetPositionOnEnable>(tutorial.gameObject, "position", tutorial.transform.position);
 
-        EnemyPools enemies = Object.FindObjectOfType<EnemyPools>();
-        if (enemies != null) foreach (FastPool pool in enemies.pools) EnemyAnimatorHelpers(pool.sourcePrefab.GetComponent<Animator>());
+        foreach (FastPool pool in Object.FindObjectOfType<EnemyPools>().pools) EnemyAnimatorHelpers(pool.sourcePrefab.GetComponent<Animator>());
 
         // The death canvas, hidden until the player dies.
         Canvas dead = Canvas("Dead Canvas");
@@ -182,7 +179,7 @@ public static partial class Scenes
     // roar's taunt pose, both facing the player.
     private static void EnemyAnimatorHelpers(Animator a)
     {
-        if (a == null || State(a, "Taunt") == null) return;
+        if (State(a, "Taunt") == null) return;
         a.AddParameter("CycleOffset", AnimatorControllerParameterType.Float);
         a.AddParameter("FlinchBlend", AnimatorControllerParameterType.Float);
         a.AddParameter("AttackIndex", AnimatorControllerParameterType.Int);
@@ -204,8 +201,8 @@ public static partial class Scenes
     // The animator's state of this name (on the first layer that has it), as the controller holds it.
     private static AnimatorState State(Animator a, string name)
     {
-        foreach (object layer in Get<System.Collections.IList>(a, "m_Layers"))
-            foreach (AnimatorState state in Get<System.Collections.Generic.List<AnimatorState>>(layer, "states"))
+        foreach (object layer in Get<IList>(a, "m_Layers"))
+            foreach (AnimatorState state in Get<List<AnimatorState>>(layer, "states"))
                 if (state.name == name) return state;
         return null;
     }
@@ -214,23 +211,23 @@ public static partial class Scenes
     private static object SplinePoints(Transform[] points)
     {
         System.Type focus = typeof(SplineWallTraversal).GetNestedType("SplineFocus", System.Reflection.BindingFlags.NonPublic);
-        var list = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(focus));
+        IList list = (IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(focus));
         foreach (Transform t in points) list.Add(System.Activator.CreateInstance(focus, t, 0f));
         return list;
     }
 
-    /// <summary>For `show`: where the head is and its field of view, the eye cameras' fade, and the states of the eyes
-    /// overlay's layers and of the main menu's eyelids, as the player sees them.</summary>
+    /// <summary>For `show`: where the head is and its field of view, the eye cameras' fade, and the
+    /// states of the eyes overlay's layers and of the main menu's eyelids, as the player sees them.</summary>
     public static string HelpersView()
     {
         Camera head = Camera.main;
         if (head == null) return "";
         Vector3 eye = head.transform.position;
-        string view = string.Format(System.Globalization.CultureInfo.InvariantCulture, "  view: from ({0:0.0}, {1:0.0}, {2:0.0}), field of view {3:0.#}", eye.x, eye.y, eye.z, head.fieldOfView);
+        string view = string.Format(CultureInfo.InvariantCulture, "  view: from ({0:0.0}, {1:0.0}, {2:0.0}), field of view {3:0.#}", eye.x, eye.y, eye.z, head.fieldOfView);
         foreach (OVRFade fade in Object.FindObjectsOfType<OVRFade>())
         {
             if (Get<bool>(fade, "m_IsGUIMode")) { view += ", GUI only"; break; }
-            if (Get<bool>(fade, "m_IsFading")) { view += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", faded {0:0.00}", Get<Material>(fade, "m_FadeMaterial").color.a); break; }
+            if (Get<bool>(fade, "m_IsFading")) { view += string.Format(CultureInfo.InvariantCulture, ", faded {0:0.00}", Get<Material>(fade, "m_FadeMaterial").color.a); break; }
         }
         view += "\n";
         if (EyesOverlay.Instance != null)
@@ -245,7 +242,7 @@ public static partial class Scenes
     // The current state of each of the animator's layers, found among these names.
     private static string States(Animator animator, params string[] names)
     {
-        var shown = new System.Collections.Generic.List<string>();
+        List<string> shown = new List<string>();
         if (animator == null || !animator.isActiveAndEnabled) return "";
         for (int l = 0; l < animator.layerCount; l++)
             foreach (string name in names)
