@@ -93,6 +93,7 @@ public static partial class Scenes
             "m_TopOfWallPoints", wallPoints);
 
         Cutscene(level);
+        LevelHelpers();
     }
 
     private static ScoreController.Multishot Streak(int streak, float multiplier, EffectType effect)

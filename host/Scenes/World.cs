@@ -22,6 +22,7 @@ public static partial class Scenes
         WaveBoard(feet);
         StartTarget(feet);
         MainMenu(feet);
+        WorldHelpers();
     }
 
     /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
