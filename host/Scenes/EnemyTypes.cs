@@ -51,11 +51,8 @@ public static partial class Scenes
         effects.Add(new FastPool((int)EffectType.MageFireball, FireballPrefab(), 3));
         effects.Add(new FastPool((int)EffectType.CyclopsDeathImpactEffect, Effect("Cyclops Impact", EffectType.CyclopsDeathImpactEffect), 1));
 
-        // The player's object carries Unity's Player tag, which PlayerCollisionTriggerEvents looks
-        // for, and takes the blows of melee weapons.
-        Player player = Object.FindObjectOfType<Player>();
-        player.gameObject.tag = "Player";
-        player.gameObject.AddComponent<MInteractable>();
+        // The player takes the blows of melee weapons.
+        Object.FindObjectOfType<Player>().gameObject.AddComponent<MInteractable>();
 
         // The battlement: 1.5 m high, its outer face at z 10.5, its top from z 9.5 to 8.8.
         Transform wall = Obj("Battlement", field).transform;

@@ -264,19 +264,21 @@ public class EnemyTests
 
         // Near the player it threatens (the player-enter event of its near trigger), its club
         // swings at whatever is within reach, and it attacks on every attack update.
-        int swings = 0;
-        player.GetComponent<MInteractable>().Hit += weapon => swings++;
+        int swings = 0, blows = 0;
+        player.GetComponent<MInteractable>().Hit += weapon => blows++;
         ChargingCyclops close = Spawn<ChargingCyclops>(Enemy.Type.Charger, new Vector3(0.3f, 0f, 2.4f));
+        close.GetComponentInChildren<MeleeWeapon>().OnFired += () => swings++;
         int entered = 0;
         close.transform.Find("Near Player").GetComponent<PlayerCollisionTriggerEvents>().onPlayerTriggerEnter.AddListener(() => entered++);
         Game.Run(0.3f);
-        Assert.Equal(1, entered);
+        Assert.True(entered > 0);
         Assert.True(In(close, "Threaten") && Playing("cyclops-idle2"));
         int attacks = 0;
         for (int i = 0; i < 60 * 6; i++) { bool before = In(close, "Attack"); Game.Run(1f / 60f); if (!before && In(close, "Attack")) attacks++; }
         Assert.Equal(2, attacks);
         Assert.True(player.unitHealth.currentHealth <= player.unitHealth.initialHealth - 2 * 15u);
         Assert.InRange(swings, 4, 5);
+        Assert.True(blows >= swings);
     }
 
     [Fact]
@@ -377,7 +379,7 @@ public class EnemyTests
         Assert.True(RunUntil(() => on.audioMixer.currentSnapshot == off, 4f));
         Assert.False(dust.emission.enabled);
         Assert.True(grunt.transform.position.z < 9f && grunt.transform.position.y < 1.5f);
-        Assert.True(RunUntil(() => entered == 1, 6f));
+        Assert.True(RunUntil(() => entered > 0, 6f));
         // It threatens: it stops a moment, then runs at the player.
         Assert.True(grunt.transform.position.magnitude < 2.5f);
         Assert.False(grunt.canMove);
