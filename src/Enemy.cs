@@ -1091,6 +1091,8 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 			m_NavPather.DisableNavAgent();
 			// A pooled unit gets no trigger exit, so it would come back still close to the player.
 			m_NavPather.isCloseToPlayer = false;
+			// A unit that died crossing a link or thrown never got its agent back; it would come back stuck.
+			m_NavPather.NavAgentPositionUpdating(true);
 		}
 		
 		if (_rigidbody != null)

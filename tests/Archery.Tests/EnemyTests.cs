@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Archery.Volume;
-using UnityEngine.Audio;
 using UnityEngine;
+using UnityEngine.Audio;
 using Xunit;
 
 public class EnemyTests
@@ -87,12 +87,17 @@ public class EnemyTests
         Vector3 at = grunt.transform.position;
         Loose(at + Vector3.up * 0.8f, new Vector3(0f, 0.8f, -0.2f), true);
         Assert.True(grunt.isDead);
-        Assert.Equal("200", Kit.Get<UnityEngine.UI.Text>(Game.Find<EnemyDefense>(), "m_ScoreText").text);   // a body shot, but critical
+        Assert.Equal(200u, (uint)ScoreController.Score);   // a body shot, but critical
         Assert.Null(grunt.unitMovement.tween);
         // It fell backward off the wall to the ground, and lies there.
         Assert.True(In(grunt, "HitGroundDeath", 2));
         Assert.InRange(grunt.transform.position.y, -0.01f, 0.01f);
         Assert.True(grunt.transform.position.z > at.z + 0.5f);
+        // Back from its pool, it walks off at once.
+        Assert.True(RunUntil(() => !grunt.gameObject.activeSelf, 6f));
+        Assert.Same(grunt, Spawn<Grunt>(Enemy.Type.Grunt, new Vector3(0f, 0f, 34f), 2));
+        Game.Run(1f);
+        Assert.InRange(grunt.transform.position.z, 30f, 32f);
     }
 
     [Fact]
@@ -224,7 +229,7 @@ public class EnemyTests
         Game.Run(1f / 60f);
         Loose(grunt.transform.position + Vector3.up * 0.8f, (grunt.transform.position - from) * 60f, true);
         Assert.True(grunt.isDead);
-        Assert.Equal("200", Kit.Get<UnityEngine.UI.Text>(Game.Find<EnemyDefense>(), "m_ScoreText").text);   // a body shot, but critical
+        Assert.Equal(200u, (uint)ScoreController.Score);   // a body shot, but critical
         Game.Run(0.3f);
         Assert.True(In(cyclops, "Dejected"));
         Assert.True(Playing("cyclops-dejected"));
@@ -236,17 +241,17 @@ public class EnemyTests
         StartLevel();
         Cyclops cyclops = Spawn<Cyclops>(Enemy.Type.Cyclops, new Vector3(3f, 0f, 7.5f));
         HealthComponent health = Kit.Get<HealthComponent>(cyclops, "m_UnitHealth");
-        System.Action<string> shoot = part => Loose(cyclops.transform.position + Vector3.up * 1.6f, cyclops.GetComponent<NavMeshAgent>().velocity);
+        System.Action shoot = () => Loose(cyclops.transform.position + Vector3.up * 1.6f, cyclops.GetComponent<NavMeshAgent>().velocity);
         Game.Run(0.5f);
-        shoot("Body");
+        shoot();
         Assert.True(Playing("cyclops-hit") && !Playing("cyclops-injured"));
         Assert.True(In(cyclops, "HitFlinch"));
-        while (health.currentHealth > health.initialHealth / 2u + 100u) shoot("Body");
+        while (health.currentHealth > health.initialHealth / 2u + 100u) shoot();
         Game.Run(1f);
-        shoot("Body");
+        shoot();
         Assert.True(health.currentHealth <= health.initialHealth / 2u);
         Assert.True(Playing("cyclops-injured"));
-        while (!cyclops.isDead) shoot("Body");
+        while (!cyclops.isDead) shoot();
         Assert.True(In(cyclops, "BodyshotDeath", 2));
         Game.Run(1f);
         Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Cyclops Impact") && p.isPlaying);
@@ -291,11 +296,11 @@ public class EnemyTests
         uint health = player.unitHealth.currentHealth, hurt = 0;
         for (int i = 0; i < 60 * 24; i++)
         {
-            bool before = In(mage, "Attack");
+            bool before = In(mage, "Attack"), attacking = Kit.Get<bool>(mage, "m_IsAttacking");
             Game.Run(1f / 60f);
+            if (!attacking && Kit.Get<bool>(mage, "m_IsAttacking")) starts.Add(Time.time);
             if (!before && In(mage, "Attack"))
             {
-                starts.Add(Time.time);
                 Vector3 toPlayer = player.transform.position - mage.transform.position;
                 toPlayer.y = 0f;
                 Assert.InRange(Vector3.Angle(mage.transform.forward, toPlayer), 0f, 5f);
