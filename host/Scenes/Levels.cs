@@ -116,19 +116,34 @@ public static partial class Scenes
     {
         GameObject go = Obj(name, null, position);
         Animator a = go.AddComponent<Animator>();
-        a.AddState("Hidden", 1f, loop: true);
-        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown");
-        a.AddState("Shown", 1f, loop: true);
-        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden");
+        a.AddState("Hidden", 1f, loop: true).AddBehaviour(new SignPose { shown = false });
+        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown").AddBehaviour(new SignPose { shown = true });
+        a.AddState("Shown", 1f, loop: true).AddBehaviour(new SignPose { shown = true });
+        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden").AddBehaviour(new SignPose { shown = true });
         a.AddTransition("Hidden", "Showing", "Show", true);
         a.AddTransition("Showing", "Hiding", "Show", false);
         a.AddTransition("Shown", "Hiding", "Show", false);
         a.AddTransition("Hiding", "Showing", "Show", true);
         Add<BoxCollider>(go, "size", new Vector3(3f, 1.6f, 0.2f));
         face = WorldCanvas(name + " Face", Vector3.zero, go.transform);
+        face.gameObject.AddComponent<CanvasGroup>();
         if (title != null) Label(name + " Title", face, title);
         go.SetActive(false);
         return a;
+    }
+
+    /// <summary>What a sign's clips animate: in its Hidden state the board is folded away, with no face to read and nothing to hit.</summary>
+    private class SignPose : StateMachineBehaviour
+    {
+        public bool shown;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            animator.GetComponent<Collider>().enabled = shown;
+            ArrowCollisionTriggerEvents events = animator.GetComponent<ArrowCollisionTriggerEvents>();
+            if (events != null) events.enabled = shown;
+            animator.GetComponentInChildren<CanvasGroup>(true).alpha = shown ? 1f : 0f;
+        }
     }
 
     /// <summary>SwarmBackgroundMusic: wave (one clip per scene), dead and cutscene music, the stings, the ambient loop and the mixer snapshots.</summary>
