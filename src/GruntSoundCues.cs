@@ -138,8 +138,7 @@ public class GruntSoundCues : MonoBehaviour
 
 
     /// <summary>
-    /// Every cue is initialised here. That shuffles its clips if requested and makes one play
-    /// attempt, which also stamps the prevention timer.
+    /// Every cue is initialised here. That shuffles its clips if requested.
     /// </summary>
     void Awake()
     {

@@ -46,8 +46,7 @@ public class LimitedAudio
 
 
     /// <summary>
-    /// Shuffles the clip list once, then makes one play attempt. With the timer on, that attempt
-    /// sets the last play time.
+    /// Shuffles the clip list once.
     /// </summary>
     public void Init()
     {
@@ -55,8 +54,6 @@ public class LimitedAudio
         {
             AudioEffectsUtility.RandomizeClipList(audioClips);
         }
-
-        PlayIfAvailable();
     }
 
     public bool PlayIfAvailable()

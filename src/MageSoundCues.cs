@@ -87,8 +87,8 @@ public class MageSoundCues : MonoBehaviour
 
 
     /// <summary>
-    /// Each Init call shuffles the cue's clips if requested and makes one play attempt, which with
-    /// the timer on sets the cue's last play time. Only the cues listed here get that preparation.
+    /// Each Init call shuffles the cue's clips if requested. Only the cues listed here get that
+    /// preparation.
     /// </summary>
     void Awake()
     {

@@ -125,15 +125,7 @@ public static partial class Scenes
         });
 
         // Cues.
-        GameObject effectsAudio = Obj("Audio Effects");
-        Transform ea = effectsAudio.transform;
-        SignAudio signAudio = Add<SignAudio>(Obj("Sign Audio", ea), "m_show", Cue("sign-show", ea, 0.5f), "m_hide", Cue("sign-hide", ea, 0.5f));
-        Add<AudioEffectsPlayer>(effectsAudio, "m_signAudio", signAudio, "hit", Cue("arrow-hit", ea, 0.4f),
-            "armorRicochet", Cue("ricochet-armor", ea, 0.5f), "rockRicochet", Cue("ricochet-rock", ea, 0.5f),
-            "shieldRicochet", Cue("ricochet-shield", ea, 0.5f), "castleRicochet", Cue("ricochet-castle", ea, 0.5f),
-            "arrowWobble", Cue("arrow-wobble", ea, 0.6f), "longShot", Cue("longshot", ea, 1f),
-            "multiShot", new[] { Cue("multishot-x3", ea, 1f), Cue("multishot-x5", ea, 1f), Cue("multishot-x10", ea, 1f) },
-            "ricochetShot", Cue("ricochet-shot", ea, 1f), "emptyInventory", Cue("empty-inventory", ea, 0.5f));
+        EffectsAudio();
         GameObject cues = Obj("Inventory Cues");
         Add<InventoryCues>(cues, "m_Swap", Cue("arrow-swap", cues.transform, 0.4f),
             "m_ExplosiveAward", Cue("award-explosive", cues.transform, 0.8f), "m_LightningAward", Cue("award-lightning", cues.transform, 0.8f),

@@ -1,0 +1,101 @@
+// The scenes' audio as the inspector holds it, with blank clips (a name and a length): the shared
+// sound effects, the volume settings on the main menu's settings panel, the player's footsteps and
+// mixer snapshots stepped at a scene's start. The builders that need them call these, one line each.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using static Kit;
+
+public static partial class Scenes
+{
+    /// <summary>
+    /// The shared sound effects: AudioEffectsPlayer with its SignAudio. Each cue has a pool of
+    /// sources (a busy pool drops the sound), a prevention timer and pitch between 0.95 and 1.05.
+    /// </summary>
+    public static AudioEffectsPlayer EffectsAudio()
+    {
+        Transform ea = Obj("Audio Effects").transform;
+        SignAudio sign = Add<SignAudio>(Obj("Sign Audio", ea), "m_show", Cues("sign-show", ea, 0.5f, 2, 0.1f), "m_hide", Cues("sign-hide", ea, 0.5f, 2, 0.1f));
+        return Add<AudioEffectsPlayer>(ea.gameObject, "m_signAudio", sign, "hit", Cues("arrow-hit", ea, 0.4f, 4, 0.05f),
+            "armorRicochet", Cues("ricochet-armor", ea, 0.5f, 2, 0.1f), "rockRicochet", Cues("ricochet-rock", ea, 0.5f, 2, 0.1f),
+            "shieldRicochet", Cues("ricochet-shield", ea, 0.5f, 2, 0.1f), "castleRicochet", Cues("ricochet-castle", ea, 0.5f, 2, 0.1f),
+            "arrowWobble", Cues("arrow-wobble", ea, 0.6f, 3, 0.05f), "longShot", Cues("longshot", ea, 1f, 1, 0.5f),
+            "multiShot", new[] { Cues("multishot-x3", ea, 1f, 1, 0.5f), Cues("multishot-x5", ea, 1f, 1, 0.5f), Cues("multishot-x10", ea, 1f, 1, 0.5f) },
+            "ricochetShot", Cues("ricochet-shot", ea, 1f, 1, 0.5f), "emptyInventory", Cues("empty-inventory", ea, 0.5f, 1, 0.3f));
+    }
+
+    /// <summary>
+    /// A cue with `sources` sources under parent (named clip, clip 2, ...), one blank clip of `length`
+    /// seconds, and at most one play every `gap` seconds (0: no prevention timer).
+    /// </summary>
+    public static LimitedAudio Cues(string clip, Transform parent, float length, int sources, float gap)
+    {
+        LimitedAudio cue = Cue(clip, parent, length);
+        for (int i = 2; i <= sources; i++) cue.audioSources.Add(Add<AudioSource>(Obj(clip + " " + i, parent), "playOnAwake", false));
+        Set(cue, "usePreventionTimer", gap > 0f, "preventPlayDuration", gap);
+        return cue;
+    }
+
+    /// <summary>
+    /// The volume settings on the settings panel: AudioPrefs and its master, FX and music sliders.
+    /// Each slider's fill shows its value and a row of notches (0, 25, 50, 75, 100 %) below it sets
+    /// the value when an arrow hits one, as the inspector wires ArrowCollisionTriggerEvents to
+    /// Slider.value.
+    /// </summary>
+    public static AudioPrefs AudioSettings(Transform panel)
+    {
+        Slider master = VolumeSlider("Master", panel, 4.2f), fx = VolumeSlider("FX", panel, 2.9f), music = VolumeSlider("Music", panel, 1.6f);
+        AudioPrefs prefs = Add<AudioPrefs>(Obj("Audio Prefs"), "m_MasterSlider", master, "m_FXSlider", fx, "m_MusicSlider", music);
+        master.onValueChanged.AddListener(prefs.SetMaster);
+        fx.onValueChanged.AddListener(prefs.SetFX);
+        music.onValueChanged.AddListener(prefs.SetMusic);
+        return prefs;
+    }
+
+    private static Slider VolumeSlider(string name, Transform panel, float y)
+    {
+        GameObject go = new GameObject(name + " Volume", typeof(RectTransform));
+        go.transform.SetParent(panel, false);
+        go.transform.localPosition = new Vector3(0f, y, 0f);
+        Label("Label", go.transform, name);
+        Image fill = Picture(name + " Fill", go.transform);
+        Slider slider = go.AddComponent<Slider>();
+        slider.onValueChanged.AddListener(v => fill.fillAmount = v);
+        for (int i = 0; i <= 4; i++)
+        {
+            float value = i / 4f;
+            GameObject notch = Obj(name + " " + (i * 25) + "%", go.transform, new Vector3(-3f + 1.5f * i, -0.6f, 0f));
+            Add<BoxCollider>(notch, "size", new Vector3(1.2f, 0.5f, 0.2f));
+            UnityEvent hit = new UnityEvent();
+            hit.AddListener(() => slider.value = value);
+            Add<ArrowCollisionTriggerEvents>(notch, "onArrowCollisionEnter", hit);
+        }
+        return slider;
+    }
+
+    /// <summary>
+    /// The player's footsteps (PlayerFootSteps) on the object that walks with `controller`: four
+    /// step clips on one source, a step every 3 of the step cycle.
+    /// </summary>
+    public static PlayerFootSteps Footsteps(CharacterController controller)
+    {
+        AudioSource source = Add<AudioSource>(Obj("Footsteps", controller.transform), "playOnAwake", false);
+        AudioClip[] steps = new AudioClip[4];
+        for (int i = 0; i < steps.Length; i++) steps[i] = AudioClip.Create("footstep-" + (i + 1), 0.3f);
+        return Add<PlayerFootSteps>(controller.gameObject, "m_AudioSource", source, "m_CharacterController", controller, "m_FootstepSounds", steps, "m_StepInterval", 3f);
+    }
+
+    /// <summary>
+    /// A SnapshotControl that, at the scene's start, steps `mixer` through the named snapshots:
+    /// each entry is (name, seconds to reach it, seconds before the next).
+    /// </summary>
+    public static SnapshotControl Snapshots(AudioMixer mixer, params (string name, float transitionTo, float playDuration)[] steps)
+    {
+        SnapshotControl.SnapshotTransition[] transitions = new SnapshotControl.SnapshotTransition[steps.Length];
+        for (int i = 0; i < steps.Length; i++)
+            transitions[i] = new SnapshotControl.SnapshotTransition(new AudioMixerSnapshot(mixer, steps[i].name), steps[i].transitionTo, steps[i].playDuration);
+        return Add<SnapshotControl>(Obj(mixer.name + " Snapshots"), "m_SnapshotTransitions", transitions);
+    }
+}

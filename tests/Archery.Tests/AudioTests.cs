@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AudioTests
+{
+    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
+
+    private static AudioEffectsPlayer Effects { get { return AudioEffectsPlayer.Instance; } }
+
+    private static LimitedAudio Cue(string field) { return Kit.Get<LimitedAudio>(Effects, field); }
+
+    private static int Busy(LimitedAudio cue) { return cue.audioSources.Count(s => s.isPlaying); }
+
+    [Fact]
+    public void TheSharedEffectsPlayEachCueAndNoneSoundsAtStart()
+    {
+        Game.Start(Level.World);
+        Game.Run(0.1f);
+        Assert.DoesNotContain(AudioSource.nowPlaying, c => c.EndsWith("-loose") || c.StartsWith("player-") || c.StartsWith("award-") || c == "arrow-swap");
+        Game.Run(0.5f);
+        foreach (RicochetType type in new[] { RicochetType.Armor, RicochetType.Rock, RicochetType.Shield, RicochetType.Castle })
+            Effects.PlayRicochet(type, Vector3.zero);
+        foreach (EffectType tier in new[] { EffectType.MultishotX3, EffectType.MultishotX5, EffectType.MultishotX10 })
+            Effects.PlayMultiShot(tier);
+        Effects.PlayRicochetShot();
+        Effects.PlayLongShot();
+        Effects.PlayEmptyInventory();
+        Effects.PlayHit(Arrow.Type.Standard, Vector3.zero);
+        Effects.PlayArrowWobble(Vector3.zero);
+        Effects.signAudio.PlayShow();
+        Effects.signAudio.PlayHide();
+        Game.Run(0.02f);
+        foreach (string clip in new[] { "ricochet-armor", "ricochet-rock", "ricochet-shield", "ricochet-castle", "multishot-x3", "multishot-x5",
+            "multishot-x10", "ricochet-shot", "longshot", "empty-inventory", "arrow-hit", "arrow-wobble", "sign-show", "sign-hide" })
+            Assert.True(Playing(clip), clip);
+    }
+
+    [Fact]
+    public void ThePreventionTimerHoldsACueBackUntilItsTimeHasPassed()
+    {
+        Game.Start(Level.World);
+        Game.Run(1f);
+        LimitedAudio hit = Cue("hit");
+        Assert.True(hit.PlayIfAvailable(Vector3.zero));
+        Game.Run(1f / 60f);
+        Assert.False(hit.PlayIfAvailable(Vector3.zero));
+        Assert.Equal(1, Busy(hit));
+        Game.Run(hit.preventPlayDuration);
+        Assert.True(hit.PlayIfAvailable(Vector3.zero));
+        Assert.Equal(2, Busy(hit));
+    }
+
+    [Fact]
+    public void ACueTakesItsSourcesInTurnWithPitchInRangeAndDropsASoundWhenAllAreBusy()
+    {
+        Game.Start(Level.World);
+        Game.Run(1f);
+        LimitedAudio hit = Cue("hit");
+        List<AudioSource> used = new List<AudioSource>();
+        for (int i = 0; i < hit.audioSources.Count; i++)
+        {
+            AudioSource next = hit.audioSources.First(s => !s.isPlaying);
+            Effects.PlayHit(Arrow.Type.Standard, new Vector3(i, 0f, 0f));
+            Assert.Same(next, hit.audioSources.Last());
+            Assert.InRange(next.pitch, hit.minPitch, hit.maxPitch);
+            used.Add(next);
+            Game.Run(0.06f);
+        }
+        Assert.Equal(4, used.Distinct().Count());
+        Assert.True(used.Select(s => s.pitch).Distinct().Count() > 1);
+        Assert.False(hit.PlayIfAvailable(Vector3.zero));
+        Game.Run(0.25f);
+        Assert.True(hit.PlayIfAvailable(Vector3.zero));
+        Assert.Same(used[0], hit.UsedSource);
+    }
+}
