@@ -2,8 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.Hosting;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -45,6 +47,7 @@ public static class View
             else if (image != null && image.fillAmount < 1f) sb.AppendLine(F("  image {0}: fill {1:0.00}", g.name, image.fillAmount));
         }
         foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
+        foreach (AudioMixer mix in UnityEngine.Object.FindObjectsOfType<AudioSource>().Select(s => s.outputAudioMixerGroup != null ? s.outputAudioMixerGroup.audioMixer : null).Where(m => m != null && m.currentSnapshot != null).Distinct()) sb.AppendLine("  mix " + mix.name + ": " + mix.currentSnapshot.name);
         return sb.ToString();
     }
 

@@ -17,14 +17,14 @@ public class PlayerFootSteps : MonoBehaviour
     }
 
     /// <summary>
-    /// The cycle grows by the current speed each physics step, so a step fires after roughly
+    /// The cycle grows by the distance moved each physics step, so a step fires after roughly
     /// m_StepInterval units of accumulated movement; standing still adds nothing.
     /// </summary>
     public void ProgressStepCycle(float speed)
     {
         if (m_CharacterController.velocity.sqrMagnitude > 0)
         {
-            m_StepCycle += (m_CharacterController.velocity.magnitude + (speed*Time.fixedDeltaTime));
+            m_StepCycle += (m_CharacterController.velocity.magnitude + speed) * Time.fixedDeltaTime;
         }
  
         if ( !(m_StepCycle > m_NextStep))

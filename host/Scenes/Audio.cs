@@ -2,6 +2,7 @@
 // sound effects, the volume settings on the main menu's settings panel, the player's footsteps and
 // mixer snapshots stepped at a scene's start. The builders that need them call these, one line each.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
@@ -97,5 +98,49 @@ public static partial class Scenes
         for (int i = 0; i < steps.Length; i++)
             transitions[i] = new SnapshotControl.SnapshotTransition(new AudioMixerSnapshot(mixer, steps[i].name), steps[i].transitionTo, steps[i].playDuration);
         return Add<SnapshotControl>(Obj(mixer.name + " Snapshots"), "m_SnapshotTransitions", transitions);
+    }
+
+    /// <summary>
+    /// An enemy type's shared cue catalogue (GruntSoundCues, CyclopsSoundCues or MageSoundCues) on
+    /// AudioEffectsPlayer (build after PlayerRig): each cue a blank clip "prefix-name" of a second on
+    /// two sources, each FallScreamAudio with its fall cue "prefix-name-fall" (its scream is paired
+    /// in the catalogue's Awake).
+    /// </summary>
+    public static T EnemyCues<T>(string prefix) where T : MonoBehaviour
+    {
+        GameObject go = Obj(typeof(T).Name);
+        T cues = go.AddComponent<T>();
+        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+        {
+            string cue = prefix + "-" + f.Name.Substring(2);
+            if (f.FieldType == typeof(LimitedAudio)) Set(cues, f.Name, Cues(cue, go.transform, 1f, 2, 0f));
+            if (f.FieldType != typeof(FallScreamAudio)) continue;
+            FallScreamAudio fallScream = new FallScreamAudio();
+            Set(fallScream, "fall", Cues(cue + "-fall", go.transform, 1f, 2, 0f));
+            Set(cues, f.Name, fallScream);
+        }
+        Set(Object.FindObjectOfType<AudioEffectsPlayer>(), "m_" + char.ToLowerInvariant(typeof(T).Name[0]) + typeof(T).Name.Substring(1), cues);
+        return cues;
+    }
+
+    /// <summary>The walk cycle's clip events: a footstep (PlayFootstep) at each foot fall.</summary>
+    public static AnimatorState Steps(AnimatorState walk)
+    {
+        return walk.AddEvent(walk.length * 0.25f, "PlayFootstep").AddEvent(walk.length * 0.75f, "PlayFootstep");
+    }
+
+    /// <summary>
+    /// The music's mix: SwarmBackgroundMusic's wave, dead and sting sources play through groups of
+    /// its snapshots' mixer; the ambient loop plays through its own mixer, which a SnapshotControl
+    /// fades in at the scene's start (silent for a second, then full over two).
+    /// </summary>
+    public static void MusicMix(SwarmBackgroundMusic music)
+    {
+        AudioMixer mixer = Get<AudioMixerSnapshot>(music, "waveLoud").audioMixer;
+        foreach (string source in new[] { "waveSource", "deadSource", "stingSource" })
+            Get<AudioSource>(music, source).outputAudioMixerGroup = new AudioMixerGroup { name = source.Replace("Source", ""), audioMixer = mixer };
+        AudioMixer ambience = new AudioMixer { name = "Ambience Mixer" };
+        Get<AudioSource>(music, "ambientSource").outputAudioMixerGroup = new AudioMixerGroup { name = "Ambience", audioMixer = ambience };
+        Snapshots(ambience, ("Ambience Silent", 0f, 1f), ("Ambience Full", 2f, 0f));
     }
 }
