@@ -47,7 +47,7 @@ public static partial class Scenes
     /// </summary>
     public static AudioPrefs AudioSettings(Transform panel)
     {
-        Slider master = VolumeSlider("Master", panel, 4.2f), fx = VolumeSlider("FX", panel, 2.9f), music = VolumeSlider("Music", panel, 1.6f);
+        Slider master = VolumeSlider("Master", panel, 5.4f), fx = VolumeSlider("FX", panel, 4.1f), music = VolumeSlider("Music", panel, 2.8f);
         AudioPrefs prefs = Add<AudioPrefs>(Obj("Audio Prefs"), "m_MasterSlider", master, "m_FXSlider", fx, "m_MusicSlider", music);
         master.onValueChanged.AddListener(prefs.SetMaster);
         fx.onValueChanged.AddListener(prefs.SetFX);
@@ -62,7 +62,7 @@ public static partial class Scenes
         go.transform.localPosition = new Vector3(0f, y, 0f);
         Label("Label", go.transform, name);
         Image fill = Picture(name + " Fill", go.transform);
-        Slider slider = go.AddComponent<Slider>();
+        Slider slider = Add<Slider>(go, "m_Value", 1f);
         slider.onValueChanged.AddListener(v => fill.fillAmount = v);
         for (int i = 0; i <= 4; i++)
         {

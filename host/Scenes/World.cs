@@ -62,6 +62,7 @@ public static partial class Scenes
             "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
             "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"),
             "deadClip", AudioClip.Create("Dead Music", 30f), "victoryClip", AudioClip.Create("Victory Sting", 3f), "defeatClip", AudioClip.Create("Defeat Sting", 3f));
+        MusicMix(go.GetComponent<SwarmBackgroundMusic>());
     }
 
     // Four slot signs in a row ahead, each with its delete sign below; the "sure" sign above them.
@@ -153,6 +154,7 @@ public static partial class Scenes
         CanvasGroupFader controls = MenuPanel("Controls", canvas.transform), settings = MenuPanel("Settings", canvas.transform), credits = MenuPanel("Credits", canvas.transform);
         Label("Text", controls.transform, "Hold the trigger to draw, aim with your head, let go to shoot. Double-click to switch arrows.");
         Label("Text", settings.transform, "Settings");
+        AudioSettings(settings.transform);
         Label("Text", credits.transform, "Credits");
 
         GameCard[] gameCards = new GameCard[SaveController.numberOfSaveSlots];

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
 using Xunit;
 
 public class AudioTests
@@ -74,5 +77,57 @@ public class AudioTests
         Game.Run(0.25f);
         Assert.True(hit.PlayIfAvailable(Vector3.zero));
         Assert.Same(used[0], hit.UsedSource);
+    }
+
+    /// <summary>Looks at the named object (half a degree high, for the drop), draws, lets go and waits.</summary>
+    private static void Shoot(string name, float after = 0.7f)
+    {
+        Vector3 d = GameObject.Find(name).transform.position - Camera.main.transform.position;
+        float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + 0.5f;
+        Game.Do(string.Format(CultureInfo.InvariantCulture, "look {0} {1}", yaw, pitch), "mouse down", "wait 0.6", "mouse up", "wait " + after.ToString(CultureInfo.InvariantCulture));
+    }
+
+    private static Slider Slider(string name) { return Kit.Get<Slider>(Game.Find<AudioPrefs>(), "m_" + name + "Slider"); }
+
+    [Fact]
+    public void TheVolumeSlidersOnTheSettingsPanelSetTheVolumesAndTheNextRunReadsThemBack()
+    {
+        Game.Start(Level.World);
+        Game.Run(1f);
+        Shoot("Settings Button", 1.2f);
+        Shoot("Master 50%");
+        Shoot("FX 25%");
+        Shoot("Music 0%");
+        Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
+        Assert.Equal(0.25f, GameObject.Find("FX Fill").GetComponent<Image>().fillAmount);
+        AudioPrefs.masterVolume = AudioPrefs.fxVolume = AudioPrefs.musicVolume = 1f;
+        Game.Start(Level.World, keepSaves: true);
+        Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
+        Assert.Equal(new[] { 0.5f, 0.25f, 0f }, new[] { Slider("Master").value, Slider("FX").value, Slider("Music").value });
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("CotRMasterVolume"));
+    }
+
+    [Fact]
+    public void TheFXAndMusicVolumesAreTheirSettingTimesTheMaster()
+    {
+        Game.Start(Level.World);
+        Slider("FX").value = 0.5f;
+        Slider("Music").value = 0.25f;
+        Slider("Master").value = 0.8f;
+        Assert.Equal(new[] { 0.8f, 0.4f, 0.2f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
+        Slider("Master").value = 0.5f;
+        Assert.Equal(new[] { 0.5f, 0.25f, 0.125f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("CotRFXVolume"));
+    }
+
+    [Fact]
+    public void SnapshotControlStepsTheAmbienceThroughItsSnapshotsAtStart()
+    {
+        Game.Start(Level.World);
+        AudioMixer ambience = Kit.Get<AudioSource>(Game.Find<SwarmBackgroundMusic>(), "ambientSource").outputAudioMixerGroup.audioMixer;
+        Game.Run(0.5f);
+        Assert.Equal("Ambience Silent", ambience.currentSnapshot.name);
+        Game.Run(0.6f);
+        Assert.Equal("Ambience Full", ambience.currentSnapshot.name);
     }
 }
