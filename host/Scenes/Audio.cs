@@ -143,4 +143,31 @@ public static partial class Scenes
         Get<AudioSource>(music, "ambientSource").outputAudioMixerGroup = new AudioMixerGroup { name = "Ambience", audioMixer = ambience };
         Snapshots(ambience, ("Ambience Silent", 0f, 1f), ("Ambience Full", 2f, 0f));
     }
+
+    /// <summary>
+    /// The closing cutscene's sound on the cutscene object (level 0 .. 3): its animation's clip events
+    /// play the cyclopes' rock throw on LevelOne (CutsceneZeroAudio, a source each side) and the
+    /// grunt's throw on LevelTwo (CutsceneOneAudio); the later levels have none.
+    /// </summary>
+    public static void CutsceneAudio(GameObject cutscene, int level)
+    {
+        if (level > 1) return;
+        Animator a = cutscene.GetComponent<Animator>() ?? cutscene.AddComponent<Animator>();
+        AnimatorState clip = a.AddState("Cutscene Audio", 6f, layer: a.layerCount);
+        AudioSource Source(string name) { return Add<AudioSource>(Obj(name, cutscene.transform), "playOnAwake", false); }
+        if (level == 1)
+        {
+            Add<CutsceneOneAudio>(cutscene, "m_Source", Source("Cutscene Audio"), "m_gruntThrow", AudioClip.Create("grunt-throw", 0.8f),
+                "m_rockHitHead", AudioClip.Create("rock-hit-head", 0.6f), "m_headHitWall", AudioClip.Create("head-hit-wall", 0.6f), "m_boom", AudioClip.Create("boom", 2f));
+            clip.AddEvent(0.5f, "PlayGruntThrow").AddEvent(1.5f, "PlayRockHitHead").AddEvent(2.3f, "PlayHeadHitWall").AddEvent(3f, "PlayBoom");
+            return;
+        }
+        List<object> fields = new List<object> { "m_leftSource", Source("Left Audio"), "m_rightSource", Source("Right Audio") };
+        foreach (string side in new[] { "left", "right" })
+            foreach ((string cue, string clipName) in new[] { ("CyclopsPush", "cyclops-push"), ("RockLaunch", "rock-launch"), ("RockRicochet", "rock-ricochet"), ("RockImpact", "rock-impact") })
+                fields.AddRange(new object[] { "m_" + side + cue, AudioClip.Create(side + "-" + clipName, 0.8f) });
+        Add<CutsceneZeroAudio>(cutscene, fields.ToArray());
+        string[] calls = { "Push", "Launch", "Ricochet", "Impact" };
+        for (int i = 0; i < calls.Length; i++) clip.AddEvent(0.5f + i, "PlayLeft" + calls[i]).AddEvent(0.8f + i, "PlayRight" + calls[i]);
+    }
 }
