@@ -23,11 +23,11 @@ public static class Waves
         for (int w = 0; w < waveCount; w++)
         {
             Wave wave = new Wave { name = "Wave " + (w + 1) };
-            int groups = 2 + (levelIndex + w) / 2;
+            int groups = 2 + (levelIndex + w) / 3;
             for (int g = 0; g < groups; g++)
             {
                 Group group = new Group { name = "Group " + (g + 1), spawnTime = g == 0 ? 1f : 12f, spawnEarly = true };
-                int enemies = 2 + levelIndex + w / 2;
+                int enemies = 2 + (levelIndex + w) / 3;
                 for (int e = 0; e < enemies; e++)
                 {
                     // Armored grunts come from the second level on, one in three, more later on.
@@ -45,7 +45,7 @@ public static class Waves
             wave.fungiCount = levelIndex >= 3 && w >= 2 ? 3u : 0;
             system.waves.Add(wave);
         }
-        Set(system, "moveTutorialWave", levelIndex == 0 ? 1 : -1,
+        Set(system, "moveTutorialWave", -1,
             "explosiveAwardWave", levelIndex == 1 ? 1 : -1,
             "lightningAwardWave", levelIndex == 2 ? 1 : -1,
             "frostAwardWave", levelIndex == 2 ? 3 : -1,
