@@ -102,8 +102,8 @@ public static partial class Scenes
 
     /// <summary>
     /// An enemy type's shared cue catalogue (GruntSoundCues, CyclopsSoundCues or MageSoundCues) on
-    /// AudioEffectsPlayer (build after PlayerRig): each cue a blank clip "prefix-name" of a second on
-    /// two sources, each FallScreamAudio with its fall cue "prefix-name-fall" (its scream is paired
+    /// AudioEffectsPlayer (build after PlayerRig): each cue a blank clip "prefix-name" of a second
+    /// (footsteps 0.3 s) on two sources, each FallScreamAudio with its fall cue "prefix-name-fall" (its scream is paired
     /// in the catalogue's Awake).
     /// </summary>
     public static T EnemyCues<T>(string prefix) where T : MonoBehaviour
@@ -113,7 +113,7 @@ public static partial class Scenes
         foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
         {
             string cue = prefix + "-" + f.Name.Substring(2);
-            if (f.FieldType == typeof(LimitedAudio)) Set(cues, f.Name, Cues(cue, go.transform, 1f, 2, 0f));
+            if (f.FieldType == typeof(LimitedAudio)) Set(cues, f.Name, Cues(cue, go.transform, f.Name == "m_footsteps" ? 0.3f : 1f, 2, 0f));
             if (f.FieldType != typeof(FallScreamAudio)) continue;
             FallScreamAudio fallScream = new FallScreamAudio();
             Set(fallScream, "fall", Cues(cue + "-fall", go.transform, 1f, 2, 0f));

@@ -1,7 +1,6 @@
 // The level scenes' enemies: EnemyPools with one pool per enemy type (ids as EnemyPools.GetPool maps
 // them) and each type's prefab as the editor saves it, and the grunts' cue catalogue.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using static Kit;
@@ -22,7 +21,7 @@ public static partial class Scenes
             new FastPool(2, GruntPrefab<ArmoredGrunt>("Armored Grunt", 250u, true), 3)
         });
         go.SetActive(true);
-        GruntCues();
+        EnemyCues<GruntSoundCues>("grunt");
         return pools;
     }
 
@@ -64,7 +63,7 @@ public static partial class Scenes
         foreach (string b in new[] { "IsTaunting", "Climbing", "Flying", "Grabbed", "IsBeingGrabbed", "Shocked", "Poisoned", "Frozen", "Stunned" })
             animator.AddParameter(b, AnimatorControllerParameterType.Bool);
         foreach (string i in new[] { "DeathIndex", "CriticalIndex" }) animator.AddParameter(i, AnimatorControllerParameterType.Int);
-        animator.AddState("Locomotion", 1f, loop: true);
+        Steps(animator.AddState("Locomotion", 1f, loop: true));
         animator.AddState("Attack", 1.5f, next: "Locomotion").AddEvent(0.3f, "PlayAttack")
             .AddEvent(0.5f, "RouteEvent", "AttackStart").AddEvent(0.9f, "RouteEvent", "AttackEnd");
         animator.AddState("HitFlinch", 0.6f, next: "Locomotion");
@@ -114,19 +113,5 @@ public static partial class Scenes
         UnityEvent e = new UnityEvent();
         e.AddListener(action);
         return e;
-    }
-
-    /// <summary>The grunts' shared cue catalogue (GruntSoundCues), one blank clip per cue, on AudioEffectsPlayer.</summary>
-    private static void GruntCues()
-    {
-        GameObject go = Obj("Grunt Sound Cues");
-        GruntSoundCues cues = go.AddComponent<GruntSoundCues>();
-        foreach (FieldInfo f in typeof(GruntSoundCues).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            string cue = "grunt-" + f.Name.Substring(2);
-            if (f.FieldType == typeof(LimitedAudio)) Set(cues, f.Name, Cue(cue, go.transform, 1f));
-            else if (f.FieldType == typeof(FallScreamAudio)) { FallScreamAudio fall = new FallScreamAudio(); Set(fall, "fall", Cue(cue + "-fall", go.transform, 1f)); Set(cues, f.Name, fall); }
-        }
-        Set(Object.FindObjectOfType<AudioEffectsPlayer>(), "m_gruntSoundCues", cues);
     }
 }

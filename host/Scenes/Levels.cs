@@ -146,6 +146,7 @@ public static partial class Scenes
             "deadClip", AudioClip.Create("dead-music", 30f), "victoryClip", AudioClip.Create("victory-sting", 3f), "defeatClip", AudioClip.Create("defeat-sting", 3f),
             "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
             "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"));
+        MusicMix(go.GetComponent<SwarmBackgroundMusic>());
     }
 
     /// <summary>
@@ -158,6 +159,7 @@ public static partial class Scenes
         cutscene.SetActive(false);
         bool last = level == Level.LevelFour - Level.LevelOne;
         Add<LevelCutsceneController>(Obj("Level Cutscene Controller"), "m_Cutscene", cutscene, "m_Duration", last ? 0f : 6f);
+        CutsceneAudio(cutscene, level);
         if (!last) return;
         Animator sign = Sign("Credits Sign", new Vector3(0f, 3f, 10f), null, out Transform face);
         sign.transform.SetParent(cutscene.transform, true);

@@ -16,6 +16,14 @@ public class AudioTests
 
     private static int Busy(LimitedAudio cue) { return cue.audioSources.Count(s => s.isPlaying); }
 
+    /// <summary>Runs the frames of `seconds` and tells whether the clip played in any of them.</summary>
+    private static bool Heard(string clip, float seconds)
+    {
+        bool heard = false;
+        for (int i = 0; i < seconds * 60f; i++) { Game.Run(1f / 60f); heard |= Playing(clip); }
+        return heard;
+    }
+
     [Fact]
     public void TheSharedEffectsPlayEachCueAndNoneSoundsAtStart()
     {
@@ -129,5 +137,93 @@ public class AudioTests
         Assert.Equal("Ambience Silent", ambience.currentSnapshot.name);
         Game.Run(0.6f);
         Assert.Equal("Ambience Full", ambience.currentSnapshot.name);
+    }
+
+    [Fact]
+    public void TheAmbienceWaitsForThePoolsAndTheMusicCrossFadesThroughItsSnapshots()
+    {
+        Game.Start(Level.LevelOne, true);
+        SwarmBackgroundMusic music = Game.Find<SwarmBackgroundMusic>();
+        AudioSource wave = Kit.Get<AudioSource>(music, "waveSource");
+        AudioMixer mixer = wave.outputAudioMixerGroup.audioMixer;
+        Assert.False(FastPoolManager.Initialized || Playing("ambient-battlefield"));
+        Game.Run(1f / 60f);
+        Assert.True(FastPoolManager.Initialized && Playing("ambient-battlefield"));
+        music.PlayWaveMusic();
+        Game.Run(0.1f);
+        Assert.True(Playing("wave-music-LevelOne"));
+        Assert.Equal("Wave Loud", mixer.currentSnapshot.name);
+        music.PlayDefeatClip();
+        music.PlayDeadMusic();
+        Game.Run(0.1f);
+        Assert.Equal("Wave Silent", mixer.currentSnapshot.name);
+        Assert.True(Playing("defeat-sting") && Playing("wave-music-LevelOne") && !Playing("dead-music"));
+        Game.Run(3.8f);
+        Assert.Equal("Dead Loud", mixer.currentSnapshot.name);
+        Assert.True(Playing("dead-music") && !Playing("wave-music-LevelOne"));
+        music.PlayCutsceneMusic();
+        Game.Run(0.3f);
+        Assert.Equal("Wave Loud", mixer.currentSnapshot.name);
+        Assert.True(Playing("cutscene-music") && !Playing("dead-music"));
+        Assert.Equal(0.3f, wave.volume);
+    }
+
+    private static Grunt[] Alive() { return Object.FindObjectsOfType<Grunt>().Where(g => !g.isDead).ToArray(); }
+
+    [Fact]
+    public void GruntsStepHitAndDieWithTheirCatalogueAndEachGroupComesWithTheTrumpet()
+    {
+        Game.Start(Level.LevelOne, true);
+        Game.Find<Player>().unitHealth.isInvulnerable = true;
+        Game.Run(11.2f);
+        Assert.True(Playing("trumpet"));
+        Grunt grunt = Alive().Single();
+        Assert.True(Heard("grunt-footsteps", 0.5f));
+        for (int i = 0; i < 2; i++)
+        {
+            Vector3 eye = Camera.main.transform.position, at = grunt.transform.position + Vector3.up * 0.8f;
+            float t = (at - eye).magnitude / 100f;
+            Vector3 d = at + grunt.GetComponent<NavMeshAgent>().velocity * t + Vector3.up * (0.1f + 4.9f * t * t) - eye;
+            Game.Do(string.Format(CultureInfo.InvariantCulture, "look {0} {1}", Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg),
+                "mouse down", "wait 0.6", "mouse up", "wait 0.4");
+            Assert.True(i == 0 ? Playing("grunt-hit") : Playing("grunt-bodyshotDeath") && Playing("grunt-bodyshotAnim"));
+        }
+        Assert.True(grunt.isDead);
+    }
+
+    [Fact]
+    public void FallAndScreamRequestsOfOneFrameAreMergedIntoOneFallAndOneScream()
+    {
+        Game.Start(Level.LevelOne, true);
+        Game.Run(12.8f);
+        GruntAudio[] grunts = Alive().Select(g => g.GetComponent<GruntAudio>()).ToArray();
+        Assert.Equal(2, grunts.Length);
+        GruntSoundCues cues = Effects.gruntSoundCues;
+        LimitedAudio fall = Kit.Get<LimitedAudio>(cues.explosive, "fall");
+        grunts[0].PlayFall(DamageType.Explosive);
+        grunts[1].PlayScream(DamageType.Explosive);
+        Game.Run(1f / 60f);
+        Assert.Equal(1, Busy(fall));
+        Assert.Equal(0, Busy(cues.criticalSpinDeath));
+        grunts[0].PlayScream(DamageType.Frost);
+        grunts[1].PlayScreamAndFall(DamageType.Frost);
+        grunts[0].PlayFall(DamageType.Frost);
+        Game.Run(1f / 60f);
+        Assert.Equal(1, Busy(Kit.Get<LimitedAudio>(cues.freeze, "fall")));
+        Assert.Equal(1, Busy(cues.criticalFlipDeath));
+        Game.Run(1f / 60f);
+        Assert.Equal(1, Busy(cues.criticalFlipDeath));
+    }
+
+    [Fact]
+    public void TheClosingCutscenePlaysItsSoundsInTurn()
+    {
+        Game.Start(Level.LevelOne, true);
+        Game.Run(0.1f);
+        Kit.Get<GameObject>(Game.Find<LevelCutsceneController>(), "m_Cutscene").SetActive(true);
+        Game.Run(0.9f);
+        Assert.True(Playing("left-cyclops-push") && Playing("right-cyclops-push"));
+        Game.Run(0.7f);
+        Assert.True(Playing("left-rock-launch") && !Playing("left-cyclops-push"));
     }
 }
