@@ -78,14 +78,14 @@ public static partial class Scenes
 
     /// <summary>
     /// The player's footsteps (PlayerFootSteps) on the object that walks with `controller`: four
-    /// step clips on one source, a step every 3 of the step cycle.
+    /// step clips on one source, a step every 1 of the step cycle (about two a second at walking pace).
     /// </summary>
     public static PlayerFootSteps Footsteps(CharacterController controller)
     {
         AudioSource source = Add<AudioSource>(Obj("Footsteps", controller.transform), "playOnAwake", false);
         AudioClip[] steps = new AudioClip[4];
         for (int i = 0; i < steps.Length; i++) steps[i] = AudioClip.Create("footstep-" + (i + 1), 0.3f);
-        return Add<PlayerFootSteps>(controller.gameObject, "m_AudioSource", source, "m_CharacterController", controller, "m_FootstepSounds", steps, "m_StepInterval", 3f);
+        return Add<PlayerFootSteps>(controller.gameObject, "m_AudioSource", source, "m_CharacterController", controller, "m_FootstepSounds", steps, "m_StepInterval", 1f);
     }
 
     /// <summary>

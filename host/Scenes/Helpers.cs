@@ -153,11 +153,12 @@ public static partial class Scenes
         Add<TeleportPositions>(Obj("Teleport Positions"), "m_Positions", positions);
 
         // The player walks the wall with a controller; the footsteps cue.
-        CharacterController controller = Add<CharacterController>(player.gameObject, "center", new Vector3(0f, 1f, 0f), "height", 1.8f, "radius", 0.3f);
+        CharacterController controller = Add<CharacterController>(player.gameObject, "center", new Vector3(0f, 0.9f, 0f), "height", 1.8f, "radius", 0.3f);
         AudioSource step = Add<AudioSource>(player.gameObject, "playOnAwake", false);
         LimitedAudio footsteps = new LimitedAudio { audioClips = new List<AudioClip> { AudioClip.Create("Footstep", 0.3f) } };
         Set(footsteps, "m_audioSources", new List<AudioSource> { step });
         Add<SimpleMovement>(player.gameObject, "m_CharacterController", controller, "centerEyeCamera", head.transform, "m_footsteps", footsteps);
+        Footsteps(controller);
 
         // The move tutorial's sign goes back to its place each time it shows.
         Animator tutorial = Get<Animator>(Object.FindObjectOfType<EnemyDefense>(), "m_MoveTutorialAnimator");

@@ -226,4 +226,26 @@ public class AudioTests
         Game.Run(0.7f);
         Assert.True(Playing("left-rock-launch") && !Playing("left-cyclops-push"));
     }
+
+    [Fact]
+    public void WalkingPlaysAStepEachStepCycleNeverTheSameClipTwiceInARow()
+    {
+        Game.Start(Level.LevelOne, true);
+        AudioSource source = Kit.Get<AudioSource>(Game.Find<PlayerFootSteps>(), "m_AudioSource");
+        List<string> steps = new List<string>();
+        Game.Do("wait 0.2", "key RightArrow down");
+        for (int i = 0; i < 180; i++)
+        {
+            int before = Game.Log.Count;
+            Game.Run(1f / 60f);
+            if (Game.Log.Skip(before).Contains("Playing FootStep")) steps.Add(source.clip.name);
+        }
+        Assert.InRange(steps.Count, 5, 8);
+        for (int i = 1; i < steps.Count; i++) Assert.NotEqual(steps[i - 1], steps[i]);
+        Assert.True(steps.Distinct().Count() > 2);
+        Game.Do("key RightArrow up", "wait 0.2");
+        int walked = Game.Log.Count(l => l == "Playing FootStep");
+        Game.Run(1f);
+        Assert.Equal(walked, Game.Log.Count(l => l == "Playing FootStep"));
+    }
 }
