@@ -1,6 +1,7 @@
 // The scenes' audio as the inspector holds it, with blank clips (a name and a length): the shared
-// sound effects, the volume settings on the main menu's settings panel, the player's footsteps and
-// mixer snapshots stepped at a scene's start. The builders that need them call these, one line each.
+// sound effects, the signs' thud, the volume settings on the main menu's settings panel, the music's
+// mix and the ambience's snapshots, the enemies' cue catalogues and footstep events, the closing
+// cutscenes' sound and the player's footsteps. The builders that need them call these, one line each.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -72,6 +73,7 @@ public static partial class Scenes
             UnityEvent hit = new UnityEvent();
             hit.AddListener(() => slider.value = value);
             Add<ArrowCollisionTriggerEvents>(notch, "onArrowCollisionEnter", hit);
+            SignHitAudio(hit, notch);
         }
         return slider;
     }
@@ -169,5 +171,12 @@ public static partial class Scenes
         Add<CutsceneZeroAudio>(cutscene, fields.ToArray());
         string[] calls = { "Push", "Launch", "Ricochet", "Impact" };
         for (int i = 0; i < calls.Length; i++) clip.AddEvent(0.5f + i, "PlayLeft" + calls[i]).AddEvent(0.8f + i, "PlayRight" + calls[i]);
+    }
+
+    /// <summary>A sign's thud when an arrow hits it: an ArrowAudioSource whose hit clip its hit event plays.</summary>
+    public static void SignHitAudio(UnityEvent hit, GameObject sign)
+    {
+        Add<AudioSource>(sign, "playOnAwake", false);
+        hit.AddListener(Add<ArrowAudioSource>(sign, "arrowHitClip", AudioClip.Create("sign-thud", 1f)).PlayHitClip);
     }
 }

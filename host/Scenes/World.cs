@@ -33,6 +33,7 @@ public static partial class Scenes
         UnityEvent hit = new UnityEvent();
         hit.AddListener(handler);
         Add<ArrowCollisionTriggerEvents>(go, "onArrowCollisionEnter", hit);
+        SignHitAudio(hit, go);
         if (text != null) Label("Text", go.transform, text);
         return go;
     }

@@ -106,6 +106,7 @@ public class AudioTests
         Shoot("Master 50%");
         Shoot("FX 25%");
         Shoot("Music 0%");
+        Assert.True(Playing("sign-thud"));
         Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
         Assert.Equal(0.25f, GameObject.Find("FX Fill").GetComponent<Image>().fillAmount);
         AudioPrefs.masterVolume = AudioPrefs.fxVolume = AudioPrefs.musicVolume = 1f;
