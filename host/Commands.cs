@@ -21,6 +21,7 @@ public static class Commands
             case "button": Engine.PressButton(line.Trim().Substring(6).Trim().Trim('"')); break;
             case "show": Console.Write(View.Describe()); break;
             case "quit": Application.Quit(); break;
+            case "focus": Engine.SetFocus(words[1] == "on"); break;
             default: throw new ArgumentException("unknown command " + words[0]);
         }
     }

@@ -21,7 +21,7 @@ public static class View
         sb.AppendLine(F("scene {0} ({1}), time {2:0.00} s", SceneManager.GetActiveScene().name, SceneManager.GetActiveScene().buildIndex, Time.time));
         foreach (GameObject go in Engine.Objects())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!go.activeInHierarchy || !Drawn(head, go)) continue;
             foreach (Type t in s_Visible)
             {
                 Component c = go.GetComponent(t);
@@ -34,10 +34,11 @@ public static class View
             }
         }
         foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())
-            if (Alpha(group.transform) >= 0.01f) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
+            if (Alpha(group.transform) >= 0.01f && Drawn(head, group.gameObject)) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
+        if (Cursor.lockState != CursorLockMode.None || !Cursor.visible) sb.AppendLine(F("  cursor {0}, {1}", Cursor.lockState, Cursor.visible ? "shown" : "hidden"));
         foreach (Graphic g in UnityEngine.Object.FindObjectsOfType<Graphic>())
         {
-            float alpha = g.enabled ? g.shownAlpha * Alpha(g.transform) : 0f;
+            float alpha = g.enabled && Drawn(head, g.gameObject) ? g.shownAlpha * Alpha(g.transform) : 0f;
             if (alpha < 0.01f) continue;
             Text text = g as Text;
             Image image = g as Image;
@@ -47,6 +48,9 @@ public static class View
         foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
         return sb.ToString();
     }
+
+    // Whether the head camera draws go's layer (its culling mask).
+    private static bool Drawn(Camera head, GameObject go) { return head == null || (head.cullingMask & (1 << go.layer)) != 0; }
 
     // What the canvas groups above t leave of its alpha.
     private static float Alpha(Transform t)

@@ -44,10 +44,12 @@ public class AndroidUniversalMenu : MonoBehaviour
 
     void ShowConfirmQuitMenu()
     {
+        OVRManager.PlatformUIConfirmQuit();
     }
 
     void ShowGlobalMenu()
     {
+        OVRManager.PlatformUIGlobalMenu();
     }
 
     /// <summary>

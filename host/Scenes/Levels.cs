@@ -6,6 +6,12 @@ public static partial class Scenes
 {
     private static void LevelScene(int index)
     {
+        TamperingWatch();
         Head("Main Camera");
+        UniversalMenu();
+        PauseMenu();
+        CheatSigns();
+        LogConsole();
+        FpsCounter();
     }
 }

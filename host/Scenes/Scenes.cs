@@ -33,6 +33,8 @@ public static partial class Scenes
     private static void Splash()
     {
         Head("Main Camera");
+        BackButton();
+        CameraLogs();
         Canvas canvas = Canvas("Canvas");
         CanvasGroupFader unity = Panel("Unity Logo", canvas.transform, 0f);
         CanvasGroupFader zalveTra = Panel("Studio Logo", canvas.transform, 0f);

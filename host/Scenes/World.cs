@@ -8,5 +8,8 @@ public static partial class Scenes
     {
         PlayerRig(new Vector3(0f, 10f, 0f));
         Range(new Vector3(0f, 10f, 0f));
+        UniversalMenu();
+        BowPanel();
+        TamperingWatch();
     }
 }

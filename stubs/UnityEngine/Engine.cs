@@ -43,6 +43,7 @@ namespace UnityEngine.Hosting
             Time.s_Time = Time.s_UnscaledTime = Time.s_FixedTime = 0f; Time.s_FrameCount = 0; Time.timeScale = 1f;
             Input.s_Held.Clear(); Input.s_ButtonsHeld.Clear(); Input.EndFrame();
             Application.ResetCallbacks();
+            PlayerPrefs.Forget();
             QuitRequested = false;
             Load(startScene);
         }
@@ -55,6 +56,9 @@ namespace UnityEngine.Hosting
         }
 
         public static IEnumerable<GameObject> Objects() { return s_Objects.ToArray(); }
+
+        /// <summary>The application gains or loses focus (the status bar pulled down, another app): OnApplicationFocus to every live behaviour.</summary>
+        public static void SetFocus(bool focus) { foreach (MonoBehaviour b in LiveBehaviours(true)) Message(b, "OnApplicationFocus", focus); }
 
         public static void Run(float seconds)
         {

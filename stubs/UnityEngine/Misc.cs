@@ -21,7 +21,8 @@ namespace UnityEngine
     }
 
     /// <summary>Kept in the file named by the PLAYERPREFS_FILE environment variable (default "playerprefs.json" in
-    /// the current directory), read on first use (again if the variable changes) and written on every change.</summary>
+    /// the current directory), read on first use after each start (again if the variable changes) and written on
+    /// every change.</summary>
     public static class PlayerPrefs
     {
         private class Store
@@ -54,6 +55,9 @@ namespace UnityEngine
                 return s_Store;
             }
         }
+
+        /// <summary>A new start reads the file again, as a new run of the player does.</summary>
+        internal static void Forget() { s_Store = null; }
 
         public static int GetInt(string key, int defaultValue = 0) { int v; return Prefs.ints.TryGetValue(key, out v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { float v; return Prefs.floats.TryGetValue(key, out v) ? v : defaultValue; }
@@ -265,7 +269,7 @@ namespace UnityEngine.Analytics
                     first = false;
                 }
             }
-            Console.WriteLine(line.Append('}').ToString());
+            UnityEngine.Hosting.Engine.Log(line.Append('}').ToString());
             return AnalyticsResult.Ok;
         }
     }
