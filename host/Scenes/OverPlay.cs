@@ -16,7 +16,7 @@ public static partial class Scenes
     /// <summary>The back button as Gear VR wants it: hold for the ring and the global menu, tap twice to quit.</summary>
     public static void UniversalMenu() { Add<AndroidUniversalMenu>(Obj("Android Universal Menu")); }
 
-    /// <summary>Listens for saves changed behind ObscuredPrefs' back; built before the saves are read.</summary>
+    /// <summary>Listens for saves changed behind ObscuredPrefs' back; build it before anything that reads a save in Awake.</summary>
     public static void TamperingWatch() { Add<CheatingDetected>(Obj("Cheating Detected")); }
 
     /// <summary>The main camera's field of view and rotation, logged in a development build.</summary>
