@@ -94,6 +94,7 @@ public static partial class Scenes
             "m_TopOfWallPoints", wallPoints);
 
         Cutscene(level);
+        LevelHelpers();
         UniversalMenu();
         PauseMenu();
         CheatSigns();

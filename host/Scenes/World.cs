@@ -22,6 +22,7 @@ public static partial class Scenes
         WaveBoard(feet);
         StartTarget(feet);
         MainMenu(feet);
+        WorldHelpers();
         UniversalMenu();
         BowPanel();
         TamperingWatch();

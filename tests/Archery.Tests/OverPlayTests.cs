@@ -232,6 +232,7 @@ public class OverPlayTests
     [Fact]
     public void TheConsoleKeepsTheLatestLineFreezesOnTheFirstErrorAndTheCheatSignShowsIt()
     {
+        SaveController.SetCurrentSaveIndex(0);
         StartLevel(development: true);
         OutputConsole console = Game.Find<OutputConsole>();
         Text condition = Kit.Get<Text>(console, "condition");
@@ -325,9 +326,7 @@ public class OverPlayTests
         Game.Start(Level.World);
         Image ring = EyesOverlay.Instance.gearVRCircleImageView;
         Animator overlay = EyesOverlay.Instance.GetComponent<Animator>();
-        Game.Run(0.5f);
-        Engine.SetKey(KeyCode.Escape, true);
-        Game.Run(0.5f);
+        Game.Do("wait 0.5", "key Escape down", "wait 0.5");
         Assert.InRange(ring.fillAmount, 0.45f, 0.55f);
         Assert.True(overlay.GetBool(EyesOverlay.showGearVRCircleParameterName));
         Assert.False(Logged(globalMenu));
@@ -335,9 +334,7 @@ public class OverPlayTests
         Assert.True(Logged(globalMenu));
         Assert.Equal(0f, ring.fillAmount);
         Assert.False(overlay.GetBool(EyesOverlay.showGearVRCircleParameterName));
-        Game.Run(1f);
-        Engine.SetKey(KeyCode.Escape, false);
-        Game.Run(0.1f);
+        Game.Do("wait 1", "key Escape up", "wait 0.1");
         Assert.Single(Game.Log, l => l.StartsWith("Oculus"));
 
         Game.Do("key Escape", "wait 0.45");
@@ -354,10 +351,7 @@ public class OverPlayTests
         Game.Do("key Escape", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.DoesNotContain(Game.Log, l => l.StartsWith("Oculus"));
-        Engine.SetKey(KeyCode.Escape, true);
-        Game.Run(0.8f);
-        Engine.SetKey(KeyCode.Escape, false);
-        Game.Run(0.1f);
+        Game.Do("key Escape down", "wait 0.8", "key Escape up", "wait 0.1");
         Assert.True(Logged(globalMenu));
     }
 }
