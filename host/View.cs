@@ -2,8 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.Hosting;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -47,6 +49,7 @@ public static class View
         }
         sb.Append(Scenes.HelpersView());
         foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
+        foreach (AudioMixer mix in UnityEngine.Object.FindObjectsOfType<AudioSource>().Select(s => s.outputAudioMixerGroup != null ? s.outputAudioMixerGroup.audioMixer : null).Where(m => m != null && m.currentSnapshot != null).Distinct()) sb.AppendLine("  mix " + mix.name + ": " + mix.currentSnapshot.name);
         return sb.ToString();
     }
 
