@@ -30,6 +30,7 @@ public static class Commands
             case "gamepad": Engine.SetGamepad(words[1] == "on"); break;
             case "show": Console.Write(View.Describe()); break;
             case "quit": Application.Quit(); break;
+            case "focus": Engine.SetFocus(words[1] == "on"); break;
             default: throw new ArgumentException("unknown command " + words[0]);
         }
     }

@@ -13,6 +13,8 @@ public static partial class Scenes
 {
     private static void LevelScene(int index)
     {
+        TamperingWatch();
+        LogConsole();
         int level = index - Level.LevelOne;
         PlayerRig(Vector3.zero);
         // Dying clears the fungi mines, so their pool must be there (the mine is the special arrows'; blank until then).
@@ -93,6 +95,10 @@ public static partial class Scenes
 
         Cutscene(level);
         LevelHelpers();
+        UniversalMenu();
+        PauseMenu();
+        CheatSigns();
+        FpsCounter();
     }
 
     private static ScoreController.Multishot Streak(int streak, float multiplier, EffectType effect)

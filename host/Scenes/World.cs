@@ -23,6 +23,10 @@ public static partial class Scenes
         StartTarget(feet);
         MainMenu(feet);
         WorldHelpers();
+        UniversalMenu();
+        BowPanel();
+        TamperingWatch();
+        WaveBoardCheat();
     }
 
     /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
