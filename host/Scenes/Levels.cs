@@ -13,6 +13,8 @@ public static partial class Scenes
 {
     private static void LevelScene(int index)
     {
+        TamperingWatch();
+        LogConsole();
         int level = index - Level.LevelOne;
         PlayerRig(Vector3.zero);
         // Dying clears the fungi mines, so their pool must be there (the mine is the special arrows'; blank until then).
@@ -94,6 +96,10 @@ public static partial class Scenes
 
         Cutscene(level);
         LevelHelpers();
+        UniversalMenu();
+        PauseMenu();
+        CheatSigns();
+        FpsCounter();
     }
 
     private static ScoreController.Multishot Streak(int streak, float multiplier, EffectType effect)
@@ -118,19 +124,34 @@ public static partial class Scenes
     {
         GameObject go = Obj(name, null, position);
         Animator a = go.AddComponent<Animator>();
-        a.AddState("Hidden", 1f, loop: true);
-        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown");
-        a.AddState("Shown", 1f, loop: true);
-        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden");
+        a.AddState("Hidden", 1f, loop: true).AddBehaviour(new SignPose { shown = false });
+        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown").AddBehaviour(new SignPose { shown = true });
+        a.AddState("Shown", 1f, loop: true).AddBehaviour(new SignPose { shown = true });
+        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden").AddBehaviour(new SignPose { shown = true });
         a.AddTransition("Hidden", "Showing", "Show", true);
         a.AddTransition("Showing", "Hiding", "Show", false);
         a.AddTransition("Shown", "Hiding", "Show", false);
         a.AddTransition("Hiding", "Showing", "Show", true);
         Add<BoxCollider>(go, "size", new Vector3(3f, 1.6f, 0.2f));
         face = WorldCanvas(name + " Face", Vector3.zero, go.transform);
+        face.gameObject.AddComponent<CanvasGroup>();
         if (title != null) Label(name + " Title", face, title);
         go.SetActive(false);
         return a;
+    }
+
+    /// <summary>What a sign's clips animate: in its Hidden state the board is folded away, with no face to read and nothing to hit.</summary>
+    private class SignPose : StateMachineBehaviour
+    {
+        public bool shown;
+
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            animator.GetComponent<Collider>().enabled = shown;
+            ArrowCollisionTriggerEvents events = animator.GetComponent<ArrowCollisionTriggerEvents>();
+            if (events != null) events.enabled = shown;
+            animator.GetComponentInChildren<CanvasGroup>(true).alpha = shown ? 1f : 0f;
+        }
     }
 
     /// <summary>SwarmBackgroundMusic: wave (one clip per scene), dead and cutscene music, the stings, the ambient loop and the mixer snapshots.</summary>
@@ -148,6 +169,7 @@ public static partial class Scenes
             "deadClip", AudioClip.Create("dead-music", 30f), "victoryClip", AudioClip.Create("victory-sting", 3f), "defeatClip", AudioClip.Create("defeat-sting", 3f),
             "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
             "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"));
+        MusicMix(go.GetComponent<SwarmBackgroundMusic>());
     }
 
     /// <summary>
@@ -160,6 +182,7 @@ public static partial class Scenes
         cutscene.SetActive(false);
         bool last = level == Level.LevelFour - Level.LevelOne;
         Add<LevelCutsceneController>(Obj("Level Cutscene Controller"), "m_Cutscene", cutscene, "m_Duration", last ? 0f : 6f);
+        CutsceneAudio(cutscene, level);
         if (!last) return;
         Animator sign = Sign("Credits Sign", new Vector3(0f, 3f, 10f), null, out Transform face);
         sign.transform.SetParent(cutscene.transform, true);

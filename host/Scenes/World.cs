@@ -23,6 +23,10 @@ public static partial class Scenes
         StartTarget(feet);
         MainMenu(feet);
         WorldHelpers();
+        UniversalMenu();
+        BowPanel();
+        TamperingWatch();
+        WaveBoardCheat();
     }
 
     /// <summary>A sign: a box the arrows hit, its ArrowCollisionTriggerEvents wired to handler, and a label.</summary>
@@ -33,6 +37,7 @@ public static partial class Scenes
         UnityEvent hit = new UnityEvent();
         hit.AddListener(handler);
         Add<ArrowCollisionTriggerEvents>(go, "onArrowCollisionEnter", hit);
+        SignHitAudio(hit, go);
         if (text != null) Label("Text", go.transform, text);
         return go;
     }
@@ -63,6 +68,7 @@ public static partial class Scenes
             "waveSilent", new AudioMixerSnapshot(mixer, "Wave Silent"), "waveLoud", new AudioMixerSnapshot(mixer, "Wave Loud"),
             "deadSilent", new AudioMixerSnapshot(mixer, "Dead Silent"), "deadLoud", new AudioMixerSnapshot(mixer, "Dead Loud"),
             "deadClip", AudioClip.Create("Dead Music", 30f), "victoryClip", AudioClip.Create("Victory Sting", 3f), "defeatClip", AudioClip.Create("Defeat Sting", 3f));
+        MusicMix(go.GetComponent<SwarmBackgroundMusic>());
     }
 
     // Four slot signs in a row ahead, each with its delete sign below; the "sure" sign above them.
@@ -154,6 +160,7 @@ public static partial class Scenes
         CanvasGroupFader controls = MenuPanel("Controls", canvas.transform), settings = MenuPanel("Settings", canvas.transform), credits = MenuPanel("Credits", canvas.transform);
         Label("Text", controls.transform, "Hold the trigger to draw, aim with your head, let go to shoot. Double-click to switch arrows.");
         Label("Text", settings.transform, "Settings");
+        AudioSettings(settings.transform);
         Label("Text", credits.transform, "Credits");
 
         GameCard[] gameCards = new GameCard[SaveController.numberOfSaveSlots];
