@@ -6,7 +6,6 @@
 // the volumes a cyclops throws from and grunts land in, and the watch on the wall with its mixer
 // snapshot and climbing dust.
 using System.Collections.Generic;
-using System.Reflection;
 using Archery.Volume;
 using SWS;
 using UnityEngine;
@@ -34,9 +33,8 @@ public static partial class Scenes
         pools.Add(new FastPool(7, MagePrefab<GhostMage>("Ghost Mage", 250u, NavPather.PatrolType.PingPong), 1));
         foreach (FastPool pool in pools) Moves(pool.sourcePrefab.GetComponent<Animator>());
 
-        AudioEffectsPlayer effects = Object.FindObjectOfType<AudioEffectsPlayer>();
-        Set(effects, "m_cyclopsSoundCues", CueCatalogue<CyclopsSoundCues>("Cyclops Sound Cues", "cyclops-"),
-            "m_mageSoundCues", CueCatalogue<MageSoundCues>("Mage Sound Cues", "mage-"));
+        EnemyCues<CyclopsSoundCues>("cyclops");
+        EnemyCues<MageSoundCues>("mage");
     }
 
     /// <summary>
@@ -155,7 +153,7 @@ public static partial class Scenes
     {
         GameObject go = Prefab(name);
         Animator a = EnemyAnimator(go, new[] { "IsThrowing" }, new[] { "Abort", "Throw", "Grab", "ThrownGruntDied", "ThrownGruntLanded" });
-        a.AddState("Locomotion", 1.2f, loop: true).AddEvent(0.3f, "PlayFootstep").AddEvent(0.9f, "PlayFootstep");
+        Steps(a.AddState("Locomotion", 1.2f, loop: true));
         a.AddState("Attack", 2f, next: "Locomotion").AddEvent(0.2f, "PlayAttackTell").AddEvent(0.8f, "RouteEvent", "AttackStart")
             .AddEvent(0.9f, "PlayAttackImpact").AddEvent(1.3f, "RouteEvent", "AttackEnd");
         a.AddState("HitFlinch", 0.7f, next: "Locomotion");
@@ -349,19 +347,5 @@ public static partial class Scenes
         Add<ParticleSystem>(go, "playOnAwake", true, "loop", true, "startLifetime", 0.5f);
         Add<MageFireball>(go, "m_Rigidbody", body, "damage", 10u, "speed", 10f);
         return go;
-    }
-
-    /// <summary>A cue catalogue (GruntSoundCues' kind): one blank clip per cue, fall-and-scream cues with their fall.</summary>
-    private static T CueCatalogue<T>(string name, string prefix) where T : MonoBehaviour
-    {
-        GameObject go = Obj(name);
-        T cues = go.AddComponent<T>();
-        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-        {
-            string cue = prefix + f.Name.Substring(2);
-            if (f.FieldType == typeof(LimitedAudio)) Set(cues, f.Name, Cue(cue, go.transform, 1f));
-            else if (f.FieldType == typeof(FallScreamAudio)) { FallScreamAudio fall = new FallScreamAudio(); Set(fall, "fall", Cue(cue + "-fall", go.transform, 1f)); Set(cues, f.Name, fall); }
-        }
-        return cues;
     }
 }
