@@ -187,7 +187,7 @@ public static partial class Scenes
 
         T cyclops = EnemyParts<T>(go, name, health, 3.2f, 0.8f, speed, 2.5f, NavPather.PatrolType.Path);
         Set(cyclops, "attackDriver", Add<AttackDriver>(go, "attackRange", 3.5f, "attackCooldown", 3u), "soundCues", go.AddComponent<CyclopsAudio>(),
-            "throwHand", Obj("Throw Hand", go.transform, new Vector3(0.9f, 1f, 1.2f)).transform, "m_SearchRadius", 12f, "m_SearchFrequency", 2f);
+            "throwHand", Obj("Throw Hand", go.transform, new Vector3(0.9f, 1f, 1.2f)).transform, "m_SearchRadius", 20f, "m_SearchFrequency", 2f);
         return go;
     }
 
