@@ -113,7 +113,7 @@ public static partial class Scenes
             new FastPool(2, ArrowPrefab<ExplosiveArrow>("Explosive Arrow", 100u), 2), new FastPool(3, ArrowPrefab<FungiArrow>("Fungi Arrow", 100u), 2),
             new FastPool(4, ArrowPrefab<FrostArrow>("Frost Arrow", 100u), 2)
         });
-        Add<EffectPools>(Obj("Effect Pools"), "pools", new List<FastPool>
+        EffectPools effects = Add<EffectPools>(Obj("Effect Pools"), "pools", new List<FastPool>
         {
             new FastPool((int)EffectType.StandardArrowDust, Effect("Arrow Dust", EffectType.StandardArrowDust), 2),
             new FastPool((int)EffectType.ArmorRicochet, Effect("Armor Ricochet", EffectType.ArmorRicochet), 1),
@@ -123,6 +123,7 @@ public static partial class Scenes
             new FastPool((int)EffectType.MultishotX5, Effect("Multishot x5", EffectType.MultishotX5), 1),
             new FastPool((int)EffectType.MultishotX10, Effect("Multishot x10", EffectType.MultishotX10), 1)
         });
+        SpecialEffects(effects.pools);
 
         // Cues.
         GameObject effectsAudio = Obj("Audio Effects");
