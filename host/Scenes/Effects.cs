@@ -50,6 +50,16 @@ public static partial class Scenes
         Add<LineRendererPool>(Obj("Line Renderer Pool"), "preloadCount", 20, "maxCapacity", 100);
     }
 
+    /// <summary>
+    /// An enemy's loot: with `rate` percent chance, a kill by physical damage drops one or two arrows
+    /// of one of the special types that the player has unlocked.
+    /// </summary>
+    public static void Loot(Enemy enemy, float rate)
+    {
+        Set(enemy, "m_LootDropper", Add<LootDropper>(enemy.gameObject, "m_DropRate", rate, "m_DropCount", 2,
+            "m_DropType", new[] { Arrow.Type.Explosive, Arrow.Type.Lightning, Arrow.Type.Fungi, Arrow.Type.Frost }));
+    }
+
     // An area effect's body: particles that its AreaOfEffect plays (not on waking) and its sound.
     private static GameObject Blast(string name, string clip, float clipLength, float particleLifetime)
     {

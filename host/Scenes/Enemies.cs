@@ -105,6 +105,7 @@ public static partial class Scenes
             "m_FreezeDriver", go.AddComponent<FreezeDriver>(), "m_StunDriver", go.AddComponent<StunDriver>());
         Set(pather, "enemy", grunt);
         Add<NavMeshAgentToMecanim>(go, "m_Enemy", grunt, "m_Animator", animator, "m_NavMeshAgent", agent);
+        Loot(grunt, armored ? 30f : 15f);
         return go;
     }
 

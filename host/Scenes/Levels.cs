@@ -15,8 +15,6 @@ public static partial class Scenes
     {
         int level = index - Level.LevelOne;
         PlayerRig(Vector3.zero);
-        // Dying clears the fungi mines, so their pool must be there (the mine is the special arrows'; blank until then).
-        Object.FindObjectOfType<EffectPools>().pools.Add(new FastPool((int)EffectType.FungiMine, Prefab("Fungi Mine"), 0));
         GameObject ground = Obj("Ground", null, new Vector3(0f, -0.5f, 0f));
         ground.tag = Arrow.terrainTag;
         Add<BoxCollider>(ground, "size", new Vector3(400f, 1f, 400f));
