@@ -31,10 +31,12 @@ public static class View
                 Vector3 d = go.transform.position - eye;
                 float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
                 float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-                sb.AppendLine(F("  {0} '{1}' at yaw {2:0} pitch {3:0} distance {4:0.0}", t.Name, go.name, yaw, pitch, d.magnitude));
+                sb.AppendLine(F("  {0} '{1}' at yaw {2:0} pitch {3:0} distance {4:0.0}{5}", t.Name, go.name, yaw, pitch, d.magnitude, c is Enemy ? Status((Enemy)c) : ""));
                 break;
             }
         }
+        foreach (LineRenderer line in UnityEngine.Object.FindObjectsOfType<LineRenderer>())
+            if (line.enabled && line.vertexCount > 1) sb.AppendLine(F("  line {0}: {1} points", line.name, line.vertexCount));
         foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())
             if (Alpha(group.transform) >= 0.01f) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
         foreach (Graphic g in UnityEngine.Object.FindObjectsOfType<Graphic>())
@@ -50,6 +52,15 @@ public static class View
         foreach (string sound in AudioSource.nowPlaying) sb.AppendLine("  sound " + sound);
         foreach (AudioMixer mix in UnityEngine.Object.FindObjectsOfType<AudioSource>().Select(s => s.outputAudioMixerGroup != null ? s.outputAudioMixerGroup.audioMixer : null).Where(m => m != null && m.currentSnapshot != null).Distinct()) sb.AppendLine("  mix " + mix.name + ": " + mix.currentSnapshot.name);
         return sb.ToString();
+    }
+
+    // What a player sees of an enemy's state: its status poses, and death.
+    private static string Status(Enemy enemy)
+    {
+        string s = "";
+        foreach (string pose in new[] { "Frozen", "Stunned", "Shocked", "Poisoned" }) if (enemy.UnitAnimator.GetBool(pose)) s += ", " + pose.ToLowerInvariant();
+        if (enemy.isDead) s += ", dead";
+        return s.Length > 0 ? " (" + s.Substring(2) + ")" : "";
     }
 
     // What the canvas groups above t leave of its alpha.

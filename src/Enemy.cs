@@ -707,7 +707,7 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 		yield return new WaitForSeconds(time);
 		
 		m_NumberOfWaits--;
-		if (m_NumberOfWaits == 0)
+		if (m_NumberOfWaits == 0 && !isDead)
 			m_NavPather.ResumeNavAgent();
 	}
 	

@@ -174,6 +174,7 @@ public class ArrowTests
         Assert.Equal(g[1].transform.position, line.GetPosition(1));
         Game.Run(0.5f);
         Assert.Empty(ChainLines());
+        Assert.True(Standing(g[0], 1.5f));
     }
 
     [Fact]
