@@ -31,10 +31,12 @@ public static class View
                 Vector3 d = go.transform.position - eye;
                 float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
                 float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-                sb.AppendLine(F("  {0} '{1}' at yaw {2:0} pitch {3:0} distance {4:0.0}", t.Name, go.name, yaw, pitch, d.magnitude));
+                sb.AppendLine(F("  {0} '{1}' at yaw {2:0} pitch {3:0} distance {4:0.0}{5}", t.Name, go.name, yaw, pitch, d.magnitude, c is Enemy ? Status((Enemy)c) : ""));
                 break;
             }
         }
+        foreach (LineRenderer line in UnityEngine.Object.FindObjectsOfType<LineRenderer>())
+            if (line.enabled && line.vertexCount > 1) sb.AppendLine(F("  line {0}: {1} points", line.name, line.vertexCount));
         foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())
             if (Alpha(group.transform) >= 0.01f && Drawn(head, group.gameObject)) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
         if (Cursor.lockState != CursorLockMode.None || !Cursor.visible) sb.AppendLine(F("  cursor {0}, {1}", Cursor.lockState, Cursor.visible ? "shown" : "hidden"));
@@ -55,6 +57,15 @@ public static class View
 
     // Whether the head camera draws go's layer (its culling mask).
     private static bool Drawn(Camera head, GameObject go) { return head == null || (head.cullingMask & (1 << go.layer)) != 0; }
+
+    // What a player sees of an enemy's state: its status poses, and death.
+    private static string Status(Enemy enemy)
+    {
+        string s = "";
+        foreach (string pose in new[] { "Frozen", "Stunned", "Shocked", "Poisoned" }) if (enemy.UnitAnimator.GetBool(pose)) s += ", " + pose.ToLowerInvariant();
+        if (enemy.isDead) s += ", dead";
+        return s.Length > 0 ? " (" + s.Substring(2) + ")" : "";
+    }
 
     // What the canvas groups above t leave of its alpha.
     private static float Alpha(Transform t)
