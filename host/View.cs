@@ -12,8 +12,8 @@ using UnityEngine.UI;
 
 public static class View
 {
-    /// <summary>Kinds of object a player picks out in the world: signs, targets, enemies.</summary>
-    private static readonly Type[] s_Visible = { typeof(ArrowCollisionTriggerEvents), typeof(SimpleTarget), typeof(SimpleRing), typeof(Enemy), typeof(CastleChatPopUp) };
+    /// <summary>Kinds of object a player picks out in the world: signs, targets, enemies, mines.</summary>
+    private static readonly Type[] s_Visible = { typeof(ArrowCollisionTriggerEvents), typeof(SimpleTarget), typeof(SimpleRing), typeof(Enemy), typeof(CastleChatPopUp), typeof(FungiMine) };
 
     public static string Describe()
     {
