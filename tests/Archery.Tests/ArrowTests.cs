@@ -193,10 +193,10 @@ public class ArrowTests
         Assert.Single(ChainLines());
     }
 
-    /// <summary>Shoots the ground 1.5 m from the left grunt of the first group toward the middle one (6 m off) at 20 s.</summary>
-    private static Grunt[] BurstBesideTheLeftGrunt(params uint[] arrows)
+    /// <summary>Shoots the ground 1.5 m from the left grunt of the first group toward the middle one (6 m off) at time + 0.6 s.</summary>
+    private static Grunt[] BurstBesideTheLeftGrunt(float time, params uint[] arrows)
     {
-        Grunt[] g = FirstGroup(19.4f, arrows);
+        Grunt[] g = FirstGroup(time, arrows);
         ShootAt(() => g[0].transform.position + (g[1].transform.position - g[0].transform.position).normalized * 1.5f, () => g[0].GetComponent<NavMeshAgent>().velocity);
         Game.Run(0.2f);
         return g;
@@ -212,7 +212,7 @@ public class ArrowTests
     [Fact]
     public void AnExplosionDealsItsInnerDamageWithinTheInnerRadiusAndTheOuterDamageBeyondAndStuns()
     {
-        Grunt[] g = BurstBesideTheLeftGrunt(0, 1, 0, 0);
+        Grunt[] g = BurstBesideTheLeftGrunt(18.4f, 0, 1, 0, 0);
         Explosion blast = Live<Explosion>().Single();
         Assert.InRange(Vector3.Distance(blast.transform.position, g[0].transform.position), 0f, blast.innerRadius);
         Assert.InRange(Vector3.Distance(blast.transform.position, g[1].transform.position), blast.innerRadius, blast.m_Radius);
@@ -223,14 +223,14 @@ public class ArrowTests
         Assert.True(Standing(g[0], 0.5f) && Standing(g[1], 0.3f));
         Game.Run(0.4f);
         Assert.False(g[0].isStunned);
-        Game.Run(1.3f);
-        Assert.False(Standing(g[0], 0.2f));
+        Game.Run(0.3f);
+        Assert.False(Standing(g[0], 3f));
     }
 
     [Fact]
     public void AFrostArrowFreezesTheEnemiesInItsRadiusForTenTicks()
     {
-        Grunt[] g = BurstBesideTheLeftGrunt(0, 0, 0, 1);
+        Grunt[] g = BurstBesideTheLeftGrunt(19.4f, 0, 0, 0, 1);
         Assert.True(Playing("frost-explosion"));
         Assert.True(g[0].isFrozen && g[1].isFrozen && !g[2].isFrozen);
         Assert.Equal(new uint[] { 50, 50, 0 }, g.Select(e => Health(e).initialHealth - Health(e).currentHealth));
@@ -252,7 +252,7 @@ public class ArrowTests
     [Fact]
     public void AFungiArrowPoisonsTheGruntItHitsWhichLeavesAMineWhenThePoisonKillsIt()
     {
-        Grunt armored = FirstGroup(19.4f, 0, 0, 1, 0)[0];
+        Grunt armored = FirstGroup(18.4f, 0, 0, 1, 0)[0];
         ShootAt(armored, 0.25f);
         Game.Run(0.3f);
         Assert.True(Poison(armored).isPoisoned && armored.UnitAnimator.GetBool("Poisoned"));
@@ -271,7 +271,7 @@ public class ArrowTests
     [Fact]
     public void AMinePlantedBesideAGruntArmsAfterATenthOfASecondThenGoesOffAndPoisonsAllAround()
     {
-        Grunt armored = FirstGroup(19.4f, 0, 0, 1, 0)[0];
+        Grunt armored = FirstGroup(18.4f, 0, 0, 1, 0)[0];
         ShootAt(() => armored.transform.position + armored.transform.forward * 0.6f, () => armored.GetComponent<NavMeshAgent>().velocity);
         FungiMine mine = null;
         for (int i = 0; i < 30 && mine == null; i++) { Game.Run(1f / 60f); mine = Live<FungiMine>().SingleOrDefault(); }
