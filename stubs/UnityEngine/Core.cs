@@ -78,7 +78,6 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroy;
         internal bool m_Asset;
-        internal int m_Scene;
         private Transform m_Transform;
         private string m_Tag = "Untagged";
 
