@@ -1,8 +1,8 @@
 // The enemy types beside the grunts, as the level scenes hold them: the dynamite grunt with its
 // barrel, the cyclops and the charging cyclops, the mage and the ghost mage (EnemyPools ids 4, 3, 6,
 // 5 and 7, as EnemyPools.GetPool maps them), their cue catalogues, the mage's fireball and the
-// cyclops's impact; and on the level's field what their moves need: the wall that enemies climb
-// and drop from and the trench they jump (off-mesh links crossed along bezier paths),
+// cyclops's impact; and on the level's field what their moves need: the castle's battlement that
+// enemies climb and drop from and the trench they jump (off-mesh links crossed along bezier paths),
 // the volumes a cyclops throws from and grunts land in, and the watch on the wall with its mixer
 // snapshot and climbing dust.
 using System.Collections.Generic;
@@ -38,12 +38,12 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The field's pieces for the enemy types on level `level` (0 LevelOne .. 3 LevelFour; build after
-    /// PlayerRig): the mage's fireball and the cyclops's impact in EffectPools, the wall enemies climb
-    /// and drop from, the trench on the right-hand path, the throw and landing volumes, and the watch
-    /// over the wall's face.
+    /// The field's pieces for the enemy types (build after PlayerRig): the mage's fireball and the
+    /// cyclops's impact in EffectPools, the battlement (a climb up its outer face and a drop from
+    /// its top in front of each wall point), the trench on the right-hand path, the throw and landing
+    /// volumes, and the watch over the battlement's face.
     /// </summary>
-    public static void EnemyTypeField(Transform field, int level)
+    public static void EnemyTypeField(Transform field)
     {
         List<FastPool> effects = Object.FindObjectOfType<EffectPools>().pools;
         effects.Add(new FastPool((int)EffectType.MageFireball, FireballPrefab(), 3));
@@ -52,18 +52,13 @@ public static partial class Scenes
         // The player takes the blows of melee weapons.
         Object.FindObjectOfType<Player>().gameObject.AddComponent<MInteractable>();
 
-        // The wall enemies climb, a climb up its outer face and a drop from its top (1.5 m high) on each
-        // wall point's side: on the first three levels a battlement out before the wall points (its face
-        // at z 10.5, its top from 9.5 to 8.8); LevelFour's keep has a parapet round the player (its face
-        // 3.6 m from the player, its top from 2.7 to 2.3 m).
-        bool keep = level == Level.LevelFour - Level.LevelOne;
-        float[] r = keep ? new[] { 3.6f, 2.7f, 2.3f } : new[] { 10.5f, 9.5f, 8.8f };
-        Transform wall = Obj(keep ? "Parapet" : "Battlement", field).transform;
+        // The battlement: 1.5 m high, its outer face at z 10.5, its top from z 9.5 to 8.8.
+        Transform wall = Obj("Battlement", field).transform;
         for (int i = -2; i <= 2; i++)
         {
-            Vector3 u = keep ? new Vector3(i * 2.5f, 0f, 4f).normalized : Vector3.forward, at = keep ? Vector3.zero : new Vector3(i * 2.5f, 0f, 0f), up = Vector3.up;
-            Link(wall, "Climbspot", at + u * r[0], at + u * r[1] + up * 1.5f, up * 1.2f - u * 0.1f, up * 0.2f + u * 0.6f);
-            Link(wall, "DropOff", at + u * r[2] + up * 1.5f, at + u * r[2], -up * 0.5f - u * 0.2f, up * 0.5f + u * 0.2f);
+            float x = i * 2.5f;
+            Link(wall, "Climbspot", new Vector3(x, 0f, 10.5f), new Vector3(x, 1.5f, 9.5f), new Vector3(0f, 1.2f, -0.1f), new Vector3(0f, 0.2f, 0.7f));
+            Link(wall, "DropOff", new Vector3(x, 1.5f, 8.8f), new Vector3(x, 0f, 8.8f), new Vector3(0f, -0.5f, -0.3f), new Vector3(0f, 0.5f, -0.3f));
         }
 
         // The trench across the right-hand path: the linker (the editor's tool) made the bezier
@@ -82,30 +77,27 @@ public static partial class Scenes
         Add<CyclopsJumpLink>(jump, "offMeshLink", jumpLink, "height", 2f);
         Add<VoidMeshLink>(jump, "offMeshLink", jumpLink, "pathManager", over);
 
-        // A cyclops out in the field throws grunts over the field to the foot of the wall, either side of the player.
+        // A cyclops out in the field throws grunts over the battlement onto the wall walk.
         GameObject throwing = Obj("Throw Volume", field, new Vector3(0f, 1.5f, 24f));
         throwing.transform.localScale = new Vector3(40f, 3f, 12f);
         throwing.layer = LayerMask.NameToLayer("PlayerBlocker");
         Add<BoxCollider>(throwing, "isTrigger", true);
         Add<ThrowVolume>(throwing, "Type", VolumeType.Rectangular);
-        foreach (float x in new[] { -5f, 5f })
-        {
-            GameObject landing = Obj("Landing Volume", field, new Vector3(x, 0f, 5f));
-            landing.transform.localScale = new Vector3(3f, 0f, 1f);
-            Add<LandingVolume>(landing, "Type", VolumeType.Rectangular);
-        }
+        GameObject landing = Obj("Landing Volume", field, new Vector3(0f, 0f, 5.5f));
+        landing.transform.localScale = new Vector3(10f, 0f, 1f);
+        Add<LandingVolume>(landing, "Type", VolumeType.Rectangular);
 
-        // The watch over the wall's face (above the heads of those walking below it): an
+        // The watch over the battlement's face (above the heads of those walking below it): an
         // enemy on the wall turns the mixer to its snapshot and the climbing dust on.
-        GameObject watch = Obj("Wall Watch", wall, new Vector3(0f, 2.95f, (r[0] + r[1]) * 0.5f + 0.2f));
+        GameObject watch = Obj("Wall Watch", wall, new Vector3(0f, 2.95f, 9.75f));
         watch.layer = LayerMask.NameToLayer("PlayerBlocker");
-        Add<BoxCollider>(watch, "isTrigger", true, "size", new Vector3(keep ? 12f : 16f, 1.3f, 2.5f));
+        Add<BoxCollider>(watch, "isTrigger", true, "size", new Vector3(16f, 1.3f, 2.5f));
         AudioMixer mixer = new AudioMixer { name = "Wall Mixer" };
         AudioSource loop = Add<AudioSource>(watch, "playOnAwake", false, "loop", true);
         loop.clip = AudioClip.Create("enemies-on-wall", 8f);
         EnemyOnWallSystem onWall = Add<EnemyOnWallSystem>(watch, "m_OnWallSnapshot", new AudioMixerSnapshot(mixer, "Enemies On Wall"),
             "m_OffWallSnapshot", new AudioMixerSnapshot(mixer, "Wall Quiet"), "m_Source", loop);
-        ParticleSystem dust = Add<ParticleSystem>(Obj("Climbing Dust", wall, new Vector3(0f, 0.5f, r[0])), "playOnAwake", true, "loop", true, "startLifetime", 1.5f);
+        ParticleSystem dust = Add<ParticleSystem>(Obj("Climbing Dust", wall, new Vector3(0f, 0.5f, 10.5f)), "playOnAwake", true, "loop", true, "startLifetime", 1.5f);
         ParticleSystem.EmissionModule emission = dust.emission;
         emission.enabled = false;
         EnemyClimbingSystem climbing = Add<EnemyClimbingSystem>(watch, "particleSystem", dust);

@@ -39,7 +39,7 @@ public static partial class Scenes
         for (int i = 0; i < wallPoints.Length; i++) wallPoints[i] = Obj("Wall Point " + (i + 1), field, new Vector3((i - 2) * 2.5f, 0f, 4f)).transform;
         Waves.WaveSystemFor(level, field, volumes, paths);
         EnemyPoolsRig();
-        EnemyTypeField(field, level);
+        EnemyTypeField(field);
 
         Add<ScoreController>(Obj("Score Controller"), "m_grunt", 100u, "m_armoredGrunt", 150u, "m_dynamiteGrunt", 150u, "m_cyclops", 300u,
             "m_chargingCyclops", 400u, "m_mage", 250u, "m_ghostMage", 300u, "m_fireball", 50u,

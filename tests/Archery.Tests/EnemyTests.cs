@@ -49,14 +49,14 @@ public class EnemyTests
     private static float Lerp(Enemy e, string property) { return e.UnitLODGroup.GetLODs()[0].renderers[0].sharedMaterial.GetFloat(property); }
 
     [Fact]
-    public void AGruntJumpsTheTrenchClimbsTheBattlementAndDropsOntoTheWallWalk()
+    public void AGruntJumpsTheTrenchClimbsTheBattlementAndDropsOntoTheWall()
     {
         StartLevel();
         Grunt grunt = Spawn<Grunt>(Enemy.Type.Grunt, new Vector3(18f, 0f, 34f), 3);
         var seen = new List<string>();
         float top = 0f, climbStart = 0f, climbEnd = 0f;
         var drop = new List<float>();
-        for (int i = 0; i < 60 * 17; i++)
+        for (int i = 0; i < 60 * 16; i++)
         {
             Game.Run(1f / 60f);
             Vector3 p = grunt.transform.position;
@@ -207,8 +207,9 @@ public class EnemyTests
         while (grunt.UnitAnimator.GetBool("Flying")) { last = grunt.transform.position; top = Mathf.Max(top, last.y); Game.Run(1f / 60f); }
         Assert.InRange(top, 15f, 25f);
         // It came down in the landing volume, then slid back toward the player and went for it.
-        Assert.Contains(Object.FindObjectsOfType<LandingVolume>(), v => Mathf.Abs(v.transform.InverseTransformPoint(last).x) <= 0.52f
-            && Mathf.Abs(v.transform.InverseTransformPoint(last).z) <= 0.52f && last.y < 0.3f);
+        Transform landing = Game.Find<LandingVolume>().transform;
+        Vector3 local = landing.InverseTransformPoint(last);
+        Assert.True(Mathf.Abs(local.x) <= 0.52f && Mathf.Abs(local.z) <= 0.52f && last.y < 0.3f, "landed at " + last);
         Assert.True(RunUntil(() => !grunt.isInAir, 2f));
         Assert.True(grunt.transform.position.z < last.z - 3f);
         Game.Run(0.3f);
@@ -238,7 +239,7 @@ public class EnemyTests
     public void ACyclopsSoundsInjuredFromHalfHealthAndItsDeathSpawnsItsImpact()
     {
         StartLevel();
-        Cyclops cyclops = Spawn<Cyclops>(Enemy.Type.Cyclops, new Vector3(3f, 0f, 3.5f));
+        Cyclops cyclops = Spawn<Cyclops>(Enemy.Type.Cyclops, new Vector3(3f, 0f, 7.5f));
         HealthComponent health = Kit.Get<HealthComponent>(cyclops, "m_UnitHealth");
         System.Action shoot = () => Loose(cyclops.transform.position + Vector3.up * 1.6f, cyclops.GetComponent<NavMeshAgent>().velocity);
         Game.Run(0.5f);
