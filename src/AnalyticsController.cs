@@ -145,7 +145,7 @@ public class AnalyticsController
     {
         if (false == Debug.isDebugBuild)
         {
-            m_pauseMenuTime = Time.time;
+            m_pauseMenuTime = Time.unscaledTime;
             Analytics.CustomEvent("openedPauseMenu", new Dictionary<string, object>());
         }
     }
@@ -156,7 +156,7 @@ public class AnalyticsController
         {
             var analyticsFmt = data.ToAnalyticsFormat();
             // The indexer adds or overwrites, so this cannot throw on a duplicate key.
-            analyticsFmt["timeInMenu"] = Time.time - m_pauseMenuTime;
+            analyticsFmt["timeInMenu"] = Time.unscaledTime - m_pauseMenuTime;
             Analytics.CustomEvent("pauseMenuQuit", analyticsFmt);
         }
     }
@@ -168,7 +168,7 @@ public class AnalyticsController
             Analytics.CustomEvent("pauseMenuReturn",
                 new Dictionary<string, object>()
                 {
-                    {"timeInMenu", Time.time - m_pauseMenuTime}
+                    {"timeInMenu", Time.unscaledTime - m_pauseMenuTime}
                 });
         }
     }

@@ -47,4 +47,10 @@ public class CursorLocker : MonoBehaviour
     {
         Instance = this;
     }
+
+    private void Update()
+    {
+        if (Input.GetKeyDown(m_UnlockCursorKey))
+            UnlockCursor();
+    }
 }

@@ -58,6 +58,8 @@ public class LimitedAudio
 
     public bool PlayIfAvailable()
     {
+        SetVolume();
+
         // Rate limit. With duration 0.3 and the last play at 10.0, a call at 10.2 is refused and
         // one at 10.35 passes and becomes the new last play time. The time is stamped before the
         // play is tried, so a failed play still blocks for the full duration.
@@ -97,6 +99,8 @@ public class LimitedAudio
     /// </summary>
     public bool PlayIfAvailable(Vector3 position)
     {
+        SetVolume();
+
         if (usePreventionTimer)
         {
             m_Time = Time.time;
@@ -132,6 +136,8 @@ public class LimitedAudio
     /// </summary>
     public void Play()
     {
+        SetVolume();
+
         if (usePreventionTimer)
         {
             m_Time = Time.time;
@@ -160,6 +166,8 @@ public class LimitedAudio
 
     public void Play(Vector3 position)
     {
+        SetVolume();
+
         if (usePreventionTimer)
         {
             m_Time = Time.time;
@@ -183,6 +191,17 @@ public class LimitedAudio
         else
         {
             AudioEffectsUtility.PlaySoundUsingSource(audioClips, audioSources, position);
+        }
+    }
+
+    /// <summary>
+    /// The cue plays at the effects volume of the settings.
+    /// </summary>
+    private void SetVolume()
+    {
+        for (int i = 0; i < audioSources.Count; ++i)
+        {
+            audioSources[i].volume = AudioPrefs.fxVolume;
         }
     }
 

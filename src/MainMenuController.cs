@@ -277,8 +277,9 @@ public class MainMenuController : MonoBehaviour
         // The save index is set before loading so the next scene can read it.
         SaveController.SetCurrentSaveIndex(m_LastSelectedCard);
 
-        // Loads the scene that follows this one in build order.
-        AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex + 1);
+        // The Loading scene then loads the save's level, as the world signs do.
+        LevelLoader.NextRequestedLevel = SaveController.GetCurrentSave().levelIndex;
+        AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(Level.Loading);
         yield return async;
     }
 

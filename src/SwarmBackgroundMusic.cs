@@ -56,6 +56,14 @@ public class SwarmBackgroundMusic : MonoBehaviour
 		StartCoroutine(PlayAmbient());
     }
 
+    void Update()
+    {
+        // The music follows the volume settings, also while a slider moves; the cutscene keeps
+        // its reduced share of it.
+        deadSource.volume = stingSource.volume = AudioPrefs.musicVolume;
+        waveSource.volume = (waveSource.clip == cutsceneClip ? 0.3f : 1f) * AudioPrefs.musicVolume;
+    }
+
 	/// <summary>
 	/// Ambient audio waits until the pool manager reports it is initialised.
 	/// </summary>
@@ -138,8 +146,8 @@ public class SwarmBackgroundMusic : MonoBehaviour
       case TransitionType.WaveToCutscene:
         deadSilent.TransitionTo(deadFadeOutTime);
         waveLoud.TransitionTo(waveFadeInTime);
-            // The cutscene reuses the wave source at reduced volume; nothing here sets the volume
-            // back.
+            // The cutscene reuses the wave source at reduced volume (Update keeps it, scaled by the
+            // music volume).
             waveSource.volume = 0.3f;
             waveSource.clip = cutsceneClip;
             waveSource.Play();

@@ -70,7 +70,7 @@ namespace UnityEngine
         public bool isPlaying { get { Sync(); return !m_Paused && (m_Playing || m_OneShots.Count > 0); } }
         public float time { get { return m_Time; } set { m_Time = Mathf.Max(0f, value); } }
 
-        /// <summary>Host-facing: names of the clips playing now on every active source (one-shots included), for `show`.</summary>
+        /// <summary>Host-facing: names of the clips playing now on every active source (one-shots included), with the volume when below 1, for `show`.</summary>
         public static IReadOnlyList<string> nowPlaying
         {
             get
@@ -80,10 +80,11 @@ namespace UnityEngine
                 {
                     if (source == null || !source.isPlaying)
                         continue;
+                    string volume = source.volume < 1f ? string.Format(System.Globalization.CultureInfo.InvariantCulture, " (volume {0:0.00})", source.volume) : "";
                     if (source.m_Playing && source.m_Clip != null)
-                        names.Add(source.m_Clip.name);
+                        names.Add(source.m_Clip.name + volume);
                     foreach (var shot in source.m_OneShots)
-                        names.Add(shot.clip.name);
+                        names.Add(shot.clip.name + volume);
                 }
                 return names;
             }

@@ -117,6 +117,25 @@ public class AudioTests
     }
 
     [Fact]
+    public void TheMenuMusicAndTheSharedCuesPlayAtTheSettingsVolumesAlsoAfterARestart()
+    {
+        Game.Start(Level.World);
+        Game.Run(1f);
+        Shoot("Settings Button", 1.2f);
+        Shoot("Music 0%", 0.3f);
+        Assert.True(Playing("Menu Music (volume 0.00)"));
+        Assert.True(Playing("arrow-hit"));
+        Shoot("Master 50%");
+        Shoot("FX 50%");
+        Shoot("Music 0%", 0.3f);
+        Assert.True(Playing("arrow-hit (volume 0.25)"));
+        Game.Start(Level.World, keepSaves: true);
+        Game.Do("wait 1", "mouse down", "wait 0.6", "mouse up", "wait 0.1");
+        Assert.True(Playing("standard-loose (volume 0.25)"));
+        Assert.True(Playing("Menu Music (volume 0.00)"));
+    }
+
+    [Fact]
     public void TheFXAndMusicVolumesAreTheirSettingTimesTheMaster()
     {
         Game.Start(Level.World);
@@ -165,8 +184,7 @@ public class AudioTests
         music.PlayCutsceneMusic();
         Game.Run(0.3f);
         Assert.Equal("Wave Loud", mixer.currentSnapshot.name);
-        Assert.True(Playing("cutscene-music") && !Playing("dead-music"));
-        Assert.Equal(0.3f, wave.volume);
+        Assert.True(Playing("cutscene-music (volume 0.30)") && !Playing("dead-music"));
     }
 
     private static Grunt[] Alive() { return Object.FindObjectsOfType<Grunt>().Where(g => !g.isDead).ToArray(); }

@@ -20,6 +20,8 @@ public static class Game
             string file = Path.Combine(Path.GetTempPath(), "archery-tests-" + Guid.NewGuid().ToString("N") + ".json");
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
         }
+        // A new run starts at full volume until the settings are read again.
+        AudioPrefs.masterVolume = AudioPrefs.fxVolume = AudioPrefs.musicVolume = 1f;
         Log.Clear();
         Engine.LogWriter = Log.Add;
         Engine.Development = development;

@@ -268,7 +268,7 @@ public class LevelTests
         StartLevel(Level.LevelOne, 3);
         Game.Run(2f);
         Assert.True(Game.Find<LevelCutsceneController>() != null && Kit.Get<GameObject>(Game.Find<LevelCutsceneController>(), "m_Cutscene").activeSelf);
-        Assert.True(Playing("cutscene-music"));
+        Assert.True(Playing("cutscene-music (volume 0.30)"));
         Game.Run(6f);
         Save save = SaveController.GetCurrentSave();
         Assert.Equal(Level.LevelTwo, save.levelIndex);

@@ -77,13 +77,13 @@ public class OverPlayTests
         Assert.Equal(Color.black, head.backgroundColor);
         Assert.True(Playing("pause-open"));
         Assert.Contains("Analytics: openedPauseMenu {}", Game.Log);
-        Game.Do("look -14 -7", "wait 0.1", "mouse down", "wait 0.1", "mouse up", "wait 0.1");
+        Game.Do("wait 3", "look -14 -7", "wait 0.1", "mouse down", "wait 0.1", "mouse up", "wait 0.1");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(moved, player.transform.position);
         Assert.Equal(mask, head.cullingMask);
         Assert.Equal(CameraClearFlags.Depth, head.clearFlags);
         Assert.True(Playing("pause-close"));
-        Assert.Contains("Analytics: pauseMenuReturn {timeInMenu: 0}", Game.Log);
+        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuReturn {timeInMenu: 3.2"));
         Game.Run(1f);
         Assert.Equal("open", BlinkState());
     }
@@ -142,6 +142,17 @@ public class OverPlayTests
     }
 
     [Fact]
+    public void TheUnlockKeyFreesTheLockedCursor()
+    {
+        Game.Start(Level.World);
+        Game.Do("key Tab", "wait 0.6", "button \"Button 4\"", "wait 0.6");
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Game.Do("key BackQuote", "wait 0.1");
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(Cursor.visible);
+    }
+
+    [Fact]
     public void TheFpsCounterAndTheCameraLogsRunOnlyInADevelopmentBuild()
     {
         Game.Start(Level.LevelOne, development: true);
@@ -189,10 +200,10 @@ public class OverPlayTests
     public void ChoosingQuitReportsTheWaveFailureAndGoesBackToWorldThroughLoading()
     {
         StartLevel();
-        Game.Do("key Escape", "wait 0.1", "look 14 -7", "wait 0.1", "mouse down", "wait 0.1");
+        Game.Do("key Escape", "wait 3", "look 14 -7", "wait 0.1", "mouse down", "wait 0.1");
         Assert.Equal(Level.LevelOne, Game.Scene);
         Game.Do("mouse up", "wait 0.1");
-        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuQuit {timeInWave: 0, enemiesLeft: 0, shots: 0,") && l.EndsWith("wave: 1, timeInMenu: 0}"));
+        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuQuit {timeInWave: 0, enemiesLeft: 0, shots: 0,") && l.Contains("wave: 1, timeInMenu: 3.2"));
         Assert.Equal(Level.Loading, Game.Scene);
         Assert.Equal(Level.World, LevelLoader.NextRequestedLevel);
         Game.Run(6f);

@@ -188,7 +188,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void ACardWithDataOpensAndDeleteConfirmsAndErasesThenTheEmptyCardLoadsTheNextScene()
+    public void ACardWithDataOpensAndDeleteConfirmsAndErasesThenTheEmptyCardLoadsLevelOne()
     {
         StartWorld(null, At(Level.LevelTwo, 4));
         Game.Run(1f);
@@ -206,18 +206,22 @@ public class WorldTests
 
         Shoot("Game Card 2", 3.8f);
         Assert.Equal(1, SaveController.CurrentSave);
+        Assert.Equal(Level.Loading, Game.Scene);
+        Game.Run(6f);
         Assert.Equal(Level.LevelOne, Game.Scene);
     }
 
     [Fact]
-    public void ResumeLoadsTheNextSceneWithTheChosenCardsSave()
+    public void ResumeLoadsTheChosenCardsSaveAtItsLevelThroughTheLoadingScene()
     {
         StartWorld(null, null, At(Level.LevelTwo, 4));
         Game.Run(1f);
         Shoot("Game Card 3", 1.2f);
         Shoot("Resume", 3.8f);
         Assert.Equal(2, SaveController.CurrentSave);
-        Assert.Equal(Level.LevelOne, Game.Scene);
+        Assert.Equal(Level.Loading, Game.Scene);
+        Game.Run(6f);
+        Assert.Equal(Level.LevelTwo, Game.Scene);
     }
 
     [Fact]
