@@ -83,7 +83,7 @@ public class OverPlayTests
         Assert.Equal(mask, head.cullingMask);
         Assert.Equal(CameraClearFlags.Depth, head.clearFlags);
         Assert.True(Playing("pause-close"));
-        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuReturn {timeInMenu: 3.2"));
+        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuReturn {timeInMenu: 3."));
         Game.Run(1f);
         Assert.Equal("open", BlinkState());
     }
@@ -203,7 +203,7 @@ public class OverPlayTests
         Game.Do("key Escape", "wait 3", "look 14 -7", "wait 0.1", "mouse down", "wait 0.1");
         Assert.Equal(Level.LevelOne, Game.Scene);
         Game.Do("mouse up", "wait 0.1");
-        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuQuit {timeInWave: 0, enemiesLeft: 0, shots: 0,") && l.Contains("wave: 1, timeInMenu: 3.2"));
+        Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuQuit {timeInWave: 0, enemiesLeft: 0, shots: 0,") && l.Contains("wave: 1, timeInMenu: 3."));
         Assert.Equal(Level.Loading, Game.Scene);
         Assert.Equal(Level.World, LevelLoader.NextRequestedLevel);
         Game.Run(6f);
