@@ -10,8 +10,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-
     public class AnimatorControllerParameter
     {
         public string name { get; set; }
@@ -37,7 +35,6 @@ namespace UnityEngine
         }
 
         public int shortNameHash { get { return m_Name; } }
-        public int fullPathHash { get { return m_Path; } }
         public int nameHash { get { return m_Path; } }
         public int tagHash { get { return m_Tag; } }
         /// <summary>Duration of the state in seconds (clip length over the state's speed).</summary>
@@ -61,9 +58,7 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     /// <summary>Host-facing: a clip event, sent to the Animator's GameObject by name (SendMessage) at `time` seconds into the state.</summary>
@@ -144,7 +139,6 @@ namespace UnityEngine
         private List<AnimatorParameterData> m_Parameters = new List<AnimatorParameterData>();
         private float m_Speed = 1f;
         private bool m_Live;
-        public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 
         #region Host-facing set-up
         /// <summary>Host-facing: declares a parameter; `defaultValue` is a bool, int or float (null: false/0).
@@ -348,7 +342,7 @@ namespace UnityEngine
                 animator.Sync();
                 if (!animator.m_Live)
                     continue;
-                float dt = animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+                float dt = Time.deltaTime;
                 for (int l = 0; l < animator.m_Layers.Count && animator != null && animator.m_Live; ++l)
                     animator.UpdateLayer(l, dt * animator.m_Speed);
             }
@@ -433,14 +427,7 @@ namespace UnityEngine
         {
             var data = m_Layers[l];
             if (data.entered)
-            {
-                var old = data.states[data.current];
-                var info = Info(l);
                 data.previous = data.current;
-                foreach (var b in old.behaviours.ToArray())
-                    if (b != null)
-                        b.OnStateExit(this, info, l);
-            }
             data.current = index;
             data.time = time;
             data.entered = false;
@@ -558,7 +545,6 @@ namespace UnityEngine
 
         public bool enabled = true;
         public Vector3 localReferencePoint;
-        public int lodCount { get { return m_Lods.Count; } }
 
         public LOD[] GetLODs()
         {

@@ -48,7 +48,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         /// <summary>As Unity: the source plays its clip whenever it becomes active and enabled.</summary>
         public bool playOnAwake = true;
         public AudioMixerGroup outputAudioMixerGroup;

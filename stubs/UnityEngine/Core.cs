@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -268,7 +267,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken, m_Started, m_StartQueued;
+        internal bool m_Awoken, m_Started;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
         internal readonly List<KeyValuePair<string, float>> m_Invokes = new List<KeyValuePair<string, float>>();
 
@@ -292,12 +291,8 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { m_Invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
-        public void CancelInvoke() { m_Invokes.Clear(); }
-        public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(i => i.Key == methodName); }
         public bool IsInvoking() { return m_Invokes.Count > 0; }
         public bool IsInvoking(string methodName) { return m_Invokes.Exists(i => i.Key == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -349,7 +344,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 position
@@ -380,8 +374,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
         private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
         public void Rotate(float x, float y, float z, Space relativeTo)
@@ -390,7 +382,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
     }
 
     public class RectTransform : Transform
@@ -503,7 +494,6 @@ namespace UnityEngine
         public static float fixedTime { get { return s_FixedTime; } }
         public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static int frameCount { get { return s_FrameCount; } }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -533,7 +523,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
         public static void Quit() { Engine.Log("Application.Quit"); Engine.QuitRequested = true; }
         internal static void Report(string text, string stackTrace, LogType type)
         {
@@ -579,13 +568,12 @@ namespace UnityEngine
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get { return Quaternion.identity; } }
     }
 
     public static class Input
     {
         internal static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-        internal static readonly HashSet<string> s_ButtonsHeld = new HashSet<string>(), s_ButtonsDown = new HashSet<string>(), s_ButtonsUp = new HashSet<string>();
+        internal static readonly HashSet<string> s_ButtonsHeld = new HashSet<string>(), s_ButtonsDown = new HashSet<string>();
         private static readonly Gyroscope s_Gyro = new Gyroscope();
 
         public static Gyroscope gyro { get { return s_Gyro; } }
@@ -594,18 +582,16 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static bool GetButton(string name) { return s_ButtonsHeld.Contains(name); }
         public static bool GetButtonDown(string name) { return s_ButtonsDown.Contains(name); }
-        public static bool GetButtonUp(string name) { return s_ButtonsUp.Contains(name); }
         internal static string[] s_JoystickNames = new string[0];
         public static string[] GetJoystickNames() { return (string[])s_JoystickNames.Clone(); }
 
         internal static void EndFrame()
         {
-            s_Down.Clear(); s_Up.Clear(); s_ButtonsDown.Clear(); s_ButtonsUp.Clear();
+            s_Down.Clear(); s_Up.Clear(); s_ButtonsDown.Clear();
         }
     }
 

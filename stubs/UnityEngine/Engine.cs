@@ -58,7 +58,7 @@ namespace UnityEngine.Hosting
         public static IEnumerable<GameObject> Objects() { return s_Objects.ToArray(); }
 
         /// <summary>The application gains or loses focus (the status bar pulled down, another app): OnApplicationFocus to every live behaviour.</summary>
-        public static void SetFocus(bool focus) { foreach (MonoBehaviour b in LiveBehaviours(true)) Message(b, "OnApplicationFocus", focus); }
+        public static void SetFocus(bool focus) { foreach (MonoBehaviour b in LiveBehaviours()) Message(b, "OnApplicationFocus", focus); }
 
         public static void Run(float seconds)
         {
@@ -76,7 +76,7 @@ namespace UnityEngine.Hosting
         public static void SetButton(string name, bool down)
         {
             if (down) { if (Input.s_ButtonsHeld.Add(name)) Input.s_ButtonsDown.Add(name); }
-            else if (Input.s_ButtonsHeld.Remove(name)) Input.s_ButtonsUp.Add(name);
+            else Input.s_ButtonsHeld.Remove(name);
         }
 
         /// <summary>Plugs a gamepad in (its name listed) or unplugs it (its entry left empty, as Unity leaves it).</summary>
@@ -97,31 +97,31 @@ namespace UnityEngine.Hosting
                 Time.s_InFixed = true;
                 try
                 {
-                    Call(LiveBehaviours(true), "FixedUpdate");
+                    Call(LiveBehaviours(), "FixedUpdate");
                     Physics.Simulate();
                     ResumeWaiting(w => w is WaitForFixedUpdate);
                 }
                 finally { Time.s_InFixed = false; }
             }
 
-            foreach (MonoBehaviour b in LiveBehaviours(true))
+            foreach (MonoBehaviour b in LiveBehaviours())
                 if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Message(b, "Start", null); }
             NavMeshAgent.UpdateAll();
-            Call(LiveBehaviours(true), "Update");
+            Call(LiveBehaviours(), "Update");
             RunInvokes();
             ResumeWaiting(w => w == null || (w is AsyncOperation && ((AsyncOperation)w).isDone));
             Animator.UpdateAll();
             AudioSource.UpdateAll();
             ParticleSystem.UpdateAll();
             UnityEngine.UI.Graphic.UpdateAll();
-            Call(LiveBehaviours(true), "LateUpdate");
+            Call(LiveBehaviours(), "LateUpdate");
             ResumeWaiting(w => w is WaitForEndOfFrame);
 
             ProcessDestroyQueue();
             AdvanceLoad();
             Input.EndFrame();
             foreach (KeyCode k in s_ReleaseKeys) { Input.s_Held.Remove(k); Input.s_Up.Add(k); }
-            foreach (string b in s_ReleaseButtons) { Input.s_ButtonsHeld.Remove(b); Input.s_ButtonsUp.Add(b); }
+            foreach (string b in s_ReleaseButtons) Input.s_ButtonsHeld.Remove(b);
             s_ReleaseKeys.Clear(); s_ReleaseButtons.Clear();
         }
 
@@ -167,7 +167,7 @@ namespace UnityEngine.Hosting
 
         private static void RunInvokes()
         {
-            foreach (MonoBehaviour b in LiveBehaviours(true))
+            foreach (MonoBehaviour b in LiveBehaviours())
             {
                 if (b.m_Invokes.Count == 0) continue;
                 foreach (KeyValuePair<string, float> i in b.m_Invokes.ToArray())
@@ -178,7 +178,7 @@ namespace UnityEngine.Hosting
         private static void ResumeWaiting(Predicate<object> ready)
         {
             int frame = Time.s_FrameCount;
-            foreach (MonoBehaviour b in LiveBehaviours(true))
+            foreach (MonoBehaviour b in LiveBehaviours())
                 foreach (Coroutine c in b.m_Coroutines.ToArray())
                 {
                     object w = c.m_Wait;
@@ -208,12 +208,11 @@ namespace UnityEngine.Hosting
                         if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
         }
 
-        internal static List<MonoBehaviour> LiveBehaviours() { return LiveBehaviours(true); }
-        private static List<MonoBehaviour> LiveBehaviours(bool activeOnly)
+        internal static List<MonoBehaviour> LiveBehaviours()
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject go in s_Objects.ToArray())
-                if (!activeOnly || go.activeInHierarchy)
+                if (go.activeInHierarchy)
                     foreach (Component c in go.m_Components)
                         if (c is MonoBehaviour && !c.m_Destroyed && ((MonoBehaviour)c).m_Awoken) list.Add((MonoBehaviour)c);
             return list;
@@ -358,7 +357,7 @@ namespace UnityEngine.Hosting
                     foreach (Component c in go.m_Components.ToArray())
                         if (c is MonoBehaviour && !c.m_Destroyed) Wake((MonoBehaviour)c);
                         else if (!c.m_Destroyed) c.OnLiveChanged();
-            foreach (MonoBehaviour b in LiveBehaviours(true)) Message(b, "OnLevelWasLoaded", index);
+            foreach (MonoBehaviour b in LiveBehaviours()) Message(b, "OnLevelWasLoaded", index);
         }
 
         #endregion

@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         private class Store
         {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
             public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
@@ -59,25 +58,14 @@ namespace UnityEngine
         /// <summary>A new start reads the file again, as a new run of the player does.</summary>
         internal static void Forget() { s_Store = null; }
 
-        public static int GetInt(string key, int defaultValue = 0) { int v; return Prefs.ints.TryGetValue(key, out v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { float v; return Prefs.floats.TryGetValue(key, out v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { string v; return Prefs.strings.TryGetValue(key, out v) ? v : defaultValue; }
 
-        public static void SetInt(string key, int value) { Remove(key); Prefs.ints[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Remove(key); Prefs.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); Prefs.strings[key] = value ?? ""; Save(); }
 
-        public static bool HasKey(string key) { return Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Remove(key); Save(); }
-
-        public static void DeleteAll()
-        {
-            Store store = Prefs;
-            store.ints.Clear();
-            store.floats.Clear();
-            store.strings.Clear();
-            Save();
-        }
 
         public static void Save()
         {
@@ -90,7 +78,6 @@ namespace UnityEngine
         private static void Remove(string key)
         {
             Store store = Prefs;
-            store.ints.Remove(key);
             store.floats.Remove(key);
             store.strings.Remove(key);
         }
@@ -175,21 +162,6 @@ namespace UnityEngine
             try { return JsonSerializer.Deserialize(json, type, Options); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
         }
-
-        /// <summary>Sets only the fields the JSON names; the others keep their values.</summary>
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json) || objectToOverwrite == null)
-                return;
-            JsonTypeInfo info = Options.GetTypeInfo(objectToOverwrite.GetType());
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                foreach (JsonProperty member in doc.RootElement.EnumerateObject())
-                    foreach (JsonPropertyInfo p in info.Properties)
-                        if (p.Name == member.Name && p.Set != null)
-                            p.Set(objectToOverwrite, member.Value.Deserialize(p.PropertyType, Options));
-            }
-        }
     }
 
     public class TextAsset : Object
@@ -199,7 +171,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Text = text ?? ""; }
 
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
@@ -252,7 +223,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     /// <summary>Events are printed ("Analytics: name {key: value, ...}"), never sent.</summary>
     public static class Analytics
@@ -281,12 +252,11 @@ namespace UnityEngine.VR
 
     public static class InputTracking
     {
-        /// <summary>The head (and eyes) turn with the main camera, which the host's `look` command drives;
-        /// hands are untracked (identity).</summary>
+        /// <summary>The head (and eyes) turn with the main camera, which the host's `look` command drives.</summary>
         public static Quaternion GetLocalRotation(VRNode node)
         {
             Camera camera = Camera.main;
-            if (camera == null || node == VRNode.LeftHand || node == VRNode.RightHand)
+            if (camera == null)
                 return Quaternion.identity;
             return camera.transform.localRotation;
         }

@@ -36,7 +36,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int mask) { LayerMask m = new LayerMask(); m.m_Mask = mask; return m; }
 
         public static int NameToLayer(string layerName) { return layerName == null ? -1 : Array.IndexOf(s_Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
 
         public static int GetMask(params string[] layerNames)
         {
@@ -53,12 +52,11 @@ namespace UnityEngine
     public struct ContactPoint
     {
         internal Vector3 m_Point, m_Normal;
-        internal Collider m_This, m_Other;
+        internal Collider m_Other;
 
         public Vector3 point { get { return m_Point; } }
         /// <summary>The other collider's surface normal, pointing toward this collider.</summary>
         public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_This; } }
         public Collider otherCollider { get { return m_Other; } }
     }
 
@@ -511,17 +509,17 @@ namespace UnityEngine
                 return;
             }
             bool enter = phase == "Enter";
-            Send(a, "OnCollision" + phase, MakeCollision(a, b, c.point, c.normal, enter));
-            Send(b, "OnCollision" + phase, MakeCollision(b, a, c.point, -c.normal, enter));
+            Send(a, "OnCollision" + phase, MakeCollision(b, c.point, c.normal, enter));
+            Send(b, "OnCollision" + phase, MakeCollision(a, c.point, -c.normal, enter));
         }
 
-        private static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, bool withContact)
+        private static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal, bool withContact)
         {
             Collision col = new Collision();
             col.m_Collider = other;
             col.m_Rigidbody = other.attachedRigidbody;
             if (withContact)
-                col.m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_This = self, m_Other = other } };
+                col.m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_Other = other } };
             return col;
         }
 

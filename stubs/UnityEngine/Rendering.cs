@@ -137,8 +137,6 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int nameID) { int i = m_FloatIds.IndexOf(nameID); return i < 0 ? 0f : m_Floats[i]; }
         public void SetTexture(string name, Texture value) { Set(ref m_TextureIds, ref m_Textures, Shader.PropertyToID(name), value); }
-        /// <summary>Host-facing (tests): a texture property's value, null if never set.</summary>
-        public Texture GetTexture(string name) { int i = m_TextureIds.IndexOf(Shader.PropertyToID(name)); return i < 0 ? null : m_Textures[i]; }
         public void SetTextureOffset(string name, Vector2 value) { Set(ref m_OffsetIds, ref m_Offsets, Shader.PropertyToID(name), value); }
         /// <summary>Nothing is drawn, so every pass is ready.</summary>
         public bool SetPass(int pass) { return true; }

@@ -152,11 +152,9 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        /// <summary>Kept within minValue..maxValue; a change calls onValueChanged with the new value.</summary>
+        /// <summary>Kept within m_MinValue..m_MaxValue; a change calls onValueChanged with the new value.</summary>
         public virtual float value
         {
             get { return m_Value; }

@@ -13,9 +13,6 @@ public class FastPool
     public GameObject sourcePrefab;
     /// <summary>Instances cloned and set aside when the manager starts.</summary>
     public int preloadCount;
-    /// <summary>How instances are told: Interface calls IFastPoolItem on the instance's own components,
-    /// SendMessage calls the method by name on them, BroadcastMessage on its children too, None not at all.</summary>
-    public PoolItemNotificationType notificationType = PoolItemNotificationType.Interface;
 
     private List<GameObject> m_Free = new List<GameObject>();
     private List<GameObject> m_Used = new List<GameObject>();
@@ -90,11 +87,6 @@ public class FastPool
         m_Free.Add(instance);
     }
 
-    public void FastDestroy<T>(T component) where T : Component
-    {
-        FastDestroy(component.gameObject);
-    }
-
     /// <summary>Gives back every instance in use.</summary>
     public void FastDestroyAll()
     {
@@ -138,27 +130,14 @@ public class FastPool
         return clone;
     }
 
+    /// <summary>Calls IFastPoolItem on the instance's own components.</summary>
     private void Notify(GameObject instance, bool instantiated)
     {
-        switch (notificationType)
+        foreach (IFastPoolItem item in instance.GetComponentsInChildren<IFastPoolItem>(true))
         {
-            case PoolItemNotificationType.Interface:
-                foreach (IFastPoolItem item in instance.GetComponentsInChildren<IFastPoolItem>(true))
-                {
-                    if (((Component)item).gameObject != instance)
-                        continue;
-                    if (instantiated) item.OnFastInstantiate(); else item.OnFastDestroy();
-                }
-                break;
-            case PoolItemNotificationType.SendMessage:
-            case PoolItemNotificationType.BroadcastMessage:
-                string method = instantiated ? "OnFastInstantiate" : "OnFastDestroy";
-                if (notificationType == PoolItemNotificationType.SendMessage)
-                    instance.transform.SendMessage(method, SendMessageOptions.DontRequireReceiver);
-                else
-                    foreach (Transform child in instance.GetComponentsInChildren<Transform>(true))
-                        child.SendMessage(method, SendMessageOptions.DontRequireReceiver);
-                break;
+            if (((Component)item).gameObject != instance)
+                continue;
+            if (instantiated) item.OnFastInstantiate(); else item.OnFastDestroy();
         }
     }
 }

@@ -1,18 +1,18 @@
 // Stands in for the Oculus Utilities' OVRManager: its calls that open the headset's own menus, which
-// belong to the Gear VR system, not to the game. No headset is here, so each prints what the headset
-// would show instead.
+// belong to the Gear VR system, not to the game. No headset is here, so each prints which system menu
+// was asked for.
 public static class OVRManager
 {
     /// <summary>The system's confirm-quit dialog.</summary>
     public static void PlatformUIConfirmQuit()
     {
-        Show("confirm-quit menu: \"Quit this app?\" [Quit] [Cancel]");
+        Show("confirm-quit menu");
     }
 
     /// <summary>The system's global (universal) menu.</summary>
     public static void PlatformUIGlobalMenu()
     {
-        Show("global menu: Home, Settings, Notifications, Utilities");
+        Show("global menu");
     }
 
     private static void Show(string menu)
