@@ -27,20 +27,12 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A grunt: nav agent and pather, an animator with the states and clip events the code waits
-    /// for (layer 0 movement, 1 status, 2 death), a body and a Critical head on the Enemy layer, a
-    /// trigger that feels the player near (PlayerBlocker layer, which arrows pass), and the club
-    /// whose PlayerCollisionDamager the attack clip switches on and off through AnimationEventRouter.
+    /// A grunt: an animator with the states and clip events the code waits for (layer 0 movement,
+    /// 1 status, 2 death), the armored one's plate, the club, and the parts every type has.
     /// </summary>
     private static GameObject GruntPrefab<T>(string name, uint health, bool armored) where T : Grunt
     {
         GameObject go = Prefab(name);
-        Rigidbody body = Add<Rigidbody>(go, "isKinematic", true, "useGravity", false);
-        Add<CapsuleCollider>(Obj("Body", go.transform), "center", new Vector3(0f, 0.8f, 0f), "height", 1.6f, "radius", 0.4f).gameObject.layer = Enemy.Layer;
-        GameObject head = Obj("Head", go.transform, new Vector3(0f, 1.75f, 0f));
-        head.layer = Enemy.Layer;
-        head.tag = Arrow.criticalTag;
-        Add<SphereCollider>(head, "radius", 0.22f);
         if (armored)
         {
             GameObject plate = Obj("Armor", go.transform, new Vector3(0f, 1.1f, 0.35f));
@@ -48,16 +40,7 @@ public static partial class Scenes
             plate.tag = Arrow.armorTag;
             Add<BoxCollider>(plate, "size", new Vector3(0.7f, 0.6f, 0.1f));
         }
-        GameObject near = Obj("Near Player", go.transform);
-        near.layer = LayerMask.NameToLayer("PlayerBlocker");
-        Add<SphereCollider>(near, "isTrigger", true, "center", new Vector3(0f, 0.9f, 0f), "radius", 1.8f);
-        GameObject club = Obj("Club", go.transform, new Vector3(0f, 1f, 0.9f));
-        Add<SphereCollider>(club, "isTrigger", true, "radius", 0.6f);
-        PlayerCollisionDamager damager = Add<PlayerCollisionDamager>(club, "m_Damage", armored ? 8u : 5u, "m_EnemyType", name);
-
-        MeshRenderer mesh = Obj("Mesh", go.transform).AddComponent<MeshRenderer>();
-        LODGroup lods = go.AddComponent<LODGroup>();
-        lods.SetLODs(new[] { new LOD(0.1f, new Renderer[] { mesh }) });
+        Club(go, name, new Vector3(0f, 1f, 0.9f), 0.6f, armored ? 8u : 5u);
 
         Animator animator = go.AddComponent<Animator>();
         foreach (string f in new[] { "MovementSpeed", "MovementAngle" }) animator.AddParameter(f, AnimatorControllerParameterType.Float);
@@ -76,37 +59,25 @@ public static partial class Scenes
         animator.AddTransition("Locomotion", "Taunt", "IsTaunting", true);
         animator.AddTransition("Taunt", "Locomotion", "IsTaunting", false);
         animator.AddState("Nothing", 1f, loop: true, layer: 1);
-        // Layer 2: the death poses, picked by DeathIndex; the length of "Nothing" is how long the
-        // body lies before it fades (Enemy reads it when the grunt is taken from its pool).
-        animator.AddState("Nothing", 2.5f, loop: true, layer: 2);
-        string[] deaths = { "BodyshotDeath", "CriticalDeath", "DeadOnGround", "FreezeDeath", "ShockDeath", "ExplosiveDeath", "PoisonDeath", "FallingBackwardLoop", "HitGroundDeath" };
-        for (int i = 0; i < deaths.Length; i++)
-        {
-            animator.AddState(deaths[i], 2.5f, loop: i == 7, layer: 2);
-            animator.AddTransition("Nothing", deaths[i], "DeathIndex", i + 1, 2);
-        }
-        animator.AddTransition("FallingBackwardLoop", "HitGroundDeath", "DeathIndex", 9, 2);
+        DeathLayer(animator, 2.5f, null);
 
-        NavMeshAgent agent = Add<NavMeshAgent>(go, "speed", Grunt.normalSpeed, "stoppingDistance", 1.5f);
-        NavPather pather = Add<NavPather>(go, "m_NavMeshAgent", agent, "patrolType", NavPather.PatrolType.Path);
-        AttackDriver attack = Add<AttackDriver>(go, "attackRange", 3f, "attackCooldown", 3u);
-        GruntAudio audio = go.AddComponent<GruntAudio>();
+        T grunt = EnemyParts<T>(go, name, health, 1.6f, 0.4f, Grunt.normalSpeed, 1.5f, NavPather.PatrolType.Path);
+        Set(grunt, "m_MaxTimeAlive", 90f, "m_AttackDriver", Add<AttackDriver>(go, "attackRange", 3f, "attackCooldown", 3u), "m_SoundCues", go.AddComponent<GruntAudio>(),
+            "m_UnitNormalTexture", new Texture2D { name = name + " skin" }, "m_UnitEnragedTexture", new Texture2D { name = name + " rage skin" });
+        Loot(grunt, armored ? 30f : 15f);
+        return go;
+    }
+
+    /// <summary>The club, whose PlayerCollisionDamager the attack clip switches on and off through AnimationEventRouter.</summary>
+    private static GameObject Club(GameObject go, string name, Vector3 position, float radius, uint damage)
+    {
+        GameObject club = Obj("Club", go.transform, position);
+        Add<SphereCollider>(club, "isTrigger", true, "radius", radius);
+        PlayerCollisionDamager damager = Add<PlayerCollisionDamager>(club, "m_Damage", damage, "m_EnemyType", name);
         AnimationEventRouter router = go.AddComponent<AnimationEventRouter>();
         router.events.Add(new AnimationEventRouter.EventTie("AttackStart", Call(() => damager.SetColliderActivated(true))));
         router.events.Add(new AnimationEventRouter.EventTie("AttackEnd", Call(() => damager.SetColliderActivated(false))));
-
-        Texture2D normal = new Texture2D { name = name + " skin" };
-        Texture2D enraged = new Texture2D { name = name + " rage skin" };
-        T grunt = Add<T>(go, "m_UnitLODGroup", lods, "m_UnitAnimator", animator, "m_UnitHealth", new HealthComponent(health),
-            "m_UnitMaterialPrefab", new Material(Shader.Find("Enemy")) { name = name }, "m_FallingLayerMask", (LayerMask)1,
-            "m_Rigidbody", body, "m_NavPather", pather, "m_MaxTimeAlive", 90f, "m_AttackDriver", attack, "m_SoundCues", audio,
-            "m_UnitNormalTexture", normal, "m_UnitEnragedTexture", enraged,
-            "m_PoisonDriver", go.AddComponent<PoisonDriver>(), "m_ShockDriver", go.AddComponent<ShockDriver>(),
-            "m_FreezeDriver", go.AddComponent<FreezeDriver>(), "m_StunDriver", go.AddComponent<StunDriver>());
-        Set(pather, "enemy", grunt);
-        Add<NavMeshAgentToMecanim>(go, "m_Enemy", grunt, "m_Animator", animator, "m_NavMeshAgent", agent);
-        Loot(grunt, armored ? 30f : 15f);
-        return go;
+        return club;
     }
 
     /// <summary>A UnityEvent with one call, as the inspector's persistent call with its argument.</summary>

@@ -140,7 +140,6 @@ public static partial class Scenes
         Explosive explosive = Add<Explosive>(barrel, "fuseSource", fuse, "materialPrefab", new Material(Shader.Find("Barrel")) { name = "Barrel" },
             "explosiveRenderer", barrel.AddComponent<MeshRenderer>(), "damageToPlayer", 25u, "playerRadiusCheck", 4f);
         Set(go.GetComponent<DynamiteGrunt>(), "m_Explosive", explosive);
-        NearPlayerThreatens(go);
         return go;
     }
 
@@ -174,15 +173,10 @@ public static partial class Scenes
         DeathLayer(a, 3f, "SpawnEffect", null, null, null, null, null, null, null, null, "PlayHitGroundDead");
 
         // The club: its damager on the attack clip, and the melee weapon swinging at its reach.
-        GameObject club = Obj("Club", go.transform, new Vector3(0.3f, 1.3f, 1.3f));
-        Add<SphereCollider>(club, "isTrigger", true, "radius", 1f);
-        PlayerCollisionDamager damager = Add<PlayerCollisionDamager>(club, "m_Damage", 15u, "m_EnemyType", name);
+        GameObject club = Club(go, name, new Vector3(0.3f, 1.3f, 1.3f), 1f, 15u);
         MeleeWeapon weapon = Add<MeleeWeapon>(club, "WeaponName", "Club", "InfiniteMagazine", true, "CyclicRate", 1.5f,
             "RangeRadius", 1.5f, "AttackMask", (LayerMask)LayerMask.GetMask("Player"));
         Add<EnemyMelee>(club, "m_MeleeWeapon", weapon);
-        AnimationEventRouter router = go.AddComponent<AnimationEventRouter>();
-        router.events.Add(new AnimationEventRouter.EventTie("AttackStart", Call(() => damager.SetColliderActivated(true))));
-        router.events.Add(new AnimationEventRouter.EventTie("AttackEnd", Call(() => damager.SetColliderActivated(false))));
         Add<SpawnEffectAtTransform>(go, "effectToSpawn", EffectType.CyclopsDeathImpactEffect, "atTransform", Obj("Impact Point", go.transform, new Vector3(0f, 0f, 1.5f)).transform);
 
         T cyclops = EnemyParts<T>(go, name, health, 3.2f, 0.8f, speed, 2.5f, NavPather.PatrolType.Path);

@@ -3,7 +3,7 @@
 // the gamepad message, the version text, the tips sign and the menus' small UI and scene behaviours;
 // in the levels, the fade in, the walk along the wall (its path, with the designers' guide line hidden
 // in play, its door and trigger), the teleport positions, the move tutorial sign's place, the enemies'
-// state machine behaviours and the death canvas. Scenes.cs, World.cs and Levels.cs call these, one
+// state machine behaviours. Scenes.cs, World.cs and Levels.cs call these, one
 // line each; View.cs calls HelpersView.
 using System.Collections;
 using System.Collections.Generic;
@@ -56,8 +56,7 @@ public static partial class Scenes
         Add<GamePadDetector>(detector, "screenSpaceCanvas", screen, "messageFader", message);
 
         // Below the menus: the build version, the welcome banner, the hint to shoot with its flash
-        // and shine, the score counter, the save cards' grid and a card's colour, the options panel
-        // that slides down.
+        // and shine, the save cards' grid.
         Canvas info = Canvas("Info Canvas");
         info.transform.position = eye + new Vector3(0f, -1.5f, 6f);
         Add<TextBundleVersion>(Label("Version", info.transform, "").gameObject);
@@ -65,17 +64,10 @@ public static partial class Scenes
         Image hint = Picture("Shoot Hint", info.transform);
         Add<FlashImageRenderer>(hint.gameObject);
         Add<flashDown>(Picture("Shine", hint.transform).gameObject);
-        Add<TextNumberCounter>(Label("Score Counter", info.transform, "").gameObject);
-        Add<WaveLabel>(Label("Wave Label", info.transform, "").gameObject);
         GameObject grid = Obj("Cards Grid", info.transform);
         grid.AddComponent<RectTransform>().sizeDelta = new Vector2(800f, 200f);
         Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedRowCount, "constraintCount", 4);
         Add<GridLayoutSize>(grid);
-        Add<PolychromeImage>(Picture("Card Background", grid.transform).gameObject);
-        GameObject options = new GameObject("Options Panel", typeof(RectTransform));
-        options.transform.SetParent(info.transform, false);
-        Set(options.transform, "anchorMin", new Vector2(0f, 1f), "anchorMax", new Vector2(1f, 2f));
-        Add<CanvasGroupSlider>(options, "StartMin", new Vector2(0f, 1f), "StartMax", new Vector2(1f, 2f), "EndMin", Vector2.zero, "EndMax", Vector2.one);
 
         // Behind the player: a tip that changes while nobody looks.
         Canvas tips = Canvas("Tips Sign");
@@ -165,14 +157,6 @@ public static partial class Scenes
         Add<ResetPositionOnEnable>(tutorial.gameObject, "position", tutorial.transform.position);
 
         foreach (FastPool pool in Object.FindObjectOfType<EnemyPools>().pools) EnemyAnimatorHelpers(pool.sourcePrefab.GetComponent<Animator>());
-
-        // The death canvas, hidden until the player dies.
-        Canvas dead = Canvas("Dead Canvas");
-        dead.transform.position = feet + new Vector3(0f, 0f, 3f);
-        dead.gameObject.AddComponent<CanvasGroup>();
-        dead.gameObject.AddComponent<CanvasGroupFader>();
-        dead.gameObject.AddComponent<DeadCanvas>();
-        Label("Text", dead.transform, "You died");
     }
 
     // The enemies' state machine behaviours: a random walk-cycle offset on entering locomotion, a

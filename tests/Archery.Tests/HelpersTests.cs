@@ -169,31 +169,11 @@ public class HelpersTests
     }
 
     [Fact]
-    public void HubCounterGridCardColourAndOptionsSlider()
+    public void HubCardsGridSizesItsCellsToFillIt()
     {
         Game.Start(Level.World);
         Game.Run(0.1f);
         Assert.Equal(new Vector2(200f, 200f), Game.Find<GridLayoutGroup>().cellSize);
-
-        TextNumberCounter counter = Game.Find<TextNumberCounter>();
-        counter.targetNumber = 1000;
-        Game.Run(1f / 60f);
-        Assert.Equal("821", counter.textField.text);
-        Game.Run(9f / 60f);
-        Assert.Equal("830", counter.textField.text);
-
-        PolychromeImage card = Game.Find<PolychromeImage>();
-        card.SetColor(1);
-        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
-        card.SetColor(2);
-        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
-
-        CanvasGroupSlider options = Game.Find<CanvasGroupSlider>();
-        options.StartCoroutine(options.SlideInPanelRoutine());
-        Game.Run(0.5f);
-        Assert.Equal(0.5f, options.GetComponent<RectTransform>().anchorMin.y, 1);
-        Game.Run(0.6f);
-        Assert.True(options.IsShown);
     }
 
     [Fact]
@@ -233,26 +213,6 @@ public class HelpersTests
         Game.Run(1f);
         Assert.True(left.IsHidden);
         Assert.InRange(right.Alpha, 0.3f, 0.7f);
-    }
-
-    [Fact]
-    public void WaveLabelFadesOutTheOldLabelBeforeShowingTheNew()
-    {
-        Game.Start(Level.World);
-        Game.Run(0.1f);
-        WaveLabel label = WaveLabel.Instance;
-        label.StartCoroutine(label.FadeInLabel("Wave 3"));
-        Game.Run(1.1f);
-        Assert.True(label.Fader.IsShown);
-        label.StartCoroutine(label.FadeInLabel("Wave 4"));
-        Game.Run(0.5f);
-        Assert.Equal("Wave 3", label.Text.text);
-        Game.Run(1.6f);
-        Assert.Equal("Wave 4", label.Text.text);
-        Assert.True(label.Fader.IsShown);
-        label.StartCoroutine(label.FadeOutLabel());
-        Game.Run(1.1f);
-        Assert.Equal("", label.Text.text);
     }
 
     [Fact]
@@ -357,23 +317,6 @@ public class HelpersTests
         Game.Run(0.1f);
         Assert.True(InState(EyesOverlay.gearVRCircleDefaultLayer, EyesOverlay.hiddenGearVRCircleStateTagName));
         Assert.True(InState(EyesOverlay.gearVRVolumeBarDefaultLayer, EyesOverlay.hiddenGearVRVolumeBarStateTagName));
-    }
-
-    [Fact]
-    public void DeadCanvasStartsHiddenAndFadesInAndOut()
-    {
-        Game.Start(Level.LevelOne);
-        DeadCanvas dead = DeadCanvas.Instance;
-        Game.Run(0.1f);
-        Assert.True(dead.Fader.IsHidden);
-        dead.StartCoroutine(dead.FadeIn());
-        Game.Run(0.5f);
-        Assert.InRange(dead.Fader.Alpha, 0.4f, 0.6f);
-        Game.Run(0.6f);
-        Assert.True(dead.Fader.IsShown);
-        dead.StartCoroutine(dead.FadeOut());
-        Game.Run(1.1f);
-        Assert.True(dead.Fader.IsHidden);
     }
 
     [Fact]
