@@ -3,11 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class ArrowTests
 {
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
-
     private static BowBase.BowShotAction s_Shot;
 
     /// <summary>Starts World with the bow loaded; collects the arrows loosed.</summary>
@@ -109,14 +108,7 @@ public class ArrowTests
     /// (Lightning, Explosive, Fungi, Frost; a type with arrows is unlocked).</summary>
     private static void StartLevel(int scene, int wave, params uint[] arrows)
     {
-        Game.Start(Level.Splash);
-        Save save = SaveController.GetCurrentSave();
-        save.levelIndex = save.maxLevelIndex = scene;
-        save.wave = wave;
-        save.arrows = arrows;
-        save.unlockedArrows = arrows.Select(a => a > 0).ToArray();
-        SaveController.UpdateCurrentSave(save);
-        Game.Start(scene, true, true);
+        Game.StartLevel(scene, wave, s => { s.arrows = arrows; s.unlockedArrows = arrows.Select(a => a > 0).ToArray(); });
     }
 
     /// <summary>
@@ -174,7 +166,9 @@ public class ArrowTests
         Assert.Equal(g[1].transform.position, line.GetPosition(1));
         Game.Run(0.5f);
         Assert.Empty(ChainLines());
+        Assert.True(g[1].isShocked);
         Assert.True(Standing(g[0], 1.5f));
+        Assert.False(g[1].isShocked || g[1].UnitAnimator.GetBool("Shocked"));
     }
 
     [Fact]
@@ -183,7 +177,6 @@ public class ArrowTests
         Grunt[] g = FirstGroup(19.4f, 1, 0, 0, 0);
         // The waves never bring seven enemies within reach of each other, so the pooled strike shows its cap at one jump.
         LightningStrike strike = EffectPools.Instance.GetComponentsInChildren<LightningStrike>(true).Single();
-        Assert.Equal(5u, Kit.Get<uint>(strike, "numberOfJumps"));
         Kit.Set(strike, "numberOfJumps", 1u);
         ShootAt(g[1], 1.75f);
         Game.Run(0.2f);

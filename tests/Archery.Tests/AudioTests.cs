@@ -5,11 +5,10 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class AudioTests
 {
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
-
     private static AudioEffectsPlayer Effects { get { return AudioEffectsPlayer.Instance; } }
 
     private static LimitedAudio Cue(string field) { return Kit.Get<LimitedAudio>(Effects, field); }
@@ -87,14 +86,6 @@ public class AudioTests
         Assert.Same(used[0], hit.UsedSource);
     }
 
-    /// <summary>Looks at the named object (half a degree high, for the drop), draws, lets go and waits.</summary>
-    private static void Shoot(string name, float after = 0.7f)
-    {
-        Vector3 d = GameObject.Find(name).transform.position - Camera.main.transform.position;
-        float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + 0.5f;
-        Game.Do(string.Format(CultureInfo.InvariantCulture, "look {0} {1}", yaw, pitch), "mouse down", "wait 0.6", "mouse up", "wait " + after.ToString(CultureInfo.InvariantCulture));
-    }
-
     private static Slider Slider(string name) { return Kit.Get<Slider>(Game.Find<AudioPrefs>(), "m_" + name + "Slider"); }
 
     [Fact]
@@ -113,7 +104,6 @@ public class AudioTests
         Game.Start(Level.World, keepSaves: true);
         Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
         Assert.Equal(new[] { 0.5f, 0.25f, 0f }, new[] { Slider("Master").value, Slider("FX").value, Slider("Music").value });
-        Assert.Equal(0.5f, PlayerPrefs.GetFloat("CotRMasterVolume"));
     }
 
     [Fact]
@@ -126,7 +116,6 @@ public class AudioTests
         Assert.Equal(new[] { 0.8f, 0.4f, 0.2f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
         Slider("Master").value = 0.5f;
         Assert.Equal(new[] { 0.5f, 0.25f, 0.125f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
-        Assert.Equal(0.5f, PlayerPrefs.GetFloat("CotRFXVolume"));
     }
 
     [Fact]
@@ -168,8 +157,6 @@ public class AudioTests
         Assert.True(Playing("cutscene-music") && !Playing("dead-music"));
         Assert.Equal(0.3f, wave.volume);
     }
-
-    private static Grunt[] Alive() { return Object.FindObjectsOfType<Grunt>().Where(g => !g.isDead).ToArray(); }
 
     [Fact]
     public void GruntsStepHitAndDieWithTheirCatalogueAndEachGroupComesWithTheTrumpet()

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class BowTests
 {
@@ -15,8 +16,6 @@ public class BowTests
     }
 
     private static BowBase Bow { get { return Game.Find<BowBase>(); } }
-
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
 
     /// <summary>Starts World with the bow loaded, and collects the arrows it looses.</summary>
     private static System.Collections.Generic.List<Arrow> StartWithBow(bool development = false)

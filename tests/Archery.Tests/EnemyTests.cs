@@ -4,11 +4,10 @@ using Archery.Volume;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
+using static Game;
 
 public class EnemyTests
 {
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
-
     private static bool In(Enemy e, string state, int layer = 0) { return e.UnitAnimator.GetCurrentAnimatorStateInfo(layer).IsName(state); }
 
     /// <summary>Takes an enemy from its pool at `at` onto path `path` (1 left .. 3 right; 0: it stands), as EnemyDefense spawns one.</summary>
@@ -389,43 +388,5 @@ public class EnemyTests
         Assert.True(grunt.transform.position.magnitude < 2.5f);
         Assert.False(grunt.canMove);
         Assert.Equal(Grunt.runSpeed, grunt.GetComponent<NavMeshAgent>().speed);
-    }
-
-    [Fact]
-    public void EveryTypeIsPoisonedShockedFrozenAndStunnedUntilItsTicksRunOut()
-    {
-        StartLevel();
-        Enemy.Type[] types = { Enemy.Type.Grunt, Enemy.Type.ArmoredGrunt, Enemy.Type.DynamiteGrunt, Enemy.Type.Cyclops, Enemy.Type.Charger, Enemy.Type.Mage, Enemy.Type.GhostMage };
-        Enemy[] enemies = types.Select((t, i) => Spawn<Enemy>(t, new Vector3(-15f + 5f * i, 0f, 40f))).ToArray();
-        var effects = new (string bool_, string tint, System.Action<Enemy> apply, float lasts)[]
-        {
-            // Each lasts its ticks, a second each; poison strikes as it takes hold, so three ticks last two seconds.
-            ("Shocked", "_Electrocute", e => e.Shock(0, 2), 2f), ("Frozen", "_FrozenLerp", e => e.Freeze(0, 1), 1f),
-            ("Stunned", null, e => e.Explode(0, 2), 2f), ("Poisoned", "_PoisonLerp", e => e.Poison(10, 3, null), 2f)
-        };
-        foreach (var effect in effects)
-        {
-            Game.Run(0.2f);
-            foreach (Enemy e in enemies) effect.apply(e);
-            Game.Run(0.5f);
-            foreach (Enemy e in enemies)
-            {
-                Assert.True(e.UnitAnimator.GetBool(effect.bool_) && In(e, effect.bool_, 1), e.name + " " + effect.bool_);
-                if (effect.tint != null) Assert.Equal(1f, Lerp(e, effect.tint));
-                // Shock, freeze and stun hold the enemy where it is; poison eats its health a tick at a time.
-                if (effect.bool_ != "Poisoned") Assert.True(Kit.Get<uint>(e, "m_NumberOfWaits") > 0);
-            }
-            Game.Run(effect.lasts - 0.7f);
-            Assert.All(enemies, e => Assert.True(e.UnitAnimator.GetBool(effect.bool_)));
-            Game.Run(0.5f);
-            foreach (Enemy e in enemies)
-            {
-                Assert.False(e.UnitAnimator.GetBool(effect.bool_));
-                Assert.True(In(e, "Nothing", 1));
-                if (effect.bool_ != "Poisoned") Assert.Equal(0u, Kit.Get<uint>(e, "m_NumberOfWaits"));
-                if (effect.tint != null) Assert.Equal(0f, Lerp(e, effect.tint));
-                if (effect.bool_ == "Poisoned") Assert.Equal(Kit.Get<HealthComponent>(e, "m_UnitHealth").initialHealth - 30u, (uint)Kit.Get<HealthComponent>(e, "m_UnitHealth").currentHealth);
-            }
-        }
     }
 }

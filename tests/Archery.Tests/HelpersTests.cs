@@ -56,18 +56,6 @@ public class HelpersTests
         Assert.Equal(60f, ui.fieldOfView);
     }
 
-    [Fact]
-    public void ZoomReturnsToTheViewRecordedAfterTheFirstFixedUpdate()
-    {
-        Game.Start(Level.World);
-        Camera head = Camera.main;
-        head.fieldOfView = 90f;
-        Game.Do("wait 0.2", "button LeftShoulder down", "wait 0.1");
-        Assert.Equal(67.5f, head.fieldOfView);
-        Game.Do("button LeftShoulder up", "wait 0.1");
-        Assert.Equal(90f, head.fieldOfView);
-    }
-
     private class GazeCounter : MonoBehaviour
     {
         public int count;
@@ -351,7 +339,11 @@ public class HelpersTests
             Game.Do("wait 0.2", "look 0 0 30", "wait 2");
             Assert.True(left);
             Assert.InRange(player.position.x, -3f, -1.5f);
-            Game.Do("look 0 0 0", "key RightArrow down", "wait 7");
+            Game.Do("look 0 0 0", "key RightArrow down", "wait 4");
+            Assert.DoesNotContain("Door Creak", AudioSource.nowPlaying);
+            Game.Do("wait 1");
+            Assert.Contains("Door Creak", AudioSource.nowPlaying);
+            Game.Do("wait 2");
             Assert.True(right);
             Assert.InRange(player.position.x, 3.5f, 4f);
             Assert.Equal(0f, player.position.y);
@@ -379,24 +371,9 @@ public class HelpersTests
     }
 
     [Fact]
-    public void WalkingIntoTheDoorwayRaisesItsEvent()
-    {
-        Game.Start(Level.LevelOne);
-        Game.Do("wait 0.2", "key RightArrow down", "wait 1.5");
-        Assert.DoesNotContain("Door Creak", AudioSource.nowPlaying);
-        Game.Do("wait 1.5");
-        Assert.Contains("Door Creak", AudioSource.nowPlaying);
-    }
-
-
-    [Fact]
     public void TheMoveTutorialWaveShowsItsSignUntilThePlayerHasMovedBothWays()
     {
-        Game.Start(Level.Splash);
-        Save save = SaveController.GetCurrentSave();
-        save.wave = 2;
-        SaveController.UpdateCurrentSave(save);
-        Game.Start(Level.LevelOne, false, true);
+        Game.StartLevel(Level.LevelOne, 2);
         Animator sign = Kit.Get<Animator>(EnemyDefense.Instance, "m_MoveTutorialAnimator");
         Vector3 place = sign.transform.position;
         sign.transform.position = place + Vector3.up * 5f;

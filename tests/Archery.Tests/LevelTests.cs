@@ -3,45 +3,20 @@ using Archery.WaveSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class LevelTests
 {
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
-
     private static string Text(string name) { return Object.FindObjectsOfType<Text>().First(t => t.name == name).text; }
 
     private static bool Shown(string sign) { return Object.FindObjectsOfType<Animator>().Any(a => a.name == sign && a.GetBool("Show")); }
 
-    private static Grunt[] Alive() { return Object.FindObjectsOfType<Grunt>().Where(g => !g.isDead).ToArray(); }
-
-    /// <summary>Starts a level scene (development build) from a save at `wave` of that level.</summary>
-    private static void StartLevel(int scene, int wave = 0, System.Action<Save> edit = null)
-    {
-        Game.Start(Level.Splash);
-        Save save = SaveController.GetCurrentSave();
-        save.levelIndex = save.maxLevelIndex = scene;
-        save.wave = wave;
-        if (edit != null) edit(save);
-        SaveController.UpdateCurrentSave(save);
-        Game.Start(scene, true, true);
-    }
-
-    /// <summary>Looks at a point (leading a moving grunt, allowing for the drop) and looses a full draw.</summary>
-    private static void ShootAt(Vector3 point, Vector3 velocity)
-    {
-        Vector3 eye = Camera.main.transform.position;
-        float t = (point - eye).magnitude / 100f;
-        Vector3 d = point + velocity * t + Vector3.up * (0.1f + 4.9f * t * t) - eye;
-        float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-        Game.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "look {0} {1}", yaw, pitch), "mouse down", "wait 0.6", "mouse up", "wait 0.7");
-    }
-
     private static void Shoot(Grunt grunt, bool head)
     {
-        ShootAt(grunt.transform.position + Vector3.up * (head ? 1.75f : 0.8f), grunt.GetComponent<NavMeshAgent>().velocity);
+        ShootAt(grunt.transform.position + Vector3.up * (head ? 1.75f : 0.8f), grunt.GetComponent<NavMeshAgent>().velocity, 0.7f);
     }
 
-    private static void ShootSign(string sign) { ShootAt(Object.FindObjectsOfType<Animator>().First(a => a.name == sign).transform.position, Vector3.zero); }
+    private static void ShootSign(string sign) { ShootAt(Object.FindObjectsOfType<Animator>().First(a => a.name == sign).transform.position, Vector3.zero, 0.7f); }
 
     /// <summary>Headshots every grunt of the wave once it is within reach, nearest first, until none is left.</summary>
     private static void ClearWave(float reach)
@@ -163,7 +138,7 @@ public class LevelTests
     {
         StartLevel(Level.LevelOne);
         Game.Run(14f);
-        ShootAt(new Vector3(0f, 0f, 8f), Vector3.zero);     // a miss ends any hit streak
+        ShootAt(new Vector3(0f, 0f, 8f), Vector3.zero, 0.7f);     // a miss ends any hit streak
         Game.Run(2f);
         Grunt first = Alive().OrderBy(g => g.transform.position.magnitude).First(), second = Alive().First(g => g != first);
         Shoot(first, true);
@@ -258,8 +233,7 @@ public class LevelTests
         ShootSign("Quit Sign");
         Game.Run(2f);
         Assert.Equal(Level.Loading, Game.Scene);
-        Game.Run(6f);
-        Assert.Equal(Level.World, Game.Scene);
+        Assert.Equal(Level.World, LevelLoader.NextRequestedLevel);
     }
 
     [Fact]

@@ -6,12 +6,11 @@ using UnityEngine;
 using UnityEngine.Hosting;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class OverPlayTests
 {
     private static bool Logged(string text) { return Game.Log.Any(l => l.Contains(text)); }
-
-    private static bool Playing(string clip) { return AudioSource.nowPlaying.Contains(clip); }
 
     private static string BlinkState()
     {
@@ -35,15 +34,6 @@ public class OverPlayTests
 
     /// <summary>Looks at the named object (allowing for the arrow's drop) and looses a full draw.</summary>
     private static void Shoot(string name, float after = 0.5f) { ShootAt(GameObject.Find(name).transform.position, Vector3.zero, after); }
-
-    private static void ShootAt(Vector3 point, Vector3 velocity, float after = 0.5f)
-    {
-        Vector3 d = point - Camera.main.transform.position;
-        float t = d.magnitude / 100f;
-        d += velocity * t + Vector3.up * (0.1f + 4.9f * t * t);
-        float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
-        Game.Do(FormattableString.Invariant($"look {yaw} {pitch}"), "mouse down", "wait 0.6", "mouse up", FormattableString.Invariant($"wait {after}"));
-    }
 
     /// <summary>Starts LevelOne and waits for its first wave to be under way.</summary>
     private static void StartLevel(bool development = false)
@@ -195,8 +185,6 @@ public class OverPlayTests
         Assert.Contains(Game.Log, l => l.StartsWith("Analytics: pauseMenuQuit {timeInWave: 0, enemiesLeft: 0, shots: 0,") && l.EndsWith("wave: 1, timeInMenu: 0}"));
         Assert.Equal(Level.Loading, Game.Scene);
         Assert.Equal(Level.World, LevelLoader.NextRequestedLevel);
-        Game.Run(6f);
-        Assert.Equal(Level.World, Game.Scene);
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 public class WorldTests
 {
@@ -15,15 +16,6 @@ public class WorldTests
         for (int i = 0; i < saves.Length; i++) if (saves[i] != null) SaveController.SetSave(saves[i], i);
         SaveController.SetCurrentSaveIndex(-1);
         Game.Start(Level.World, keepSaves: true);
-    }
-
-    /// <summary>Looks at the named object's bearing from the head, draws, lets go and waits.</summary>
-    private static void Shoot(string name, float after = 0.7f)
-    {
-        Vector3 d = GameObject.Find(name).transform.position - Camera.main.transform.position;
-        // Half a degree high: the bow sits under the eyes and the arrow drops a little.
-        float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg, pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + 0.5f;
-        Game.Do(string.Format(CultureInfo.InvariantCulture, "look {0} {1}", yaw, pitch), "mouse down", "wait 0.6", "mouse up", "wait " + after.ToString(CultureInfo.InvariantCulture));
     }
 
     private static WorldMenuController Menu { get { return Game.Find<WorldMenuController>(); } }
