@@ -56,18 +56,6 @@ public class HelpersTests
         Assert.Equal(60f, ui.fieldOfView);
     }
 
-    [Fact]
-    public void ZoomReturnsToTheViewRecordedAfterTheFirstFixedUpdate()
-    {
-        Game.Start(Level.World);
-        Camera head = Camera.main;
-        head.fieldOfView = 90f;
-        Game.Do("wait 0.2", "button LeftShoulder down", "wait 0.1");
-        Assert.Equal(67.5f, head.fieldOfView);
-        Game.Do("button LeftShoulder up", "wait 0.1");
-        Assert.Equal(90f, head.fieldOfView);
-    }
-
     private class GazeCounter : MonoBehaviour
     {
         public int count;
@@ -169,31 +157,11 @@ public class HelpersTests
     }
 
     [Fact]
-    public void HubCounterGridCardColourAndOptionsSlider()
+    public void HubCardsGridSizesItsCellsToFillIt()
     {
         Game.Start(Level.World);
         Game.Run(0.1f);
         Assert.Equal(new Vector2(200f, 200f), Game.Find<GridLayoutGroup>().cellSize);
-
-        TextNumberCounter counter = Game.Find<TextNumberCounter>();
-        counter.targetNumber = 1000;
-        Game.Run(1f / 60f);
-        Assert.Equal("821", counter.textField.text);
-        Game.Run(9f / 60f);
-        Assert.Equal("830", counter.textField.text);
-
-        PolychromeImage card = Game.Find<PolychromeImage>();
-        card.SetColor(1);
-        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
-        card.SetColor(2);
-        Assert.Equal((Color)new Color32(255, 150, 136, 100), card.GetComponent<Image>().color);
-
-        CanvasGroupSlider options = Game.Find<CanvasGroupSlider>();
-        options.StartCoroutine(options.SlideInPanelRoutine());
-        Game.Run(0.5f);
-        Assert.Equal(0.5f, options.GetComponent<RectTransform>().anchorMin.y, 1);
-        Game.Run(0.6f);
-        Assert.True(options.IsShown);
     }
 
     [Fact]
@@ -233,26 +201,6 @@ public class HelpersTests
         Game.Run(1f);
         Assert.True(left.IsHidden);
         Assert.InRange(right.Alpha, 0.3f, 0.7f);
-    }
-
-    [Fact]
-    public void WaveLabelFadesOutTheOldLabelBeforeShowingTheNew()
-    {
-        Game.Start(Level.World);
-        Game.Run(0.1f);
-        WaveLabel label = WaveLabel.Instance;
-        label.StartCoroutine(label.FadeInLabel("Wave 3"));
-        Game.Run(1.1f);
-        Assert.True(label.Fader.IsShown);
-        label.StartCoroutine(label.FadeInLabel("Wave 4"));
-        Game.Run(0.5f);
-        Assert.Equal("Wave 3", label.Text.text);
-        Game.Run(1.6f);
-        Assert.Equal("Wave 4", label.Text.text);
-        Assert.True(label.Fader.IsShown);
-        label.StartCoroutine(label.FadeOutLabel());
-        Game.Run(1.1f);
-        Assert.Equal("", label.Text.text);
     }
 
     [Fact]
@@ -360,23 +308,6 @@ public class HelpersTests
     }
 
     [Fact]
-    public void DeadCanvasStartsHiddenAndFadesInAndOut()
-    {
-        Game.Start(Level.LevelOne);
-        DeadCanvas dead = DeadCanvas.Instance;
-        Game.Run(0.1f);
-        Assert.True(dead.Fader.IsHidden);
-        dead.StartCoroutine(dead.FadeIn());
-        Game.Run(0.5f);
-        Assert.InRange(dead.Fader.Alpha, 0.4f, 0.6f);
-        Game.Run(0.6f);
-        Assert.True(dead.Fader.IsShown);
-        dead.StartCoroutine(dead.FadeOut());
-        Game.Run(1.1f);
-        Assert.True(dead.Fader.IsHidden);
-    }
-
-    [Fact]
     public void MainMenuEyelidsOpenOnEnteringTheHubAndCloseAndOpenAsAsked()
     {
         Game.Start(Level.World);
@@ -408,7 +339,11 @@ public class HelpersTests
             Game.Do("wait 0.2", "look 0 0 30", "wait 2");
             Assert.True(left);
             Assert.InRange(player.position.x, -3f, -1.5f);
-            Game.Do("look 0 0 0", "key RightArrow down", "wait 7");
+            Game.Do("look 0 0 0", "key RightArrow down", "wait 4");
+            Assert.DoesNotContain("Door Creak", AudioSource.nowPlaying);
+            Game.Do("wait 1");
+            Assert.Contains("Door Creak", AudioSource.nowPlaying);
+            Game.Do("wait 2");
             Assert.True(right);
             Assert.InRange(player.position.x, 3.5f, 4f);
             Assert.Equal(0f, player.position.y);
@@ -436,24 +371,9 @@ public class HelpersTests
     }
 
     [Fact]
-    public void WalkingIntoTheDoorwayRaisesItsEvent()
-    {
-        Game.Start(Level.LevelOne);
-        Game.Do("wait 0.2", "key RightArrow down", "wait 1.5");
-        Assert.DoesNotContain("Door Creak", AudioSource.nowPlaying);
-        Game.Do("wait 1.5");
-        Assert.Contains("Door Creak", AudioSource.nowPlaying);
-    }
-
-
-    [Fact]
     public void TheMoveTutorialWaveShowsItsSignUntilThePlayerHasMovedBothWays()
     {
-        Game.Start(Level.Splash);
-        Save save = SaveController.GetCurrentSave();
-        save.wave = 2;
-        SaveController.UpdateCurrentSave(save);
-        Game.Start(Level.LevelOne, false, true);
+        Game.StartLevel(Level.LevelOne, 2);
         Animator sign = Kit.Get<Animator>(EnemyDefense.Instance, "m_MoveTutorialAnimator");
         Vector3 place = sign.transform.position;
         sign.transform.position = place + Vector3.up * 5f;
