@@ -96,34 +96,19 @@ public class AudioTests
         Shoot("Settings Button", 1.2f);
         Shoot("Master 50%");
         Shoot("FX 25%");
-        Shoot("Music 0%");
+        Shoot("Music 0%", 0.3f);
         Assert.True(Playing("sign-thud"));
+        // The music and the shared cues are heard at the new volumes at once.
+        Assert.True(Playing("Menu Music (volume 0.00)") && Playing("arrow-hit (volume 0.13)"));
         Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
         Assert.Equal(0.25f, GameObject.Find("FX Fill").GetComponent<Image>().fillAmount);
-        AudioPrefs.masterVolume = AudioPrefs.fxVolume = AudioPrefs.musicVolume = 1f;
         Game.Start(Level.World, keepSaves: true);
         Assert.Equal(new[] { 0.5f, 0.125f, 0f }, new[] { AudioPrefs.masterVolume, AudioPrefs.fxVolume, AudioPrefs.musicVolume });
         Assert.Equal(new[] { 0.5f, 0.25f, 0f }, new[] { Slider("Master").value, Slider("FX").value, Slider("Music").value });
+        Game.Do("wait 1", "mouse down", "wait 0.6", "mouse up", "wait 0.1");
+        Assert.True(Playing("Menu Music (volume 0.00)") && Playing("standard-loose (volume 0.13)"));
     }
 
-    [Fact]
-    public void TheMenuMusicAndTheSharedCuesPlayAtTheSettingsVolumesAlsoAfterARestart()
-    {
-        Game.Start(Level.World);
-        Game.Run(1f);
-        Shoot("Settings Button", 1.2f);
-        Shoot("Music 0%", 0.3f);
-        Assert.True(Playing("Menu Music (volume 0.00)"));
-        Assert.True(Playing("arrow-hit"));
-        Shoot("Master 50%");
-        Shoot("FX 50%");
-        Shoot("Music 0%", 0.3f);
-        Assert.True(Playing("arrow-hit (volume 0.25)"));
-        Game.Start(Level.World, keepSaves: true);
-        Game.Do("wait 1", "mouse down", "wait 0.6", "mouse up", "wait 0.1");
-        Assert.True(Playing("standard-loose (volume 0.25)"));
-        Assert.True(Playing("Menu Music (volume 0.00)"));
-    }
 
     [Fact]
     public void TheFXAndMusicVolumesAreTheirSettingTimesTheMaster()
