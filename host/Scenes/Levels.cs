@@ -121,15 +121,7 @@ public static partial class Scenes
     private static Animator Sign(string name, Vector3 position, string title, out Transform face)
     {
         GameObject go = Obj(name, null, position);
-        Animator a = go.AddComponent<Animator>();
-        a.AddState("Hidden", 1f, loop: true).AddBehaviour(new SignPose { shown = false });
-        a.AddState("Showing", EnemyDefense.signShowAnimLength, next: "Shown").AddBehaviour(new SignPose { shown = true });
-        a.AddState("Shown", 1f, loop: true).AddBehaviour(new SignPose { shown = true });
-        a.AddState("Hiding", EnemyDefense.signHideAnimLength, next: "Hidden").AddBehaviour(new SignPose { shown = true });
-        a.AddTransition("Hidden", "Showing", "Show", true);
-        a.AddTransition("Showing", "Hiding", "Show", false);
-        a.AddTransition("Shown", "Hiding", "Show", false);
-        a.AddTransition("Hiding", "Showing", "Show", true);
+        Animator a = SignAnimator(go, "Show", EnemyDefense.signShowAnimLength, EnemyDefense.signHideAnimLength);
         Add<BoxCollider>(go, "size", new Vector3(3f, 1.6f, 0.2f));
         face = WorldCanvas(name + " Face", Vector3.zero, go.transform);
         face.gameObject.AddComponent<CanvasGroup>();
@@ -138,16 +130,39 @@ public static partial class Scenes
         return a;
     }
 
-    /// <summary>What a sign's clips animate: in its Hidden state the board is folded away, with no face to read and nothing to hit.</summary>
+    /// <summary>
+    /// A sign's animator: its bool `parameter` plays the show clip (`show` seconds, then held shown)
+    /// and the hide clip (`hide` seconds, then held hidden), each state posing the sign (SignPose).
+    /// </summary>
+    private static Animator SignAnimator(GameObject go, string parameter, float show, float hide)
+    {
+        Animator a = go.AddComponent<Animator>();
+        a.AddState("Hidden", 1f, loop: true).AddBehaviour(new SignPose { shown = false });
+        a.AddState("Showing", show, next: "Shown").AddBehaviour(new SignPose { shown = true });
+        a.AddState("Shown", 1f, loop: true).AddBehaviour(new SignPose { shown = true });
+        a.AddState("Hiding", hide, next: "Hidden").AddBehaviour(new SignPose { shown = true });
+        a.AddTransition("Hidden", "Showing", parameter, true);
+        a.AddTransition("Showing", "Hiding", parameter, false);
+        a.AddTransition("Shown", "Hiding", parameter, false);
+        a.AddTransition("Hiding", "Showing", parameter, true);
+        return a;
+    }
+
+    /// <summary>What a sign's clips animate: in its Hidden state the board (and what hangs on it) is folded away, with no face to read and nothing to hit.</summary>
     private class SignPose : StateMachineBehaviour
     {
         public bool shown;
 
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            animator.GetComponent<Collider>().enabled = shown;
-            ArrowCollisionTriggerEvents events = animator.GetComponent<ArrowCollisionTriggerEvents>();
-            if (events != null) events.enabled = shown;
+            // The board's collider and the signs on it (not the arrows stuck in them).
+            Collider board = animator.GetComponent<Collider>();
+            if (board != null) board.enabled = shown;
+            foreach (ArrowCollisionTriggerEvents sign in animator.GetComponentsInChildren<ArrowCollisionTriggerEvents>(true))
+            {
+                sign.enabled = shown;
+                sign.GetComponent<Collider>().enabled = shown;
+            }
             animator.GetComponentInChildren<CanvasGroup>(true).alpha = shown ? 1f : 0f;
         }
     }

@@ -42,16 +42,12 @@ public static partial class Scenes
         return go;
     }
 
-    // An animator with a bool that raises (true) and lowers (false) its object.
-    private static Animator RaiseAnimator(GameObject go, string parameter, string hidden, string shown)
+    // An animator with a bool that raises (true) and lowers (false) its object, posed as the levels'
+    // signs: lowered, its face (a canvas group over its texts) is gone and it has nothing to hit.
+    private static Animator RaiseAnimator(GameObject go, string parameter)
     {
-        Animator a = go.AddComponent<Animator>();
-        a.AddParameter(parameter, AnimatorControllerParameterType.Bool, false);
-        a.AddState(hidden, 0.5f);
-        a.AddState(shown, 0.5f);
-        a.AddTransition(hidden, shown, parameter, true);
-        a.AddTransition(shown, hidden, parameter, false);
-        return a;
+        go.AddComponent<CanvasGroup>();
+        return SignAnimator(go, parameter, 0.5f, 0.5f);
     }
 
     private static void WorldMusic()
@@ -84,11 +80,11 @@ public static partial class Scenes
             GameObject sign = MenuSign("Slot Sign " + (i + 1), menu.transform, new Vector3(-3.75f + 2.5f * i, 4f, 18f), null, () => controller.OnSignTargetHit(slot));
             GameObject delete = MenuSign("Delete Sign " + (i + 1), sign.transform, new Vector3(0f, -1.2f, 0f), "Delete", () => controller.OnSignDeleteHit(slot), new Vector3(1.2f, 0.5f, 0.2f));
             signs[i] = Add<worldSign>(sign, "m_deleteSign", delete, "m_text", Label("Text", sign.transform, ""));
-            animators[i] = RaiseAnimator(sign, "show", "Down", "Up");
+            animators[i] = RaiseAnimator(sign, "show");
         }
         GameObject sure = Obj("Sure Sign", menu.transform, new Vector3(0f, 5.5f, 18f));
         Label("Text", sure.transform, "Are you sure?");
-        Set(controller, "m_worldSigns", signs, "m_sureSign", RaiseAnimator(sure, "show", "Down", "Up"), "m_signAnimators", animators);
+        Set(controller, "m_worldSigns", signs, "m_sureSign", RaiseAnimator(sure, "show"), "m_signAnimators", animators);
     }
 
     // The wave board to the right: ten wave slots (two rows of five), Previous/Back and Next, and the
@@ -105,7 +101,7 @@ public static partial class Scenes
             int index = i;
             GameObject option = MenuSign("Wave Option " + (i + 1), board.transform, new Vector3(-4f + 2f * (i % 5), 3.5f - 1.5f * (i / 5), 0f), null,
                 () => controller.HitTarget(index), new Vector3(1.5f, 1.2f, 0.2f));
-            RaiseAnimator(option, "isShowing", "Hidden", "Showing");
+            RaiseAnimator(option, "isShowing");
             Image[] shields = { Picture("Shield 1", option.transform), Picture("Shield 2", option.transform), Picture("Shield 3", option.transform) };
             options[i] = Add<WaveSelectionOption>(option, "m_OptionText", Label("Text", option.transform, ""), "m_LockImage", Picture("Lock", option.transform),
                 "m_ShieldImages", shields, "m_emptyShieldSprite", empty, "m_fillShieldSprite", full);

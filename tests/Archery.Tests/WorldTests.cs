@@ -107,6 +107,15 @@ public class WorldTests
     }
 
     [Fact]
+    public void AWaveOptionIsNotThereToHitBeforeTheBoardOpens()
+    {
+        StartWorld();
+        Game.Run(1f);
+        Shoot("Wave Option 3");
+        Assert.Equal(Level.World, Game.Scene);
+    }
+
+    [Fact]
     public void PreviousStepsBackAPageThenBackHidesTheBoardAndRaisesTheSlotSigns()
     {
         StartWorld();
