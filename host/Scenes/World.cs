@@ -43,11 +43,17 @@ public static partial class Scenes
     }
 
     // An animator with a bool that raises (true) and lowers (false) its object, posed as the levels'
-    // signs: lowered, its face (a canvas group over its texts) is gone and it has nothing to hit.
+    // signs: lowered, its face (a canvas group over its texts) is gone and it has nothing to hit. The
+    // raise and lower clips' events play its WorldSignAudio's show and hide sounds.
     private static Animator RaiseAnimator(GameObject go, string parameter)
     {
         go.AddComponent<CanvasGroup>();
-        return SignAnimator(go, parameter, 0.5f, 0.5f);
+        Animator a = SignAnimator(go, parameter, 0.5f, 0.5f);
+        State(a, "Showing").AddEvent(0f, "PlayShowSound");
+        State(a, "Hiding").AddEvent(0f, "PlayHideSound");
+        Add<WorldSignAudio>(go, "m_ShowAndHideSource", Add<AudioSource>(Obj("Show Hide Audio", go.transform), "playOnAwake", false),
+            "m_ShowClip", AudioClip.Create("world-sign-show", 1f), "m_HideClip", AudioClip.Create("world-sign-hide", 1f));
+        return a;
     }
 
     private static void WorldMusic()

@@ -77,6 +77,16 @@ public class WorldTests
         Assert.Equal(Level.World, Game.Scene);
     }
 
+    [Fact]
+    public void TheSlotSignsSoundAsTheyRiseAndFall()
+    {
+        StartWorld(At(Level.LevelOne, 1, 1));
+        Game.Run(1.5f);
+        Assert.Contains("world-sign-show", AudioSource.nowPlaying);
+        Shoot("Delete Sign 1", 0.5f);
+        Assert.Contains("world-sign-hide", AudioSource.nowPlaying);
+    }
+
     private static WaveSelectionOption[] Options { get { return Kit.Get<WaveSelectionOption[]>(Game.Find<WaveSelectionController>(), "m_positions"); } }
     private static string[] OptionTexts() { return Options.Select(o => Kit.Get<Text>(o, "m_OptionText").text).ToArray(); }
 
