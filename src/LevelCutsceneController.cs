@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The level's end cutscene. The cutscene object (its animation, the credits roll and the cutscene
 /// actors) waits inactive in the scene; the routine turns it on with the cutscene music and runs
-/// until the credits report CutsceneDone or, when a duration is set, until that time has passed.
+/// until its clip's last event or the credits report CutsceneDone.
 /// A scene may have none, and then EnemyDefense goes straight on.
 /// </summary>
 public class LevelCutsceneController : MonoBehaviour
@@ -13,9 +13,6 @@ public class LevelCutsceneController : MonoBehaviour
 
     [SerializeField]
     private GameObject m_Cutscene = null;
-    [SerializeField]
-    [Tooltip("Seconds after which the cutscene ends on its own; 0 waits for CutsceneDone only")]
-    private float m_Duration = 0f;
 
     #endregion
 
@@ -61,8 +58,7 @@ public class LevelCutsceneController : MonoBehaviour
 
         m_Cutscene.SetActive(true);
 
-        float endTime = Time.time + m_Duration;
-        while (!m_Done && (m_Duration <= 0f || Time.time < endTime))
+        while (!m_Done)
         {
             yield return null;
         }
@@ -80,7 +76,7 @@ public class LevelCutsceneController : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by the credits roll when it has finished.
+    /// Called by the cutscene clip's last event, or by the credits roll when it has finished.
     /// </summary>
     public void CutsceneDone()
     {

@@ -155,7 +155,7 @@ public static partial class Scenes
     {
         if (level > 1) return;
         Animator a = cutscene.GetComponent<Animator>() ?? cutscene.AddComponent<Animator>();
-        AnimatorState clip = a.AddState("Cutscene Audio", 6f, layer: a.layerCount);
+        AnimatorState clip = a.AddState("Cutscene Audio", CutsceneLength, layer: a.layerCount);
         AudioSource Source(string name) { return Add<AudioSource>(Obj(name, cutscene.transform), "playOnAwake", false); }
         if (level == 1)
         {

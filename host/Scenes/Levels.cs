@@ -1,7 +1,7 @@
 // The level scenes (build indices 3 to 6): the player on the castle wall (z = 0, facing +z), the
 // field the enemies cross from their spawn volumes along SWS paths to the wall points, the level's
 // wave system, EnemyDefense with its signs, banner and score texts, the score rules, the music and
-// the level's closing cutscene (the credits roll on LevelFour).
+// the level's closing cutscene (its actors; the credits roll on LevelFour).
 using System.Collections.Generic;
 using Archery.Volume;
 using UnityEngine;
@@ -185,17 +185,27 @@ public static partial class Scenes
         MusicMix(go.GetComponent<SwarmBackgroundMusic>());
     }
 
+    private const float CutsceneLength = 6f;
+
     /// <summary>
     /// The level's closing cutscene, waiting inactive: on the first three levels a short flyover of
-    /// the field; on LevelFour the credits roll, which reports CutsceneDone when its last name has gone.
+    /// the field, whose clip ends it with an event routed to CutsceneDone (as the inspector joins it
+    /// through AnimationEventRouter); on LevelFour the credits roll, which reports CutsceneDone when
+    /// its last name has gone.
     /// </summary>
     private static void Cutscene(int level)
     {
         GameObject cutscene = Obj("Cutscene");
         cutscene.SetActive(false);
         bool last = level == Level.LevelFour - Level.LevelOne;
-        Add<LevelCutsceneController>(Obj("Level Cutscene Controller"), "m_Cutscene", cutscene, "m_Duration", last ? 0f : 6f);
+        LevelCutsceneController controller = Add<LevelCutsceneController>(Obj("Level Cutscene Controller"), "m_Cutscene", cutscene);
+        if (!last)
+        {
+            cutscene.AddComponent<Animator>().AddState("Cutscene", CutsceneLength).AddEvent(CutsceneLength, "RouteEvent", "CutsceneDone");
+            cutscene.AddComponent<AnimationEventRouter>().events.Add(new AnimationEventRouter.EventTie("CutsceneDone", Call(controller.CutsceneDone)));
+        }
         CutsceneAudio(cutscene, level);
+        CutsceneActors(cutscene, level);
         if (!last) return;
         Animator sign = Sign("Credits Sign", new Vector3(0f, 3f, 10f), null, out Transform face);
         sign.transform.SetParent(cutscene.transform, true);
@@ -203,6 +213,58 @@ public static partial class Scenes
         Add<Credits>(cutscene, "m_TimeNamesShown", 3f, "m_TimeBetweenNames", 0.5f, "m_SignAnimator", sign, "m_Title", Label("Credit Title", face, ""),
             "m_Names", names, "m_Credits", new[] { Credit("Design", "The Castle Crew"), Credit("Programming", "The Castle Crew", "Friends of the Castle"),
                 Credit("Thanks for playing", "You") });
+    }
+
+    /// <summary>
+    /// The cutscene's actors (level 0 .. 3), as its sound (CutsceneAudio) tells their parts, each an
+    /// object under it whose own clip calls it. LevelOne, on each side (the right 0.3 s after the
+    /// left): a cyclops pushes its rock, jumps and, landing, launches it; the rock trails through the
+    /// air and raises dust where it ricochets and where it lands. LevelTwo: a grunt is thrown and a
+    /// flying rock hits its head, so it falls; the cover explosion (the boom) knocks the taunting mage
+    /// down and angers the charging cyclops, which pounds its chest. The later levels have none.
+    /// </summary>
+    private static void CutsceneActors(GameObject cutscene, int level)
+    {
+        if (level > 1) return;
+        List<FastPool> effects = Object.FindObjectOfType<EffectPools>().pools;
+        effects.Add(new FastPool((int)EffectType.RockImpact, Effect("Rock Impact", EffectType.RockImpact), 2));
+        if (level == 0)
+        {
+            foreach ((string side, float x, float delay) in new[] { ("Left", -12f, 0f), ("Right", 12f, 0.3f) })
+            {
+                Animator cyclops = Actor(cutscene, side + " Cyclops", new Vector3(x, 0f, 40f), (0.9f + delay, "Jump"), (1.2f + delay, "AtTop"), (1.5f + delay, "Landed"));
+                Add<CutsceneCyclops>(cyclops.gameObject, "unitAnimator", cyclops);
+                Animator rock = Actor(cutscene, side + " Rock", new Vector3(x, 2f, 38f), (1.5f + delay, "RockThrown"),
+                    (2.5f + delay, "SpawnDustEffect"), (3.5f + delay, "SpawnDustEffect"), (3.5f + delay, "RockLanded"));
+                Add<ThrownRock>(rock.gameObject, "m_TrailRenderer", rock.gameObject.AddComponent<LineRenderer>());
+                rock.gameObject.AddComponent<FlyingRock>();
+            }
+            return;
+        }
+        GameObject blast = Blast("Cutscene Explosion", "cutscene-explosion", 2f, 1.5f);
+        Add<Explosion>(blast, "m_AudioSource", blast.GetComponent<AudioSource>(), "m_EffectType", EffectType.CutsceneExplosion, "m_Radius", 8f, "m_Damage", 100u);
+        effects.Add(new FastPool((int)EffectType.CutsceneExplosion, blast, 5));
+        Animator grunt = Actor(cutscene, "Flying Grunt", new Vector3(0f, 3f, 20f), (0.5f, "StartFlying"), (2.3f, "StartFalling"));
+        Add<CutsceneFlyingGrunt>(grunt.gameObject, "unitAnimator", grunt);
+        Actor(cutscene, "Flying Rock", new Vector3(0f, 4f, 18f), (1.5f, "SpawnDustEffect")).gameObject.AddComponent<FlyingRock>();
+        Animator cover = Actor(cutscene, "Cover Explosive", new Vector3(0f, 0f, 30f), (3f, "SpawnCoverExplosion"));
+        Add<Explosive>(cover.gameObject, "materialPrefab", new Material(Shader.Find("Barrel")) { name = "Barrel" });
+        Animator mage = Actor(cutscene, "Mage", new Vector3(-6f, 0f, 28f), (0.2f, "PlayTaunt"), (3f, "PlayDeath"));
+        Add<CutsceneMage>(mage.gameObject, "unitAnimator", mage);
+        Animator charger = Actor(cutscene, "Charging Cyclops", new Vector3(6f, 0f, 30f), (3.3f, "GetAngry"), (4.8f, "PoundChest"));
+        LODGroup lods = charger.gameObject.AddComponent<LODGroup>();
+        lods.SetLODs(new[] { new LOD(0.1f, new Renderer[] { Obj("Mesh", charger.transform).AddComponent<MeshRenderer>() }) });
+        Add<CutsceneChargingCyclops>(charger.gameObject, "unitAnimator", charger, "unitLODGroup", lods,
+            "unitMaterialPrefab", new Material(Shader.Find("Enemy")) { name = "Charging Cyclops" }, "m_smoke", Add<ParticleSystem>(Obj("Smoke", charger.transform), "playOnAwake", false, "loop", true));
+    }
+
+    // An actor of the cutscene: an object under it whose animator's clip sends these calls at their times.
+    private static Animator Actor(GameObject cutscene, string name, Vector3 position, params (float time, string call)[] calls)
+    {
+        Animator a = Obj(name, cutscene.transform, position).AddComponent<Animator>();
+        AnimatorState clip = a.AddState("Cutscene", CutsceneLength);
+        foreach ((float time, string call) in calls) clip.AddEvent(time, call);
+        return a;
     }
 
     private static Credits.Credit Credit(string title, params string[] names) { return new Credits.Credit { title = title, names = names }; }

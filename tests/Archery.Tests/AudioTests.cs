@@ -216,16 +216,30 @@ public class AudioTests
         Assert.Equal(1, Busy(cues.criticalFlipDeath));
     }
 
+    /// <summary>Starts a level scene (development build) and turns its closing cutscene on.</summary>
+    private static void StartCutscene(int level)
+    {
+        Game.Start(level, true);
+        Game.Run(0.1f);
+        Kit.Get<GameObject>(Game.Find<LevelCutsceneController>(), "m_Cutscene").SetActive(true);
+    }
+
     [Fact]
     public void TheClosingCutscenePlaysItsSoundsInTurn()
     {
-        Game.Start(Level.LevelOne, true);
-        Game.Run(0.1f);
-        Kit.Get<GameObject>(Game.Find<LevelCutsceneController>(), "m_Cutscene").SetActive(true);
+        StartCutscene(Level.LevelOne);
         Game.Run(0.9f);
         Assert.True(Playing("left-cyclops-push") && Playing("right-cyclops-push"));
         Game.Run(0.7f);
-        Assert.True(Playing("left-rock-launch") && !Playing("left-cyclops-push"));
+        Assert.True(Playing("left-rock-launch") && !Playing("left-cyclops-push") && Playing("cyclops-landing"));
+    }
+
+    [Fact]
+    public void LevelTwosCutsceneThrowsAGruntAndSetsOffTheCoverExplosion()
+    {
+        StartCutscene(Level.LevelTwo);
+        Assert.True(Heard("grunt-fly", 1f));
+        Assert.True(Heard("cutscene-explosion", 2.5f));
     }
 
     [Fact]
