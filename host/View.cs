@@ -37,6 +37,10 @@ public static class View
         }
         foreach (LineRenderer line in UnityEngine.Object.FindObjectsOfType<LineRenderer>())
             if (line.enabled && line.vertexCount > 1) sb.AppendLine(F("  line {0}: {1} points", line.name, line.vertexCount));
+        foreach (CastleChatPopUp guard in UnityEngine.Object.FindObjectsOfType<CastleChatPopUp>()) sb.AppendLine(Shown("chat bubble", guard, "m_ChatBubbleAnimator"));
+        foreach (ShootTutorialSign sign in UnityEngine.Object.FindObjectsOfType<ShootTutorialSign>()) sb.AppendLine(Shown("shoot sign", sign, "m_SignAnimator"));
+        foreach (EnemyClimbingSystem climbing in UnityEngine.Object.FindObjectsOfType<EnemyClimbingSystem>())
+            sb.AppendLine("  climbing dust: " + (Kit.Get<ParticleSystem>(climbing, "particleSystem").emission.enabled ? "emitting" : "off"));
         foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())
             if (Alpha(group.transform) >= 0.01f && Drawn(head, group.gameObject)) sb.AppendLine(F("  panel {0}: alpha {1:0.00}", group.name, Alpha(group.transform)));
         if (Cursor.lockState != CursorLockMode.None || !Cursor.visible) sb.AppendLine(F("  cursor {0}, {1}", Cursor.lockState, Cursor.visible ? "shown" : "hidden"));
@@ -57,6 +61,9 @@ public static class View
 
     // Whether the head camera draws go's layer (its culling mask).
     private static bool Drawn(Camera head, GameObject go) { return head == null || (head.cullingMask & (1 << go.layer)) != 0; }
+
+    // Whether a chat bubble or sign is up: its animator's "Show" state.
+    private static string Shown(string what, Component c, string animator) { return F("  {0} {1}: {2}", what, c.name, Kit.Get<Animator>(c, animator).GetBool("Show") ? "shown" : "hidden"); }
 
     // What a player sees of an enemy's state: its status poses, and death.
     private static string Status(Enemy enemy)

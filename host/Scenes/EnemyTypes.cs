@@ -95,6 +95,7 @@ public static partial class Scenes
         AudioMixer mixer = new AudioMixer { name = "Wall Mixer" };
         AudioSource loop = Add<AudioSource>(watch, "playOnAwake", false, "loop", true);
         loop.clip = AudioClip.Create("enemies-on-wall", 8f);
+        loop.outputAudioMixerGroup = new AudioMixerGroup { name = "Enemies On Wall", audioMixer = mixer };
         EnemyOnWallSystem onWall = Add<EnemyOnWallSystem>(watch, "m_OnWallSnapshot", new AudioMixerSnapshot(mixer, "Enemies On Wall"),
             "m_OffWallSnapshot", new AudioMixerSnapshot(mixer, "Wall Quiet"), "m_Source", loop);
         ParticleSystem dust = Add<ParticleSystem>(Obj("Climbing Dust", wall, new Vector3(0f, 0.5f, 10.5f)), "playOnAwake", true, "loop", true, "startLifetime", 1.5f);

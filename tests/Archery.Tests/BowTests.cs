@@ -226,6 +226,7 @@ public class BowTests
         Shoot(-80.5f, 0f);
         Game.Run(0.2f);
         Assert.True(bubble.GetBool("Show"));
+        Assert.Contains("chat bubble Castle Guard: shown", View.Describe());
         Game.Run(4f);
         Assert.False(bubble.GetBool("Show"));
     }
@@ -238,6 +239,7 @@ public class BowTests
         Assert.False(sign.GetBool("Show"));
         Game.Run(9.2f);
         Assert.True(sign.GetBool("Show") && Playing("sign-show"));
+        Assert.Contains("shoot sign Shoot Sign: shown", View.Describe());
         StatsRecorder.BeginRecordingAndReset();
         CanvasGroup hint = Game.Find<FadeGroupOnZeroCharge>().GetComponent<CanvasGroup>();
         Game.Do("mouse down", "wait 0.5", "mouse up");

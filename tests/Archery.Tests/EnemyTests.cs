@@ -381,6 +381,7 @@ public class EnemyTests
         grunt.transform.Find("Near Player").GetComponent<PlayerCollisionTriggerEvents>().onPlayerTriggerEnter.AddListener(() => entered++);
         Assert.True(RunUntil(() => on.audioMixer.currentSnapshot == on, 12f));
         Assert.True(grunt.isPortaling && grunt.transform.position.z > 10f && dust.emission.enabled);
+        Assert.True(View.Describe().Contains("mix Wall Mixer: Enemies On Wall") && View.Describe().Contains("climbing dust: emitting"));
         Assert.True(RunUntil(() => on.audioMixer.currentSnapshot == off, 4f));
         Assert.False(dust.emission.enabled);
         Assert.True(grunt.transform.position.z < 9f && grunt.transform.position.y < 1.5f);
