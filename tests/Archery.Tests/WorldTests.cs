@@ -69,6 +69,16 @@ public class WorldTests
         Assert.Equal(Level.World, Game.Scene);
     }
 
+    [Fact]
+    public void TheSlotSignsSoundAsTheyRiseAndFall()
+    {
+        StartWorld(At(Level.LevelOne, 1, 1));
+        Game.Run(1.5f);
+        Assert.Contains("world-sign-show", AudioSource.nowPlaying);
+        Shoot("Delete Sign 1", 0.5f);
+        Assert.Contains("world-sign-hide", AudioSource.nowPlaying);
+    }
+
     private static WaveSelectionOption[] Options { get { return Kit.Get<WaveSelectionOption[]>(Game.Find<WaveSelectionController>(), "m_positions"); } }
     private static string[] OptionTexts() { return Options.Select(o => Kit.Get<Text>(o, "m_OptionText").text).ToArray(); }
 
@@ -96,6 +106,15 @@ public class WorldTests
         Assert.Equal(new[] { Level.LevelFour, 1, 12 }, new[] { save.levelIndex, save.wave, save.previousLevels });
         Assert.Equal(Level.Loading, Game.Scene);
         Assert.Equal(Level.LevelFour, LevelLoader.NextRequestedLevel);
+    }
+
+    [Fact]
+    public void AWaveOptionIsNotThereToHitBeforeTheBoardOpens()
+    {
+        StartWorld();
+        Game.Run(1f);
+        Shoot("Wave Option 3");
+        Assert.Equal(Level.World, Game.Scene);
     }
 
     [Fact]
