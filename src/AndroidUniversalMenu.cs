@@ -102,7 +102,7 @@ public class AndroidUniversalMenu : MonoBehaviour
 
             case EscapeState.InitialUp:
                 m_TimeSinceFirstDown = Time.realtimeSinceStartup - m_InitialDownTime;
-                if ((m_TimeSinceFirstDown - shortPressDelay) > shortPressDelay)
+                if (m_TimeSinceFirstDown > shortPressDelay)
                 {
                     m_CurrentState = EscapeState.NoAction;
                     ResetAndDoAction(EscapeAction.ShortPress);

@@ -21,20 +21,21 @@ public static class AudioEffectsUtility
     /// Cached delegate, so FindIndex does not allocate a new closure on every call.
     /// </summary>
     private static readonly System.Predicate<AudioSource> m_AudioSourceNotPlaying = (obj) => { return !obj.isPlaying; };
-    /// <summary>
-    /// Returns -1, 0 or 1 at random, since Random.Range with ints excludes its upper bound of 2.
-    /// </summary>
-    private static readonly System.Comparison<AudioClip> m_AudioClipRandomSorter = (x, y) => { return Random.Range(-1, 2); };
 
     /// <summary>
     /// Randomize a list of AudioClips.
     /// </summary>
     public static void RandomizeClipList(List<AudioClip> list)
     {
-        // Shuffles the list in place through a comparer that gives no consistent order, so the
-        // result depends on List.Sort's internal algorithm rather than following a uniform
-        // shuffle.
-        list.Sort(m_AudioClipRandomSorter);
+        // Shuffles the list in place, each clip swapped with one at random from those not yet
+        // placed, so every order is equally likely.
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = Random.Range(0, i + 1);
+            AudioClip clip = list[i];
+            list[i] = list[j];
+            list[j] = clip;
+        }
     }
 
     /// <summary>

@@ -408,9 +408,8 @@ public class BowBase : MonoBehaviour
 			yield break;
 		}
 
-		// The unload speed is written to the load speed parameter, and the state is played on
-		// layer 0.
-		bowAnimator.SetFloat(m_ArrowLoadSpeedHash, (1f / arrowUnloadTime));
+		// The unload speed has its own parameter, and the state is played on layer 0.
+		bowAnimator.SetFloat(m_ArrowUnloadSpeedHash, (1f / arrowUnloadTime));
 		bowAnimator.Play(m_ArrowUnloadStateHash, 0);
 
 		yield return new WaitForSeconds(arrowUnloadTime);

@@ -51,7 +51,7 @@ public class BowPanelController : MonoBehaviour
 		CursorLocker.Instance.UnlockCursor();
 		m_MenuOpen = true;
 		fader.StopAllCoroutines();
-		StartCoroutine(fader.FadeInPanelRoutine());
+		fader.StartCoroutine(fader.FadeInPanelRoutine());
 	}
 
 	public void CloseMenu()
@@ -59,7 +59,7 @@ public class BowPanelController : MonoBehaviour
 		CursorLocker.Instance.LockCursor();
 		m_MenuOpen = false;
 		fader.StopAllCoroutines();
-		StartCoroutine(fader.FadeOutPanelRoutine());
+		fader.StartCoroutine(fader.FadeOutPanelRoutine());
 	}
 
 	public void ToggleMenu()

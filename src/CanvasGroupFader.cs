@@ -127,6 +127,7 @@ public class CanvasGroupFader : MonoBehaviour
 
 		// Stops fades running on this component so they cannot overwrite the alpha just set.
 		StopAllCoroutines();
+		m_IsRunning = false;
 
 		canvasGroup.alpha = alpha;
 		CheckFadeState();
@@ -166,11 +167,14 @@ public class CanvasGroupFader : MonoBehaviour
 			// A zero duration snaps to the end alpha in the same frame.
 			group.alpha = opaque ? 1 : 0;
 			CheckFadeState();
+			m_IsRunning = false;
 			yield break;
 		}
 
 		float t_AccumulatedTime = 0f;
 		float t_TimeLeft;
+		// The fade goes on from the alpha the group has now.
+		float t_StartAlpha = group.alpha;
 
 		if (opaque)
 		{
@@ -191,11 +195,11 @@ public class CanvasGroupFader : MonoBehaviour
 			t_AccumulatedTime = Mathf.Clamp(t_AccumulatedTime + (ignoreTimeScale == true ? Time.unscaledDeltaTime : Time.deltaTime), 0, t_TimeLeft);
 			if (opaque == true)
 			{
-				group.alpha = Mathf.Lerp(0, 1, t_AccumulatedTime / t_TimeLeft);
+				group.alpha = Mathf.Lerp(t_StartAlpha, 1, t_AccumulatedTime / t_TimeLeft);
 			}
 			else
 			{
-				group.alpha = Mathf.Lerp(1, 0, t_AccumulatedTime / t_TimeLeft);
+				group.alpha = Mathf.Lerp(t_StartAlpha, 0, t_AccumulatedTime / t_TimeLeft);
 			}
 			yield return null;
 		}

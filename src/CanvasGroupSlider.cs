@@ -161,7 +161,7 @@ public class CanvasGroupSlider : MonoBehaviour
         }
         else
         {
-            // DoSlide lerps from its end arguments toward its start arguments when isHidden is
+            // DoSlide lerps from the current anchors toward its start arguments when isHidden is
             // false. This point is therefore where a partial slide-out stops.
             startMin = (StartMin - EndMin) * stopPercentage + EndMin;
             startMax = (StartMax - EndMax) * stopPercentage + EndMax;
@@ -213,16 +213,21 @@ public class CanvasGroupSlider : MonoBehaviour
     /// </summary>
     private IEnumerator DoSlide(bool isHidden, float duration, Vector2 startMin, Vector2 startMax, Vector2 endMin, Vector2 endMax)
     {
-        // Stop early if the duration is zero.
+        // Stop early if the duration is zero, with the anchors at once where the slide ends.
         if (duration == 0f)
         {
             m_CanvasGroup.alpha = (isHidden ? 1f : 0f);
+            m_groupTransform.anchorMin = isHidden ? endMin : startMin;
+            m_groupTransform.anchorMax = isHidden ? endMax : startMax;
             CheckSlideState();
             yield break;
         }
         
         float t_AccumulatedTime = 0f; // Keeps track of the amount of accumulated time.
         float t_TimeLeft;             // The amount of time left in the slide-out.
+        // The slide goes on from where the anchors are now.
+        Vector2 t_FromMin = m_groupTransform.anchorMin;
+        Vector2 t_FromMax = m_groupTransform.anchorMax;
 
         // Determine the remaining time using the min.
         if (isHidden)
@@ -264,17 +269,17 @@ public class CanvasGroupSlider : MonoBehaviour
             // Calculate the anchors between the start and end anchors.
             if (isHidden)
             {
-                t_min.x = Mathf.Lerp(startMin.x, endMin.x, (t_AccumulatedTime / t_TimeLeft));
-                t_min.y = Mathf.Lerp(startMin.y, endMin.y, (t_AccumulatedTime / t_TimeLeft));
-                t_max.x = Mathf.Lerp(startMax.x, endMax.x, (t_AccumulatedTime / t_TimeLeft));
-                t_max.y = Mathf.Lerp(startMax.y, endMax.y, (t_AccumulatedTime / t_TimeLeft));
+                t_min.x = Mathf.Lerp(t_FromMin.x, endMin.x, (t_AccumulatedTime / t_TimeLeft));
+                t_min.y = Mathf.Lerp(t_FromMin.y, endMin.y, (t_AccumulatedTime / t_TimeLeft));
+                t_max.x = Mathf.Lerp(t_FromMax.x, endMax.x, (t_AccumulatedTime / t_TimeLeft));
+                t_max.y = Mathf.Lerp(t_FromMax.y, endMax.y, (t_AccumulatedTime / t_TimeLeft));
             }
             else
             {
-                t_min.x = Mathf.Lerp(endMin.x, startMin.x, (t_AccumulatedTime / t_TimeLeft));
-                t_min.y = Mathf.Lerp(endMin.y, startMin.y, (t_AccumulatedTime / t_TimeLeft));
-                t_max.x = Mathf.Lerp(endMax.x, startMax.x, (t_AccumulatedTime / t_TimeLeft));
-                t_max.y = Mathf.Lerp(endMax.y, startMax.y, (t_AccumulatedTime / t_TimeLeft));
+                t_min.x = Mathf.Lerp(t_FromMin.x, startMin.x, (t_AccumulatedTime / t_TimeLeft));
+                t_min.y = Mathf.Lerp(t_FromMin.y, startMin.y, (t_AccumulatedTime / t_TimeLeft));
+                t_max.x = Mathf.Lerp(t_FromMax.x, startMax.x, (t_AccumulatedTime / t_TimeLeft));
+                t_max.y = Mathf.Lerp(t_FromMax.y, startMax.y, (t_AccumulatedTime / t_TimeLeft));
             }
               
             m_groupTransform.anchorMax = t_max;

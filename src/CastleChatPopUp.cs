@@ -14,6 +14,13 @@ public class CastleChatPopUp : MonoBehaviour {
   }
 
   /// <summary>
+  /// Disabling stops the bubble routine, so the next hit may show the bubble again.
+  /// </summary>
+  void OnDisable() {
+    m_ShowingChatBubble = false;
+  }
+
+  /// <summary>
   /// Only rigidbodies tagged Arrow trigger the bubble.
   /// </summary>
   void OnCollisionEnter( Collision collision ) {

@@ -266,7 +266,11 @@ public class CyclopsSoundCues : MonoBehaviour
         poisonAnim.Init();
         attackTell.Init();
         attackImpact.Init();
-        // The jump, landing, thaw and air death landing cues get no Init call here.
+        jumpBegin.Init();
+        jumpApex.Init();
+        landing.Init();
+        thaw.Init();
+        airDeathLanding.Init();
         dejected.Init();
         beginGrab.Init();
         reachBack.Init();

@@ -95,8 +95,8 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 	private Vector3						m_StuckPosition		= Vector3.zero;
 	
 	/// <summary>
-	/// These are captured only in OnFastInstantiate, not every frame. canMove and the fade delay
-	/// read these snapshots.
+	/// Captured in OnFastInstantiate and again each time canMove is read, so it judges the states
+	/// the layers are in now.
 	/// </summary>
 	private AnimatorStateInfo			m_MovementState		= new AnimatorStateInfo();
 	private AnimatorStateInfo			m_DeathState		= new AnimatorStateInfo();
@@ -238,6 +238,8 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 	{
 		get
 		{
+			m_MovementState = UnitAnimator.GetCurrentAnimatorStateInfo(0);
+			m_DeathState = UnitAnimator.GetCurrentAnimatorStateInfo(2);
 			if (showDebugInfo)
 			{
 				if (isFrozen)
@@ -799,9 +801,9 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 					break;
 			}
 			
-			// The fade waits for the death state length from the snapshot plus 1 s, then fades for
-			// 1 s before going back to the pool.
-			StartCoroutine(FadeOutBodyRoutine(m_DeathState.length + 1));
+			// The fade waits for the death state's length plus 1 s, then fades for 1 s before going
+			// back to the pool.
+			StartCoroutine(FadeOutBodyRoutine(1));
 		}
 	}
 	
@@ -838,14 +840,20 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 		if (_rigidbody != null)
 			_rigidbody.detectCollisions = false;
 			
-		StartCoroutine(FadeOutBodyRoutine(m_DeathState.length + 1));
+		StartCoroutine(FadeOutBodyRoutine(1));
 	}
 	
 	
+	/// <summary>
+	/// Waits afterSeconds past the length of the death state, which the animator enters on its next
+	/// update.
+	/// </summary>
 	protected IEnumerator FadeOutBodyRoutine(float afterSeconds)
 	{
 		StopAllDriverParticleEffects();
-		yield return new WaitForSeconds(afterSeconds);
+		yield return null;
+		AnimatorStateInfo deathState = UnitAnimator.IsInTransition(2) ? UnitAnimator.GetNextAnimatorStateInfo(2) : UnitAnimator.GetCurrentAnimatorStateInfo(2);
+		yield return new WaitForSeconds(deathState.length + afterSeconds);
 		
 		if (m_UnitMaterialInstance != null)
 		{

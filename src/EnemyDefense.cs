@@ -177,6 +177,12 @@ public class EnemyDefense : MonoBehaviour
         Enemy.OnKilled -= OnEnemyKilled;
     }
 
+    private void OnDestroy()
+    {
+        SimpleMovement.OnMovedLeft -= OnMovedLeft;
+        SimpleMovement.OnMovedRight -= OnMovedRight;
+    }
+
     private void Start()
     {
         if (m_GameMode == GameMode.Haxxis)
@@ -481,6 +487,9 @@ public class EnemyDefense : MonoBehaviour
 				for (int sI = 0; sI < currentSpawnEvents.Count; sI++)
 				{
 					SpawnEvent spawnEvent = currentSpawnEvents[sI];
+					// A null event is skipped, as the remaining count skips it.
+					if (spawnEvent == null)
+						continue;
 					yield return new WaitForSeconds(spawnEvent.relativeTime);
 					SpawnEnemy(groupIndex, spawnEvent.enemyType, spawnEvent.volume, spawnEvent.path);
 				}
@@ -517,6 +526,8 @@ public class EnemyDefense : MonoBehaviour
 			for (int sI = 0; sI < currentSpawnEvents.Count; sI++)
 			{
 				SpawnEvent spawnEvent = currentSpawnEvents[sI];
+				if (spawnEvent == null)
+					continue;
 				yield return new WaitForSeconds(spawnEvent.relativeTime);
 				SpawnEnemy(groupIndex, spawnEvent.enemyType, spawnEvent.volume, spawnEvent.path);
 			}
@@ -778,6 +789,8 @@ public class EnemyDefense : MonoBehaviour
         if (enemy == null)
         {
             Debug.LogError(logPrefix + "Could not spawn enemy of type: " + type);
+            // It was counted in the wave's total, so the wave must not wait for it.
+            m_TotalRemainingCount--;
             return;
         }
 

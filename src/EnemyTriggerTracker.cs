@@ -23,15 +23,26 @@ public class EnemyTriggerTracker : MonoBehaviour
     /// </summary>
     protected List<Enemy> m_InsideTrigger = new List<Enemy>();
 
+    /// <summary>
+    /// Kept so that OnDestroy can take it off the static event again.
+    /// </summary>
+    private System.Action<Dictionary<string, object>> m_OnPlayerKilled;
+
     protected virtual void Awake()
     {
         // On player death the list is emptied and a single exit with a null enemy and zero count
         // is sent so listeners switch off.
-        Player.OnKilled += actionDetails =>
+        m_OnPlayerKilled = actionDetails =>
         {
             m_InsideTrigger.Clear();
             m_OnTriggerExit.Invoke(null, 0);
         };
+        Player.OnKilled += m_OnPlayerKilled;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        Player.OnKilled -= m_OnPlayerKilled;
     }
 
     protected virtual void OnTriggerEnter(Collider other)

@@ -196,6 +196,9 @@ public class EventMovement
                     break;
                 }
             }
+            // index is now a bPoint number, not a tween index, so the search ends here.
+            if (match)
+                break;
         }
         lastWaypoint = index;
 

@@ -236,14 +236,17 @@ public class Explosive : MonoBehaviour, IHittable
             Explosion inst = pool.FastInstantiate<Explosion>(posToSpawn, rotation, null);
             if (inst != null)
             {
-                // The main barrel's blast is widened to radius 20 with inner radius 19; these
-                // values stay on that pooled instance after reuse.
+                // The main barrel's blast is widened to radius 20 with inner radius 19; the pooled
+                // instance gets its own radii back once the blast has dealt its damage.
+                float radius = inst.m_Radius, innerRadius = inst.innerRadius;
                 if (isMainBarrel)
                 {
                     inst.m_Radius = 20;
                     inst.innerRadius = 19;
                 }
                 inst.ExplodeAndDespawn();
+                inst.m_Radius = radius;
+                inst.innerRadius = innerRadius;
             }
         }
     }

@@ -34,6 +34,7 @@ public class FadeGroupOnZeroCharge : MonoBehaviour
             if (m_ToleranceElapsedTime > 1 || Mathf.Approximately(m_ToleranceElapsedTime, 1))
             {
                 m_NumberOfZeroCharges--;
+                m_ToleranceElapsedTime = 0;
             }
         }
     }

@@ -25,6 +25,10 @@ public class FallScreamAudio
     /// Pending request for the current frame. It is reset to None after every UpdatePlaying.
     /// </summary>
     private PlayType playTypeThisFrame;
+    /// <summary>
+    /// The instance ID of the unit whose request is pending.
+    /// </summary>
+    private int playID;
 
     #region types
     public enum PlayType
@@ -51,20 +55,23 @@ public class FallScreamAudio
     /// FallAndScream overrides any pending state, so a combined request is never lost to an earlier
     /// single one.
     /// </summary>
-    public void PlayScreamAndFall()
+    public void PlayScreamAndFall(int ID)
     {
         switch (playTypeThisFrame)
         {
             case PlayType.None:
                 playTypeThisFrame = PlayType.FallAndScream;
+                playID = ID;
                 break;
 
             case PlayType.Scream:
                 playTypeThisFrame = PlayType.FallAndScream;
+                playID = ID;
                 break;
 
             case PlayType.Fall:
                 playTypeThisFrame = PlayType.FallAndScream;
+                playID = ID;
                 break;
         }
     }
@@ -73,12 +80,13 @@ public class FallScreamAudio
     /// Takes effect only when nothing is pending. A scream after a fall in the same frame is
     /// dropped rather than upgraded to FallAndScream.
     /// </summary>
-    public void PlayScream()
+    public void PlayScream(int ID)
     {
         switch (playTypeThisFrame)
         {
             case PlayType.None:
                 playTypeThisFrame = PlayType.Scream;
+                playID = ID;
                 break;
         }
     }
@@ -87,22 +95,27 @@ public class FallScreamAudio
     /// Like PlayScream, this only claims an empty slot. The first of Fall or Scream in a frame
     /// wins.
     /// </summary>
-    public void PlayFall()
+    public void PlayFall(int ID)
     {
         switch (playTypeThisFrame)
         {
             case PlayType.None:
                 playTypeThisFrame = PlayType.Fall;
+                playID = ID;
                 break;
         }
     }
 
     /// <summary>
-    /// Each cue still goes through its own availability and rate limiting, so a pending request can
-    /// end up silent. The request is cleared either way.
+    /// Only the unit that made the pending request plays it, at its own position. Each cue still
+    /// goes through its own availability and rate limiting, so a pending request can end up
+    /// silent. The request is cleared either way.
     /// </summary>
     public void UpdatePlaying(int ID, Vector3 position)
     {
+        if (ID != playID)
+            return;
+
         switch (playTypeThisFrame)
         {
             case PlayType.Scream:

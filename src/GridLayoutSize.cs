@@ -33,11 +33,11 @@ public class GridLayoutSize : MonoBehaviour {
         switch (m_GridLayoutGroup.constraint)
         {
             case GridLayoutGroup.Constraint.FixedColumnCount:
-				m_GridLayoutGroup.cellSize = new Vector2() { x = m_RectTransform.sizeDelta.y / oppositeContraint, y = m_RectTransform.sizeDelta.x / m_GridLayoutGroup.constraintCount }; break;
-            case GridLayoutGroup.Constraint.FixedRowCount:
-				// For example, a width of 400 with 4 rows gives a cell x of 100, and a height of
+				// For example, a width of 400 with 4 columns gives a cell x of 100, and a height of
 				// 200 with oppositeContraint 2 gives a cell y of 100.
 				m_GridLayoutGroup.cellSize = new Vector2() { x = m_RectTransform.sizeDelta.x / m_GridLayoutGroup.constraintCount, y = m_RectTransform.sizeDelta.y / oppositeContraint }; break;
+            case GridLayoutGroup.Constraint.FixedRowCount:
+				m_GridLayoutGroup.cellSize = new Vector2() { x = m_RectTransform.sizeDelta.x / oppositeContraint, y = m_RectTransform.sizeDelta.y / m_GridLayoutGroup.constraintCount }; break;
             case GridLayoutGroup.Constraint.Flexible:
             default:
                 Debug.LogError(logPrefix + "Cannot set the cellSize of a flexible layout");

@@ -116,6 +116,7 @@ public class Grunt : Enemy
 	{
 		get
 		{
+			nextMovementState = UnitAnimator.GetNextAnimatorStateInfo(0);
 			if(showDebugInfo)
 			{
 				if (nextMovementState.shortNameHash != 0 && nextMovementState.shortNameHash != locomotionHash)

@@ -55,16 +55,16 @@ public class GruntAudio : MonoBehaviour
         switch (damageType)
         {
             case DamageType.Explosive:
-                soundCues.explosive.PlayScreamAndFall();
+                soundCues.explosive.PlayScreamAndFall(ID);
                 break;
             case DamageType.Frost:
-                soundCues.freeze.PlayScreamAndFall();
+                soundCues.freeze.PlayScreamAndFall(ID);
                 break;
             case DamageType.Poison:
-                soundCues.poison.PlayScreamAndFall();
+                soundCues.poison.PlayScreamAndFall(ID);
                 break;
             case DamageType.Shock:
-                soundCues.shock.PlayScreamAndFall();
+                soundCues.shock.PlayScreamAndFall(ID);
                 break;
         }
     }
@@ -74,16 +74,16 @@ public class GruntAudio : MonoBehaviour
         switch (damageType)
         {
             case DamageType.Explosive:
-                soundCues.explosive.PlayScream();
+                soundCues.explosive.PlayScream(ID);
                 break;
             case DamageType.Frost:
-                soundCues.freeze.PlayScream();
+                soundCues.freeze.PlayScream(ID);
                 break;
             case DamageType.Poison:
-                soundCues.poison.PlayScream();
+                soundCues.poison.PlayScream(ID);
                 break;
             case DamageType.Shock:
-                soundCues.shock.PlayScream();
+                soundCues.shock.PlayScream(ID);
                 break;
         }
     }
@@ -93,16 +93,16 @@ public class GruntAudio : MonoBehaviour
         switch (damageType)
         {
             case DamageType.Explosive:
-                soundCues.explosive.PlayFall();
+                soundCues.explosive.PlayFall(ID);
                 break;
             case DamageType.Frost:
-                soundCues.freeze.PlayFall();
+                soundCues.freeze.PlayFall(ID);
                 break;
             case DamageType.Poison:
-                soundCues.poison.PlayFall();
+                soundCues.poison.PlayFall(ID);
                 break;
             case DamageType.Shock:
-                soundCues.shock.PlayFall();
+                soundCues.shock.PlayFall(ID);
                 break;
         }
     }
@@ -323,7 +323,7 @@ public class GruntAudio : MonoBehaviour
     /// </summary>
     public void PlayExplosiveKnockDown()
     {
-        soundCues.explosive.PlayFall();
+        soundCues.explosive.PlayFall(ID);
     }
 
     public void PlayRage()

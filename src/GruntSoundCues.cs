@@ -181,6 +181,9 @@ public class GruntSoundCues : MonoBehaviour
 
         m_threatenAnim.Init();
         m_standUpAnim.Init();
+        m_standUp.Init();
+        m_recovery.Init();
+        m_thaw.Init();
 
         m_taunt1.Init();
         m_taunt2.Init();

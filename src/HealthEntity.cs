@@ -36,15 +36,15 @@ public class HealthEntity : MonoBehaviour
             return;
         }
 
-        // Damage equal to or above current health kills; health is unsigned and is set to 0 rather
-        // than subtracted below it.
+        // Damage equal to or above current health kills, once; health is unsigned and is set to 0
+        // rather than subtracted below it.
         if (m_CurrentHealth > amount)
         {
             m_CurrentHealth -= amount;
             if (OnDamaged != null)
                 OnDamaged();
         }
-        else
+        else if (!IsDead)
         {
             m_CurrentHealth = 0;
             IsDead = true;

@@ -270,6 +270,7 @@ public class MainMenuController : MonoBehaviour
 
     IEnumerator LoadNextScene(int saveIndex)
     {
+        m_LoadingGame = true;
         // The fixed 3 s wait gives the OVR fade-out time to play before the scene switches.
         OVRFade.FadeOutAll();
         yield return new WaitForSeconds(3f);

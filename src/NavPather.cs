@@ -128,9 +128,7 @@ public class NavPather : MonoBehaviour
 				{
 					waypoints = new Transform[pathManager.waypoints.Length];
 					System.Array.Copy(pathManager.waypoints, waypoints, pathManager.waypoints.Length);
-					// A random comparer gives an unspecified shuffle and may break the sort's
-					// expected ordering.
-					System.Array.Sort(waypoints, delegate (Transform x, Transform y) { return Random.Range(-1, 2); });
+					Shuffle(waypoints);
 				}
 			}
 
@@ -468,14 +466,30 @@ public class NavPather : MonoBehaviour
 					{
 						yield break;
 					}
-					System.Array.Sort(waypoints, delegate (Transform x, Transform y) { return Random.Range(-1, 2); });
+					Shuffle(waypoints);
 					break;
 				case PatrolType.PingPong: //Patrol the path in the opposite direction
-					// Reverses in place, so each pass alternates direction and the turning point
-					// is visited twice in a row.
+					// Reverses a copy, since the array may be the path manager's own that other
+					// units follow too. Each pass alternates direction and the turning point is
+					// visited twice in a row.
+					waypoints = (Transform[])waypoints.Clone();
 					System.Array.Reverse(waypoints);
 					break;
 			}
+		}
+	}
+
+	/// <summary>
+	/// Shuffles in place, each waypoint swapped with one at random from those not yet placed.
+	/// </summary>
+	static void Shuffle(Transform[] waypoints)
+	{
+		for (int i = waypoints.Length - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			Transform waypoint = waypoints[i];
+			waypoints[i] = waypoints[j];
+			waypoints[j] = waypoint;
 		}
 	}
 
@@ -510,9 +524,8 @@ public class NavPather : MonoBehaviour
 			switch (m_NavMeshAgent.pathStatus)
 			{
 				case NavMeshPathStatus.PathComplete: //The path terminates at the desired location.
-					// True only strictly inside stoppingDistance; with a stoppingDistance of 0 it
-					// never counts as reached.
-					return m_NavMeshAgent.stoppingDistance > m_NavMeshAgent.remainingDistance;
+					// True within stoppingDistance, so with a stoppingDistance of 0 on arrival.
+					return m_NavMeshAgent.stoppingDistance >= m_NavMeshAgent.remainingDistance;
 				case NavMeshPathStatus.PathInvalid: // The path is invalid (such as when there is no valid path between the 2 locations).
 					Debug.LogError(logPrefix + transform.name + " has received an invalid path");
 					if (null != enemy)

@@ -39,7 +39,7 @@ public class OutputConsole : MonoBehaviour
 
             DontDestroyOnLoad(gameObject);
             // Only the surviving instance registers, so duplicates never write to the UI.
-            Application.logMessageReceivedThreaded += CaptureLogThread;
+            Application.logMessageReceived += CaptureLogThread;
         }
     }
 
@@ -68,7 +68,7 @@ public class OutputConsole : MonoBehaviour
             if (instance == this)
             {
                 // The static log event would otherwise keep calling into this destroyed component.
-                Application.logMessageReceivedThreaded -= CaptureLogThread;
+                Application.logMessageReceived -= CaptureLogThread;
                 if (arrowEvent != null)
                 {
                     arrowEvent.onArrowCollisionEnter.RemoveListener(ShowLog);

@@ -199,8 +199,9 @@ public class Player : MonoBehaviour
         float degrees = Vector2.Angle(playerForward, hitForward);
 
         // The cross product's y sign picks the side, turning the unsigned 0 to 180 angle into a
-        // signed one.
-        degrees = degrees *  yRotationDirection.y;
+        // signed one; facing the same or the opposite way has no side.
+        if (yRotationDirection.y < 0)
+            degrees = -degrees;
         Vector2 hitDir = Vector2.up.Rotate(degrees);
 
         float hitDirX = hitDir.x;

@@ -44,6 +44,11 @@ public class ShootTutorialSign : MonoBehaviour
         playerHasFired = true;
     }
 
+    void OnDestroy()
+    {
+        WeaponController.OnArrowShot -= OnArrowShot;
+    }
+
     void Show()
     {
         // The Animator bool guard stops the show sound from replaying on every frame while the

@@ -156,6 +156,8 @@ public class SimpleMovement : MonoBehaviour
 
         if (GvrController.State == GvrConnectionState.Connected)
         {
+            // Head roll moves only without a controller, so a tilt from before it connected stops.
+            m_HeadLeft = m_HeadRight = false;
             if (GvrController.IsTouching)
             {
                 // Touch coordinates from 0 to 1 map to -1 to 1, with y inverted so the top of the

@@ -148,6 +148,7 @@ public class SpriteFader : MonoBehaviour
     {
         // Stops every coroutine on this behaviour, including running fades.
         StopAllCoroutines();
+        m_IsRunning = false;
         SetAlpha(alpha);
     }
 
@@ -180,11 +181,15 @@ public class SpriteFader : MonoBehaviour
         {
             SetAlpha((t_Opaque) ? 1 : 0);
             CheckFadeState();
+            m_IsRunning = false;
             yield break;
         }
 
         // keep track of how long it has been fading
         float t_AccumulatedTime = 0;
+
+        // The fade goes on from the alpha the sprite has now.
+        float t_StartAlpha = t_Group.color.a;
 
         // calculate the modified fade time, so that when fading from partially faded in
         // state, it takes a shorter amount of time to fade.  otherwise it was too slow
@@ -210,11 +215,11 @@ public class SpriteFader : MonoBehaviour
 
             if (t_Opaque)
             {
-                SetAlpha(Mathf.Lerp(0, 1, t_AccumulatedTime / t_TimeLeft));
+                SetAlpha(Mathf.Lerp(t_StartAlpha, 1, t_AccumulatedTime / t_TimeLeft));
             }
             else
             {
-                SetAlpha(Mathf.Lerp(1, 0, t_AccumulatedTime / t_TimeLeft));
+                SetAlpha(Mathf.Lerp(t_StartAlpha, 0, t_AccumulatedTime / t_TimeLeft));
             }
             yield return null;
         }

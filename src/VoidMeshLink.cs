@@ -274,7 +274,7 @@ public class VoidMeshLink : MonoBehaviour
                     endTangent = Vector3.back;
                 }
                 PlaceBezierPoint(pathManager, offMeshLink.startTransform, endTangent, startTangent);
-                PlaceBezierPoint(pathManager, offMeshLink.endTransform, startTangent, endTangent);
+                PlaceBezierPoint(pathManager, offMeshLink.endTransform, endTangent, startTangent);
                 pathManager.CalculatePath();
             }
         }

@@ -100,7 +100,7 @@ public class WaveSelectionController : MonoBehaviour
         }
 
         // With 25 waves the limit is 16, so offsets 0 and 10 keep Next and offset 20 hides it.
-        if (m_currentOffset > m_waveInfo.Count + 1 - 10)
+        if (m_currentOffset >= m_waveInfo.Count + 1 - 10)
         {
             
             m_nextButton.gameObject.SetActive(false);
@@ -141,6 +141,7 @@ public class WaveSelectionController : MonoBehaviour
 
 			save.levelIndex = waveInfo.levelIndex-1+Level.LevelOne;
 			save.wave = previousSystem.waves.Count;
+			save.previousLevels = waveInfo.totalWaveIndex - previousSystem.waves.Count;
             SaveController.UpdateCurrentSave(save);
 
 			LevelLoader.NextRequestedLevel = save.levelIndex;
@@ -203,7 +204,7 @@ public class WaveSelectionController : MonoBehaviour
         m_currentOffset += 10;
 
         // Undo the step if it would move past the wave list plus the extra entry.
-        if (m_currentOffset > m_waveInfo.Count + 2)
+        if (m_currentOffset > m_waveInfo.Count)
             m_currentOffset -= 10;
 
         StartCoroutine(UpdateOptions());

@@ -39,12 +39,12 @@ public class vaPointSystem : MonoBehaviour
 
 
     /// <summary>
-    /// Returns an existing point within 0.5 m, or else stores and returns a new one. The same
-    /// position never adds twice.
+    /// Returns an existing point within distanceTolerance (0.5 m by default), or else stores and
+    /// returns a new one. The same position never adds twice.
     /// </summary>
     public vaPoint AddPoint( Vector3 position, float distanceTolerance = granularity)
     {
-        vaPoint point = GetClosestPoint( position, granularity );
+        vaPoint point = GetClosestPoint( position, distanceTolerance );
         if (point == null)
         {
             point = new vaPoint( position );
@@ -55,9 +55,9 @@ public class vaPointSystem : MonoBehaviour
 
     public vaPoint GetClosestPoint(Vector3 position, float distanceTolerance = granularity)
     {
-        // Linear search that returns the first point in list order within granularity, not
+        // Linear search that returns the first point in list order within distanceTolerance, not
         // necessarily the nearest, or null.
         return vaPoints.Find( obj => Vector3.Distance( obj.position, position )
-                                    <= granularity );
+                                    <= distanceTolerance );
     }
 }

@@ -249,16 +249,16 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Layer 2, the death poses picked by DeathIndex (as the grunts'); the length of "Nothing" is
+    /// Layer 2, the death poses picked by DeathIndex (as the grunts'); a pose's length, `lie`, is
     /// how long the body lies before it fades. `onGround` is sent as each pose reaches the ground,
     /// and each pose's own event (in s_Deaths' order, null for none) as it starts.
     /// </summary>
     private static void DeathLayer(Animator a, float lie, string onGround, params string[] events)
     {
-        a.AddState("Nothing", lie, loop: true, layer: 2);
+        a.AddState("Nothing", 1f, loop: true, layer: 2);
         for (int i = 0; i < s_Deaths.Length; i++)
         {
-            AnimatorState death = a.AddState(s_Deaths[i], 2.5f, loop: i == 7, layer: 2);
+            AnimatorState death = a.AddState(s_Deaths[i], lie, loop: i == 7, layer: 2);
             if (onGround != null && i != 7) death.AddEvent(1f, onGround);
             if (i < events.Length && events[i] != null) death.AddEvent(0.1f, events[i]);
             a.AddTransition("Nothing", s_Deaths[i], "DeathIndex", i + 1, 2);

@@ -66,7 +66,7 @@ public static partial class Scenes
         Add<flashDown>(Picture("Shine", hint.transform).gameObject);
         GameObject grid = Obj("Cards Grid", info.transform);
         grid.AddComponent<RectTransform>().sizeDelta = new Vector2(800f, 200f);
-        Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedRowCount, "constraintCount", 4);
+        Set(grid.AddComponent<GridLayoutGroup>(), "constraint", GridLayoutGroup.Constraint.FixedColumnCount, "constraintCount", 4);
         Add<GridLayoutSize>(grid);
 
         // Behind the player: a tip that changes while nobody looks.

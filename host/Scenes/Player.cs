@@ -40,7 +40,7 @@ public static partial class Scenes
         bowAnimator.AddParameter(BowBase.arrowUnloadSpeedParameterName, AnimatorControllerParameterType.Float, 1f);
         bowAnimator.AddState("Idle", 1f, loop: true);
         bowAnimator.AddState(BowBase.arrowLoadStateName, 1f, next: "Idle").speedParameter = BowBase.arrowLoadSpeedParameterName;
-        bowAnimator.AddState(BowBase.arrowUnloadStateName, 1f, next: "Idle").speedParameter = BowBase.arrowLoadSpeedParameterName;
+        bowAnimator.AddState(BowBase.arrowUnloadStateName, 1f, next: "Idle").speedParameter = BowBase.arrowUnloadSpeedParameterName;
         Transform spawn = Obj("Arrow Spawn Point", bowObject.transform).transform;
         Transform upperLimb = Obj("Upper Limb", bowObject.transform, new Vector3(0f, 0.6f, 0f)).transform;
         Transform lowerLimb = Obj("Lower Limb", bowObject.transform, new Vector3(0f, -0.6f, 0f)).transform;

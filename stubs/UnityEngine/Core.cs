@@ -520,16 +520,16 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceivedThreaded;
+        public static event LogCallback logMessageReceived;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() { Engine.Log("Application.Quit"); Engine.QuitRequested = true; }
         internal static void Report(string text, string stackTrace, LogType type)
         {
-            LogCallback callback = logMessageReceivedThreaded;
+            LogCallback callback = logMessageReceived;
             if (callback != null) callback(text, stackTrace, type);
         }
-        internal static void ResetCallbacks() { logMessageReceivedThreaded = null; }
+        internal static void ResetCallbacks() { logMessageReceived = null; }
     }
 
     public static class Screen

@@ -144,6 +144,9 @@ public class EnemyTests
         Assert.True(far.isStunned);
         Assert.Equal(player.unitHealth.initialHealth - barrel.damageToPlayer, (uint)player.unitHealth.currentHealth);
         Assert.True(Playing("explosion"));
+        // The blast's fall and scream sound where a unit that it killed stood.
+        AudioSource fall = Object.FindObjectsOfType<AudioSource>().First(s => s.isPlaying && s.clip.name == "grunt-explosive-fall");
+        Assert.Contains(new Grunt[] { carrier, near }, g => Vector3.Distance(g.transform.position, fall.transform.position) < 0.5f);
         // A barrel further than four metres away leaves the player whole.
         DynamiteGrunt other = Spawn<DynamiteGrunt>(Enemy.Type.DynamiteGrunt, new Vector3(3f, 0f, 9f));
         Game.Run(3f);
@@ -245,6 +248,7 @@ public class EnemyTests
         shoot();
         Assert.True(Playing("cyclops-hit") && !Playing("cyclops-injured"));
         Assert.True(In(cyclops, "HitFlinch"));
+        Assert.False(cyclops.canMove);
         while (health.currentHealth > health.initialHealth / 2u + 100u) shoot();
         Game.Run(1f);
         shoot();
@@ -349,6 +353,8 @@ public class EnemyTests
     {
         StartLevel();
         GhostMage ghost = Spawn<GhostMage>(Enemy.Type.GhostMage, new Vector3(18f, 0f, 34f), 3);
+        Transform[] waypoints = GameObject.Find("Path 3").GetComponent<SWS.PathManager>().waypoints;
+        Transform first = waypoints[0];
         Rigidbody body = ghost.GetComponent<Rigidbody>();
         HealthComponent health = Kit.Get<HealthComponent>(ghost, "m_UnitHealth");
         Assert.True(RunUntil(() => !body.detectCollisions, 6f));
@@ -363,6 +369,8 @@ public class EnemyTests
         Assert.InRange(Lerp(ghost, "_DeathLerp"), 0f, 0.05f);
         Loose(ghost.transform.position + Vector3.up, ghost.GetComponent<NavMeshAgent>().velocity);
         Assert.True(health.currentHealth < health.initialHealth);
+        // It turns back at the path's end, leaving the path that others follow as it was.
+        Assert.False(RunUntil(() => waypoints[0] != first, 20f));
     }
 
     [Fact]

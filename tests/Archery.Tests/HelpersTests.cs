@@ -161,7 +161,17 @@ public class HelpersTests
     {
         Game.Start(Level.World);
         Game.Run(0.1f);
-        Assert.Equal(new Vector2(200f, 200f), Game.Find<GridLayoutGroup>().cellSize);
+        GridLayoutGroup grid = Game.Find<GridLayoutGroup>();
+        Assert.Equal(new Vector2(200f, 200f), grid.cellSize);
+        // Cells that aren't square: four columns across 800 x 100, four rows down 100 x 800.
+        grid.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 100f);
+        GridLayoutGroup columns = Object.Instantiate(grid.gameObject).GetComponent<GridLayoutGroup>();
+        grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
+        grid.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 800f);
+        GridLayoutGroup rows = Object.Instantiate(grid.gameObject).GetComponent<GridLayoutGroup>();
+        Game.Run(0.1f);
+        Assert.Equal(new Vector2(200f, 100f), columns.cellSize);
+        Assert.Equal(new Vector2(100f, 200f), rows.cellSize);
     }
 
     [Fact]
@@ -201,6 +211,12 @@ public class HelpersTests
         Game.Run(1f);
         Assert.True(left.IsHidden);
         Assert.InRange(right.Alpha, 0.3f, 0.7f);
+        // A grunt already half faded fades on from there.
+        Game.Start(Level.Loading);
+        right = Named<SpriteFader>("Right Grunt");
+        right.SetAlpha(0.5f);
+        Game.Run(1.8f);
+        Assert.InRange(right.Alpha, 0f, 0.45f);
     }
 
     [Fact]

@@ -167,6 +167,8 @@ public class LevelTests
     public void ClearingAWaveSavesItShowsTheStatsAndContinueStartsTheNext()
     {
         StartLevel(Level.LevelOne);
+        // A null spawn event in the wave's data is passed over.
+        WaveSystem.Instance.waves[0].groups[0].spawnEvents.Insert(1, null);
         Game.Run(10f);
         ClearWave(4f);      // at the player, where they stand and swing
         Game.Run(1f);

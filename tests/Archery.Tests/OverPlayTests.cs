@@ -129,6 +129,13 @@ public class OverPlayTests
         Game.Do("key Tab", "wait 0.6");
         Assert.Equal(1f, panel.alpha);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        // Opened again while it fades out, it turns back from where it is and stays open.
+        Game.Do("key Tab", "wait 0.1");
+        float closing = panel.alpha;
+        Game.Do("key Tab", "wait 0.02");
+        Assert.True(panel.alpha >= closing);
+        Game.Do("wait 0.6");
+        Assert.Equal(1f, panel.alpha);
     }
 
     [Fact]
@@ -336,7 +343,7 @@ public class OverPlayTests
         Game.Do("wait 1", "key Escape up", "wait 0.1");
         Assert.Single(Game.Log, l => l.StartsWith("Oculus"));
 
-        Game.Do("key Escape", "wait 0.45");
+        Game.Do("key Escape", "wait 0.2");
         Assert.False(Logged(confirmQuit));
         Game.Do("wait 0.1");
         Assert.True(Logged(confirmQuit));

@@ -215,7 +215,9 @@ public class WorldTests
         Assert.Equal(1f, Card(1).newGameFader.Alpha);
         Assert.Equal(1f, Card(1).GetComponent<MainMenuGameButton>().newGameCanvasGroup.alpha);
 
-        Shoot("Game Card 2", 3.8f);
+        // Another card chosen while the first one loads changes nothing.
+        Shoot("Game Card 2", 0.5f);
+        Shoot("Game Card 1", 2.7f);
         Assert.Equal(1, SaveController.CurrentSave);
         Assert.Equal(Level.Loading, Game.Scene);
         Game.Run(6f);
