@@ -28,12 +28,10 @@ public abstract class SoundCues : MonoBehaviour
   {
     allAudioSources = new List<AudioSource>(GetComponentsInChildren<AudioSource>(true));
 
-    // A comparer returning random signs gives a rough shuffle so each instance starts its rotation
-    // at a different clip; it is not a uniform shuffle.
-    System.Comparison<AudioClip> sortRandom = (x, y) => { return UnityEngine.Random.Range(-1, 2); };
-    hitClips.Sort(sortRandom);
-    injuredHitClips.Sort(sortRandom);
-    footstepClips.Sort(sortRandom);
+    // Each list is shuffled, so each instance starts its rotation at a different clip.
+    AudioEffectsUtility.RandomizeClipList(hitClips);
+    AudioEffectsUtility.RandomizeClipList(injuredHitClips);
+    AudioEffectsUtility.RandomizeClipList(footstepClips);
   }
 
   protected virtual void OnDisable()
