@@ -130,12 +130,11 @@ public class AnalyticsController
     {
         if (false == Debug.isDebugBuild)
         {
-            // The value goes out under "timeInScene", not "timeInMenu".
-            var timeInMenu = Time.time - m_CutsceneStartTime;
+            var timeInScene = Time.time - m_CutsceneStartTime;
             Analytics.CustomEvent("finishedCutscene",
                 new Dictionary<string, object>()
             {
-                { "timeInScene", timeInMenu},
+                { "timeInScene", timeInScene},
                 {"shots", shotsFired}
             });
         }
