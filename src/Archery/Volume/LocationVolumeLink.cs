@@ -66,8 +66,7 @@ namespace Archery.Volume
 
 		private float GetHandleSize (Vector3 pos)
 		{
-			var size = 1f;
-			return size;
+			return 1f;
 		}
 	
 		public void UpdateLinkPoints ()
