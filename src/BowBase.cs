@@ -408,9 +408,9 @@ public class BowBase : MonoBehaviour
 			yield break;
 		}
 
-		// The unload speed has its own parameter, and the state is played on layer 0.
+		// The unload speed has its own parameter, and the state is played on the default layer.
 		bowAnimator.SetFloat(m_ArrowUnloadSpeedHash, (1f / arrowUnloadTime));
-		bowAnimator.Play(m_ArrowUnloadStateHash, 0);
+		bowAnimator.Play(m_ArrowUnloadStateHash, arrowDefaultLayer);
 
 		yield return new WaitForSeconds(arrowUnloadTime);
 
