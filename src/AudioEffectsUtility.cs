@@ -66,7 +66,6 @@ public static class AudioEffectsUtility
         }
         else
         {
-            // The log names LimitAudio; the pooled type in use is LimitedAudio.
             Debug.LogWarning("AudioEffectsUtility: A LimitAudio is missing its source, this may not be intentional.");
             AudioSource inst = new GameObject("AudioSource (inst)", typeof(AudioSource)).GetComponent<AudioSource>();
             sourceList.Add(inst);
