@@ -349,7 +349,7 @@ public class Cyclops : Enemy {
 		// has a nav path to the hand. A path is computed only for a candidate nearer than the
 		// current best.
 		var overlappingEnemies = OverlapSphere(transform.position, m_SearchRadius);
-		var num = overlappingEnemies.Count;
+		var enemyCount = overlappingEnemies.Count;
 
 		Grunt closestGrunt = null;
 		float smallestDistance = System.Single.MaxValue;
@@ -357,7 +357,7 @@ public class Cyclops : Enemy {
 
 		NavMeshPath path = new NavMeshPath();
 
-		for(int enemyIndex = 0; enemyIndex < num; enemyIndex++) {
+		for(int enemyIndex = 0; enemyIndex < enemyCount; enemyIndex++) {
 			var enemy = overlappingEnemies[enemyIndex];
 			var grunt = enemy as Grunt;
 			if(grunt != null) {
