@@ -34,14 +34,14 @@ public class CyclopsJumpLink : CustomOffMeshLink
 
 		Vector3 lastPos = start.position;
 
-		float i = 0;
+		float t = 0;
 		// Starts at j = 1 because lastPos already holds the start; with 10 segments the samples
 		// are at 0.1, 0.2, up to 1.0.
 		for (int j = 1; j <= lineSegments; j++)
 		{
-			i = (float)j / (float)lineSegments;
-			Vector3 point = Vector3.Lerp(startPos, endPos, i);
-			point.y += jumpCurve.Evaluate(i) * height;
+			t = (float)j / (float)lineSegments;
+			Vector3 point = Vector3.Lerp(startPos, endPos, t);
+			point.y += jumpCurve.Evaluate(t) * height;
 
 			Gizmos.DrawLine(lastPos, point);
 			lastPos = point;
