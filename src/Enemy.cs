@@ -399,13 +399,13 @@ public abstract class Enemy : MonoBehaviour, IFastPoolItem, IExplodeable, IHitta
 	
 	protected virtual void OnTriggerEnter(Collider other)
 	{
-		if(other.gameObject.layer == 10)
+		if(other.gameObject.layer == Player.Layer)
 		m_NavPather.isCloseToPlayer = true;
 	}
 	
 	protected virtual void OnTriggerExit(Collider other)
 	{
-		if(other.gameObject.layer == 10)
+		if(other.gameObject.layer == Player.Layer)
 		m_NavPather.isCloseToPlayer = false;
 	}
 	
