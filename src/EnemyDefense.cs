@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Archery.WaveSystem;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Random = System.Random;
 
 public class EnemyDefense : MonoBehaviour
@@ -203,7 +202,7 @@ public class EnemyDefense : MonoBehaviour
     {
         StatsRecorder.ResetWaveStats();
 		Player.Instance.unitHealth.Reset();
-        ScoreController.Score = (ObscuredUInt)SaveController.GetCurrentSave().score;
+        ScoreController.Score = SaveController.GetCurrentSave().score;
         UpdateBannerText();
         WeaponController.Instance.DeserializeArrows();
 
@@ -323,21 +322,21 @@ public class EnemyDefense : MonoBehaviour
         switch (m_GameMode)
         {
             case GameMode.Demo:
-				LevelLoader.NextRequestedLevel = (int)Level.World;
+				LevelLoader.NextRequestedLevel = Level.World;
 				LevelCutsceneController.Instance.StartDemoCutscene ();
                 yield return ShowWaveCompleteSigns(true);
                 SaveController.ResetCurrentSave();
                 break;
             case GameMode.Haxxis:
                 Debug.LogError(logPrefix + "Haxxis GameMode but in Main Routine");
-				LevelLoader.NextRequestedLevel = (int)Level.World;
+				LevelLoader.NextRequestedLevel = Level.World;
                 break;
             case GameMode.Normal:
 				// The last level returns to the hub; any other level goes on to the next one (levels
 				// are consecutive), the same index AdvanceSaveLevel stores.
-				if (currentSave.levelIndex == (int)Level.LevelFour)
+				if (currentSave.levelIndex == Level.LevelFour)
 				{
-					LevelLoader.NextRequestedLevel = (int)Level.World;
+					LevelLoader.NextRequestedLevel = Level.World;
 				}
 				else
 				{
@@ -349,7 +348,7 @@ public class EnemyDefense : MonoBehaviour
                 break;
         }
 
-        SceneManager.LoadScene((int) Level.Loading);
+        SceneManager.LoadScene(Level.Loading);
     }
 
     private IEnumerator LevelCutsceneRoutine()
@@ -633,7 +632,7 @@ public class EnemyDefense : MonoBehaviour
             // continue sign.
             StatsRecorder.ResetWaveStats();
 			Player.Instance.unitHealth.Reset();
-            ScoreController.Score = (ObscuredUInt)SaveController.GetCurrentSave().score;
+            ScoreController.Score = SaveController.GetCurrentSave().score;
 
             AudioEffectsPlayer.Instance.signAudio.PlayHide();
             m_ContinueAnimator.SetBool("Show", false);
@@ -1011,9 +1010,9 @@ public class EnemyDefense : MonoBehaviour
 
 		// The final level marks the game complete and keeps levelIndex, so it is not advanced past
 		// the last level.
-		if (save.levelIndex == (int)Level.LevelFour)
+		if (save.levelIndex == Level.LevelFour)
 		{
-			save.maxLevelIndex = (int)Level.LevelFour;
+			save.maxLevelIndex = Level.LevelFour;
 			save.maxWave = 0;
 
 			save.gameCompleted = true;
@@ -1053,8 +1052,8 @@ public class EnemyDefense : MonoBehaviour
     private IEnumerator GoBackToMainMenu()
     {
         yield return EyesOverlay.Instance.CloseEyesRoutine();
-		LevelLoader.NextRequestedLevel = (int)Level.World;
-        SceneManager.LoadScene((int) Level.Loading);
+		LevelLoader.NextRequestedLevel = Level.World;
+        SceneManager.LoadScene(Level.Loading);
     }
 
     public void ContinueSignShot()
