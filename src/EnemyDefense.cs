@@ -1006,7 +1006,7 @@ public class EnemyDefense : MonoBehaviour
         var save = SaveController.GetCurrentSave();
 
 		// Subtract level index offset.
-        save.hasSeenCutscene[save.levelIndex - 3] = true;
+        save.hasSeenCutscene[save.levelIndex - Level.LevelOne] = true;
 
 		// The final level marks the game complete and keeps levelIndex, so it is not advanced past
 		// the last level.
