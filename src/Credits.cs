@@ -23,10 +23,10 @@ public class Credits : MonoBehaviour
     // Use this for initialization
     private IEnumerator Start()
     {
-        // The added seconds pad each wait beyond the inspector value; e.g. m_TimeNamesShown 3
-        // gives a 4.833 s hold.
-        timeNamesShown = new WaitForSeconds(m_TimeNamesShown + 1.833f);
-        timeBetweenNames = new WaitForSeconds(m_TimeBetweenNames + 2.333f);
+        // The sign's show and hide animation lengths pad each wait beyond the inspector value;
+        // e.g. m_TimeNamesShown 3 gives a 4.833 s hold.
+        timeNamesShown = new WaitForSeconds(m_TimeNamesShown + EnemyDefense.signShowAnimLength);
+        timeBetweenNames = new WaitForSeconds(m_TimeBetweenNames + EnemyDefense.signHideAnimLength);
         yield return Play();
     }
 
