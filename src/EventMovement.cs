@@ -243,7 +243,7 @@ public class EventMovement
 
             if (pointEvent != null)
             {
-                Transform transformTarget = ((Tween)tween).target as Transform;
+                Transform transformTarget = tween.target as Transform;
                 if (transformTarget != null)
                     transformTarget.position = pointEvent.transform.position;
                 pointEvent.ActivateEvent(eventComponent);
