@@ -234,7 +234,7 @@ public class Grunt : Enemy
 		RaycastHit raycastHit;
 		// Drops the unit onto whatever lies within 20 units below; if nothing is hit it stays
 		// where released.
-		if(Physics.Raycast(this.transform.position, Vector3.down, out raycastHit, 20.0f, (int)fallingLayerMask))
+		if(Physics.Raycast(this.transform.position, Vector3.down, out raycastHit, 20.0f, fallingLayerMask))
 		{
 			transform.position = raycastHit.point;
 		}
