@@ -365,7 +365,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 0);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeTransparentIndex);
             m_OverlayAnimator.Play(m_FadeTransparentStateHash, fadeDefaultLayer, 0f);
         }
     }
@@ -374,7 +374,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 2);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeBlackIndex);
             m_OverlayAnimator.Play(m_FadeBlackStateHash, fadeDefaultLayer, 0f);
         }
     }
@@ -383,7 +383,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 1);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeRedToBlackIndex);
             m_OverlayAnimator.Play(m_FadeRedToBlackStateHash, fadeDefaultLayer, 0f);
         }
     }
@@ -395,7 +395,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 0);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeTransparentIndex);
         }
     }
 
@@ -403,7 +403,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 1);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeRedToBlackIndex);
         }
     }
 
@@ -411,7 +411,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 2);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeBlackIndex);
         }
     }
 
@@ -423,7 +423,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 1);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeRedToBlackIndex);
 
             while (m_OverlayAnimator.IsInTransition(fadeDefaultLayer) ||
                 m_OverlayAnimator.GetCurrentAnimatorStateInfo(fadeDefaultLayer).tagHash != m_FadeRedToBlackStateTagHash)
@@ -447,7 +447,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 0);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeTransparentIndex);
 
             while (m_OverlayAnimator.IsInTransition(fadeDefaultLayer) ||
                 m_OverlayAnimator.GetCurrentAnimatorStateInfo(fadeDefaultLayer).tagHash != m_FadeTransparentStateTagHash)
@@ -461,7 +461,7 @@ public class EyesOverlay : MonoBehaviour
     {
         if (m_OverlayAnimator != null)
         {
-            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, 2);
+            m_OverlayAnimator.SetInteger(m_FadeIndexParameterHash, fadeBlackIndex);
 
             while (m_OverlayAnimator.IsInTransition(fadeDefaultLayer) ||
                 m_OverlayAnimator.GetCurrentAnimatorStateInfo(fadeDefaultLayer).tagHash != m_FadeBlackStateTagHash)
