@@ -34,11 +34,7 @@ public class IntSequencer : StateMachineBehaviour
 	    }
 	    else
 	    {
-		    var tmp = currentValue;
-		    if (tmp.HasValue)
-		    {
-			    currentValue = tmp + 1;
-		    }
+		    currentValue++;
 
 		    // Wraps after max, so max itself is still used once.
 		    if (currentValue.Value > max)
