@@ -10,11 +10,11 @@ public class Explosion : AreaOfEffect
     public float innerRadius = 5;
     public uint innerDamage = 200;
 
-    protected override void DealDamage(List<Enemy> m_EnemiesInRadius)
+    protected override void DealDamage(List<Enemy> enemiesInRadius)
     {
-        for (int i = 0; i < m_EnemiesInRadius.Count; ++i)
+        for (int i = 0; i < enemiesInRadius.Count; ++i)
         {
-            Enemy enemy = m_EnemiesInRadius[i];
+            Enemy enemy = enemiesInRadius[i];
             // Enemies within innerRadius take innerDamage; the rest of m_Radius takes m_Damage.
             if (Vector3.Distance(transform.position, enemy.transform.position) <= innerRadius)
             {

@@ -9,12 +9,12 @@ public class FrostExplosion : AreaOfEffect
     [SerializeField]
     private uint m_Ticks = 10;
 
-    protected override void DealDamage(List<Enemy> m_EnemiesInRadius)
+    protected override void DealDamage(List<Enemy> enemiesInRadius)
     {
         // Freeze
-        for (int i = 0; i < m_EnemiesInRadius.Count; ++i)
+        for (int i = 0; i < enemiesInRadius.Count; ++i)
         {
-            Enemy enemy = m_EnemiesInRadius[i];
+            Enemy enemy = enemiesInRadius[i];
             // m_Damage and m_Ticks go to Freeze once per enemy, on the blast frame only.
             enemy.Freeze(m_Damage, m_Ticks);
         }

@@ -22,12 +22,12 @@ public class FungiExplosion : AreaOfEffect
         m_DamageWait = new WaitForSeconds(m_DamageTickTime);
     }
 
-    protected override void DealDamage(List<Enemy> m_EnemiesInRadius)
+    protected override void DealDamage(List<Enemy> enemiesInRadius)
     {
-        StartCoroutine(DealTickDamage(m_EnemiesInRadius));
+        StartCoroutine(DealTickDamage(enemiesInRadius));
     }
 
-    private IEnumerator DealTickDamage(List<Enemy> m_EnemiesInRadius)
+    private IEnumerator DealTickDamage(List<Enemy> enemiesInRadius)
     {
         // Tracks who was already poisoned, so each enemy is poisoned at most once per explosion.
         List<Enemy> poisonedEnemies = new List<Enemy>();
@@ -35,9 +35,9 @@ public class FungiExplosion : AreaOfEffect
         while (true)
         {
             // The list is rechecked each tick, so enemies added to it later are poisoned too.
-            for (int i = 0; i < m_EnemiesInRadius.Count; ++i)
+            for (int i = 0; i < enemiesInRadius.Count; ++i)
             {
-                Enemy enemy = m_EnemiesInRadius[i];
+                Enemy enemy = enemiesInRadius[i];
                 if (!poisonedEnemies.Contains(enemy))
                 {
                     // Poison takes a single application and wears off over time
