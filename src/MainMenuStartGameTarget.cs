@@ -51,7 +51,7 @@ public class MainMenuStartGameTarget : MonoBehaviour
 		yield return new WaitForSeconds(pauseAfterBeginningToCloseEyes);
 
         // The requested level is set before LoadScene so the loaded scene can read it.
-        LevelLoader.NextRequestedLevel = 3;
-        SceneManager.LoadScene(1);
+        LevelLoader.NextRequestedLevel = Level.LevelOne;
+        SceneManager.LoadScene(Level.Loading);
     }
 }
