@@ -280,8 +280,7 @@ public class MainMenuController : MonoBehaviour
 
         // The Loading scene then loads the save's level, as the world signs do.
         LevelLoader.NextRequestedLevel = SaveController.GetCurrentSave().levelIndex;
-        AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(Level.Loading);
-        yield return async;
+        yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(Level.Loading);
     }
 
     #endregion
