@@ -50,7 +50,7 @@ public class Mage : Enemy
 	
 	// Basic Attack Variables
 	protected bool m_IsAttacking;
-	protected bool m_ReadyToAttack;	// Indicates whether this mage is ready to attack, basically whether m_AttackCooldownElapedTime has reached m_AttackCooldownTime
+	protected bool m_ReadyToAttack;	// Indicates whether this mage is ready to attack, basically whether m_AttackCooldownElapsedTime has reached m_AttackCooldownTime
 	protected float m_AttackCooldownElapsedTime;
 	protected float m_AttackCooldownTime;	// Time that selected by the enemy for its attack cooldown time
 	protected int m_CastShieldHash;
