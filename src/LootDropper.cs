@@ -41,7 +41,7 @@ public class LootDropper : MonoBehaviour
 	public void DropLoot(Vector3 position)
 	{
 		// Integer Range gives 0 to 99, which is then compared as a float.
-		float random = UnityEngine.Random.Range(00, 100);
+		float random = UnityEngine.Random.Range(0, 100);
 
 		if (random < DropRate)
 		{
