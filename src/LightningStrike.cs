@@ -76,9 +76,9 @@ public class LightningStrike : AreaOfEffect
 
         // The cast starts strikeHeight above the strike point and reaches one unit past it, so an
         // enemy at ground level is still inside the sweep.
-        Vector3 arielPosition = transform.position + new Vector3(0, strikeHeight, 0);
+        Vector3 aerialPosition = transform.position + new Vector3(0, strikeHeight, 0);
 
-        Enemy struckEnemy = Enemy.SphereCast(arielPosition, Vector3.down,
+        Enemy struckEnemy = Enemy.SphereCast(aerialPosition, Vector3.down,
                                              strikeHeight + 1f, m_Radius);
 
         if (struckEnemy != null)
