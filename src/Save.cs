@@ -8,8 +8,8 @@ public class Save
 {
     public bool isBlank = true;
     public bool isAlive = true;
-    public int levelIndex = 3;
-    public int maxLevelIndex = 3;
+    public int levelIndex = Level.LevelOne;
+    public int maxLevelIndex = Level.LevelOne;
 
     public bool[] bows;
     public bool[] unlockedArrows;

@@ -116,9 +116,9 @@ public class SimplePauseMenu : MonoBehaviour
 
         AnalyticsController.QuitFromPauseMenu(waveFailedData);
 
-        // Requests level 2 for LevelLoader, then loads scene 1.
-        LevelLoader.NextRequestedLevel = 2;
-        UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+        // Requests World for LevelLoader, then loads the Loading scene.
+        LevelLoader.NextRequestedLevel = Level.World;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Level.Loading);
     }
 
     public void ShowPauseMenu()

@@ -57,8 +57,8 @@ public class SplashController : MonoBehaviour
         yield return coTRFader.FadeOutPanelRoutine();
         yield return new WaitForSeconds(finalWaitTime);
 
-        // Requests level 2 for LevelLoader before switching scenes.
-        LevelLoader.NextRequestedLevel = 2;
+        // Requests World for LevelLoader before switching scenes.
+        LevelLoader.NextRequestedLevel = Level.World;
 
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
     }

@@ -13,15 +13,15 @@ public class SplashScreen : MonoBehaviour
     {
         // Unscaled time keeps the splash duration independent of timeScale.
         Timer = Time.unscaledTime + TimeOnScreen;
-        // Records level 2 as the next requested level before switching to build index 1.
-        LevelLoader.NextRequestedLevel = 2;
+        // Records World as the next requested level before switching to the Loading scene.
+        LevelLoader.NextRequestedLevel = Level.World;
     }
 
     private void Update()
     {
         if (Time.unscaledTime > Timer)
         {
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene(Level.Loading);
         }
     }
 }

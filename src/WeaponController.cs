@@ -178,7 +178,7 @@ public class WeaponController : MonoBehaviour
         }
 
         // isInWorld is set once in Awake from the active scene's build index.
-        if (SceneManager.GetActiveScene().buildIndex == 2)
+        if (SceneManager.GetActiveScene().buildIndex == Level.World)
         {
             isInWorld = true;
         }
