@@ -16,8 +16,8 @@ public class SimpleRing : MonoBehaviour {
         // The layer check filters cheaply before GetComponent, so only Projectile-layer objects
         // carrying an Arrow count as a score.
         if (collisionInfo.gameObject.layer == LayerMask.NameToLayer("Projectile")) {
-            Arrow a = collisionInfo.gameObject.GetComponent<Arrow>();
-            if (a != null) {
+            Arrow arrow = collisionInfo.gameObject.GetComponent<Arrow>();
+            if (arrow != null) {
                 if (m_ParticleSystem != null) {
                     m_ParticleSystem.Emit(1);
                 }
