@@ -125,12 +125,12 @@ public class VoidMeshLink : MonoBehaviour
     /// </summary>
     IEnumerator MoveTowardsRoutine(Transform unitTransform, Vector3 endPosition)
     {
-        Vector3 m_RoutinePosition = unitTransform.position;
+        Vector3 position = unitTransform.position;
 
-        while (Vector3.Distance(m_RoutinePosition, endPosition) > .05f)
+        while (Vector3.Distance(position, endPosition) > .05f)
         {
-            m_RoutinePosition = Vector3.MoveTowards(m_RoutinePosition, endPosition, Time.deltaTime * 3);
-            unitTransform.position = m_RoutinePosition;
+            position = Vector3.MoveTowards(position, endPosition, Time.deltaTime * 3);
+            unitTransform.position = position;
             yield return null;
         }
     }
