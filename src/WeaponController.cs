@@ -207,14 +207,14 @@ public class WeaponController : MonoBehaviour
 
         for (int i = 0; i < bows.Count; i++)
         {
-            BowInfo quiverSlot = bows[i];
-            if (m_BowIndices.ContainsKey(quiverSlot.type) == true)
+            BowInfo bowSlot = bows[i];
+            if (m_BowIndices.ContainsKey(bowSlot.type) == true)
             {
                 Debug.LogWarning(logPrefix + "Bows has duplicate bow types");
                 continue;
             }
 
-            m_BowIndices.Add(quiverSlot.type, i);
+            m_BowIndices.Add(bowSlot.type, i);
         }
     }
 
