@@ -57,7 +57,7 @@ public class SplineWallTraversal : MonoBehaviour
         }
         else
         {
-            GameObject.Destroy((GameObject)this.gameObject);
+            GameObject.Destroy(this.gameObject);
             return;
         }
 
@@ -126,16 +126,16 @@ public class SplineWallTraversal : MonoBehaviour
             Gizmos.DrawWireSphere(s.SplinePoint.position, .5f);
         }
 
-        Vector3 postion = SplinePoints[0].SplinePoint.position;
+        Vector3 previousPoint = SplinePoints[0].SplinePoint.position;
 
         Gizmos.color = Color.yellow;
 
         for (float f = 0.0f; f < 1.0f; f += .001f)
         {
-            Vector3 tmp = SplineInterpolate(Mathf.Clamp01(f));
+            Vector3 point = SplineInterpolate(Mathf.Clamp01(f));
             
-            Gizmos.DrawLine(postion, tmp);
-            postion = tmp;
+            Gizmos.DrawLine(previousPoint, point);
+            previousPoint = point;
 
             Gizmos.DrawWireSphere(Handle1, .1f);
             Gizmos.DrawWireSphere(Handle2, .1f);
@@ -170,20 +170,20 @@ public class SplineWallTraversal : MonoBehaviour
             }
         }
 
-        SplineFocus handle2 = SplinePoints[Mathf.Clamp(pointToMoveTowards - 1, 0, SplinePoints.Count - 1)];
-        SplineFocus handle1 = SplinePoints[Mathf.Clamp(pointToMoveTowards, 0, SplinePoints.Count - 1)];
+        SplineFocus segmentStart = SplinePoints[Mathf.Clamp(pointToMoveTowards - 1, 0, SplinePoints.Count - 1)];
+        SplineFocus segmentEnd = SplinePoints[Mathf.Clamp(pointToMoveTowards, 0, SplinePoints.Count - 1)];
 
         // Handle1 and Handle2 are only used by the gizmo drawing.
-        Handle1 = handle2.SplinePoint.position + handle2.ForwardHandle;
-        Handle2 = handle1.SplinePoint.position + handle1.ForwardHandle;
+        Handle1 = segmentStart.SplinePoint.position + segmentStart.ForwardHandle;
+        Handle2 = segmentEnd.SplinePoint.position + segmentEnd.ForwardHandle;
 
         // The last argument is progress within the segment, from 0 to 1. The 0.0001 floor avoids
         // dividing by zero when two points share a proportion.
-        return HermiteInterpolate(handle2.SplinePoint.position,
-                                 handle1.SplinePoint.position,
-                                 handle2.ForwardHandle,
-                                 handle1.ForwardHandle,
-                                 ((playerPosition - handle2.SplineProportion) / (Mathf.Max(handle1.SplineProportion - handle2.SplineProportion, .0001f))));
+        return HermiteInterpolate(segmentStart.SplinePoint.position,
+                                 segmentEnd.SplinePoint.position,
+                                 segmentStart.ForwardHandle,
+                                 segmentEnd.ForwardHandle,
+                                 ((playerPosition - segmentStart.SplineProportion) / (Mathf.Max(segmentEnd.SplineProportion - segmentStart.SplineProportion, .0001f))));
     }
 
     Vector3 HermiteInterpolate(Vector3 p1, Vector3 p2, Vector3 tan1, Vector3 tan2, float localTime)
