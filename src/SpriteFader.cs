@@ -174,7 +174,7 @@ public class SpriteFader : MonoBehaviour
     {
         m_IsRunning = true;
 
-        SpriteRenderer t_Group = myRenderer;
+        SpriteRenderer t_Renderer = myRenderer;
 
         // A zero duration snaps straight to the target alpha.
         if (t_Duration == 0)
@@ -189,7 +189,7 @@ public class SpriteFader : MonoBehaviour
         float t_AccumulatedTime = 0;
 
         // The fade goes on from the alpha the sprite has now.
-        float t_StartAlpha = t_Group.color.a;
+        float t_StartAlpha = t_Renderer.color.a;
 
         // calculate the modified fade time, so that when fading from partially faded in
         // state, it takes a shorter amount of time to fade.  otherwise it was too slow
@@ -200,11 +200,11 @@ public class SpriteFader : MonoBehaviour
         // target, the loop never runs.
         if (t_Opaque)
         {
-            t_TimeLeft = Mathf.InverseLerp(1, 0, t_Group.color.a) * t_Duration;
+            t_TimeLeft = Mathf.InverseLerp(1, 0, t_Renderer.color.a) * t_Duration;
         }
         else
         {
-            t_TimeLeft = Mathf.InverseLerp(0, 1, t_Group.color.a) * t_Duration;
+            t_TimeLeft = Mathf.InverseLerp(0, 1, t_Renderer.color.a) * t_Duration;
         }
 
         // Clamping makes the last step land exactly on the end value.
