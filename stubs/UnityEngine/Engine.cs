@@ -183,8 +183,8 @@ namespace UnityEngine.Hosting
                 {
                     object w = c.m_Wait;
                     if (c.m_Done || (c.m_Frame == frame && !(w is WaitForEndOfFrame))) continue;
-                    bool go = w is WaitForSeconds ? Time.time >= c.m_WakeTime : ready(w);
-                    if (go && !(w is Coroutine)) c.Step();
+                    bool resume = w is WaitForSeconds ? Time.time >= c.m_WakeTime : ready(w);
+                    if (resume && !(w is Coroutine)) c.Step();
                 }
         }
 
