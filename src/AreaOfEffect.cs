@@ -68,7 +68,7 @@ public class AreaOfEffect : MonoBehaviour, IFastPoolItem
         StartCoroutine(Despawn());
     }
 
-    protected virtual void DealDamage(List<Enemy> m_EnemiesInRadius)
+    protected virtual void DealDamage(List<Enemy> enemiesInRadius)
     {
 
     }
