@@ -4,18 +4,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// isOwned counts the enemies currently headed for this point and is used to spread enemies across
+/// ownerCount counts the enemies currently headed for this point and is used to spread enemies across
 /// the wall.
 /// </summary>
 public class WallPoint
 {
 	public Transform transform;
-	public int isOwned = 0;
+	public int ownerCount = 0;
 
 	public WallPoint(Transform transform)
 	{
 		this.transform = transform;
-		this.isOwned = 0;
+		this.ownerCount = 0;
 	}
 }
 
@@ -295,7 +295,7 @@ public class NavPather : MonoBehaviour
 		// seekers.
 		if (null != m_WallPoint)
 		{
-			m_WallPoint.isOwned--;
+			m_WallPoint.ownerCount--;
 			m_WallPoint = null;
 		}
 
@@ -456,7 +456,7 @@ public class NavPather : MonoBehaviour
 					}
 					// Claimed before SeekDestiny, so StopSeekingDestiny inside it does not touch
 					// this point, since m_WallPoint is cleared only when set.
-					m_WallPoint.isOwned++;
+					m_WallPoint.ownerCount++;
 					// SeekDestiny stops this routine along with path following, so Path patrol
 					// runs only one pass of the waypoints.
 					SeekDestiny(m_WallPoint.transform, true);
@@ -507,11 +507,11 @@ public class NavPather : MonoBehaviour
 			{
 				destDistance = Vector3.Distance(EnemyDefense.Instance.wallPoints[i].transform.position, transform.position);
 
-				if (EnemyDefense.Instance.wallPoints[i].isOwned < minOwnership || EnemyDefense.Instance.wallPoints[i].isOwned == minOwnership && destDistance < curDistance)
+				if (EnemyDefense.Instance.wallPoints[i].ownerCount < minOwnership || EnemyDefense.Instance.wallPoints[i].ownerCount == minOwnership && destDistance < curDistance)
 				{
 					m_WallPoint = EnemyDefense.Instance.wallPoints[i];
 					curDistance = destDistance;
-					minOwnership = m_WallPoint.isOwned;
+					minOwnership = m_WallPoint.ownerCount;
 				}
 			}
 		}

@@ -93,7 +93,7 @@ public class LevelTests
             foreach (Grunt g in Alive())
             {
                 WallPoint point = Kit.Get<WallPoint>(g.GetComponent<NavPather>(), "m_WallPoint");
-                if (point != null) { claimed.Add(point); seekers.Add(g); Assert.Equal(1, point.isOwned); }
+                if (point != null) { claimed.Add(point); seekers.Add(g); Assert.Equal(1, point.ownerCount); }
             }
             Game.Run(1f / 60f);
         }
@@ -101,7 +101,7 @@ public class LevelTests
         Game.Run(3f);
         Player player = Game.Find<Player>();
         Assert.All(seekers, g => Assert.InRange(Vector3.Distance(g.transform.position, player.transform.position), 0f, 3f));
-        Assert.Equal(0, EnemyDefense.Instance.wallPoints.Sum(p => p.isOwned));
+        Assert.Equal(0, EnemyDefense.Instance.wallPoints.Sum(p => p.ownerCount));
         Game.Run(4f);
         Assert.True(player.unitHealth.currentHealth < player.unitHealth.initialHealth);
     }
