@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// ownerCount counts the enemies currently headed for this point and is used to spread enemies across
-/// the wall.
+/// ownerCount counts the enemies currently headed for this point and is used to spread enemies
+/// across the wall.
 /// </summary>
 public class WallPoint
 {

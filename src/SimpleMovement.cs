@@ -106,7 +106,7 @@ public class SimpleMovement : MonoBehaviour
 
     private void Update()
     {
-        GetMovementInputFromInControl();
+        GetMovementInput();
         SetDesiredMove();
     }
 
@@ -143,7 +143,7 @@ public class SimpleMovement : MonoBehaviour
         }
     }
 
-    void GetMovementInputFromInControl()
+    void GetMovementInput()
     {
         m_Input = Vector2.zero;
         m_Speed = 0.0f;
