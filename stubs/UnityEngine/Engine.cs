@@ -33,7 +33,7 @@ namespace UnityEngine.Hosting
 
         #region Host
 
-        /// <summary>Clears every object and clock, then loads the scene at startScene, as pressing Play does.</summary>
+        /// <summary>Clears every object, clock and the random sequence, then loads the scene at startScene, as pressing Play does.</summary>
         public static void Start(string[] sceneNames, Action<int> buildScene, int startScene)
         {
             foreach (GameObject go in s_Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
@@ -41,6 +41,7 @@ namespace UnityEngine.Hosting
             s_SceneNames = sceneNames; s_BuildScene = buildScene;
             s_PendingScene = -1; s_PendingOp = null; s_FixedAccumulator = 0f;
             Time.s_Time = Time.s_UnscaledTime = Time.s_FixedTime = 0f; Time.s_FrameCount = 0; Time.timeScale = 1f;
+            Random.Reset();
             Input.s_Held.Clear(); Input.s_ButtonsHeld.Clear(); Input.EndFrame(); Input.s_JoystickNames = new string[0];
             Application.ResetCallbacks();
             PlayerPrefs.Forget();

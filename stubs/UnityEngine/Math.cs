@@ -706,6 +706,9 @@ namespace UnityEngine
     {
         static System.Random s_Rng = new System.Random(0);
 
+        /// <summary>Begins the sequence again from its seed, as a new run of the program does.</summary>
+        internal static void Reset() { s_Rng = new System.Random(0); }
+
         // 0..1, both ends included.
         public static float value => s_Rng.Next(0, 16777217) / 16777216f;
         public static float Range(float min, float max) => min + (max - min) * value;
