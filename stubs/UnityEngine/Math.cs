@@ -706,7 +706,7 @@ namespace UnityEngine
     {
         static System.Random s_Rng = new System.Random(0);
 
-        /// <summary>Begins the sequence again from its seed, as a new run of the program does.</summary>
+        // Begins the sequence again from its seed, as a new run of the program does (Engine.Start).
         internal static void Reset() { s_Rng = new System.Random(0); }
 
         // 0..1, both ends included.
